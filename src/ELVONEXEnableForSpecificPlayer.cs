@@ -1,0 +1,95 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the renderers on this object and its children only when the owner of the tile under it
+/// matches EnableForPlayer.
+/// </summary>
+public class ELVONEXEnableForSpecificPlayer : MonoBehaviour
+{
+    ELVONEXSpriteSorter MySorter;
+
+    [HideInInspector]
+    public ELVONEX_PLAYER Player = ELVONEX_PLAYER.NONE;
+    public ELVONEX_PLAYER EnableForPlayer = ELVONEX_PLAYER.NONE;
+
+    // Use this for initialization
+    void Awake()
+    {
+        MySorter = GetComponent<ELVONEXSpriteSorter>();
+    }
+
+    void Start()
+    {
+        // The tile is found in this order: the sorter's tile, the tile at this position, then the
+        // tile under the parent of the nearest ancestor named "Visual".
+        ELVONEXTileController tileController = null;
+        if (!tileController && MySorter)
+            tileController = MySorter.TileUnder;
+
+        if(!tileController)
+            tileController = ELVONEXWorldController.Get().GetTileControllerAt(transform.position);
+
+        if (!tileController)
+        {
+            var pos = transform.position;
+
+            Transform test = transform.parent;
+            while (test)
+            {
+                if (test.name.Contains("Visual"))
+                {
+                    pos = test.parent.transform.position;
+                    break;
+                }
+                test = test.parent;
+            }
+
+            tileController = ELVONEXWorldController.Get().GetTileControllerAt(pos);
+        }
+
+        // When no tile is found, the visibility set in the scene is left unchanged.
+        if (tileController)
+        {
+            SetPlayer(tileController.Player);
+        }
+    }
+
+    public void SetPlayer(ELVONEX_PLAYER Player)
+    {
+        this.Player = Player;
+
+        if (GetComponent<Renderer>())
+        {
+            bool wasVisible = GetComponent<Renderer>().enabled;
+
+            GetComponent<Renderer>().enabled = Player == EnableForPlayer;
+
+            // The sorter is refreshed only when a renderer goes from hidden to shown.
+            if(!wasVisible && GetComponent<Renderer>().enabled)
+            if (MySorter)
+            {
+                MySorter.UpdateSorter();
+            }
+        }
+
+        // This search also returns the renderer on this object, so that renderer is set a second
+        // time here.
+        Renderer[] subrenderers = GetComponentsInChildren<Renderer>();
+
+        foreach(var item in subrenderers)
+        {
+            bool wasVisible = item.enabled;
+
+            item.enabled = Player == EnableForPlayer;
+            if(!wasVisible && item.enabled)
+            {
+                ELVONEXSpriteSorter spriteSorter = item.GetComponent<ELVONEXSpriteSorter>();
+
+                if (spriteSorter)
+                {
+                    spriteSorter.UpdateSorter();
+                }
+            }
+        }
+    }
+}
