@@ -61,9 +61,9 @@ public class CYECircularAnimation: MonoBehaviour
 
 		float radius = DefaultRadius;
 
-        // While a CYEEmoKid component is attached the object fades out and the orbit widens by up
+        // While a ELVONEXEmoKid component is attached the object fades out and the orbit widens by up
         // to 1; otherwise it fades in and the orbit grows with opacity.
-        if(this.GetComponent<CYEEmoKid>() != null)
+        if(this.GetComponent<ELVONEXEmoKid>() != null)
         {
             Opacity = Mathf.Clamp01(Opacity - Time.deltaTime);
 			radius = DefaultRadius + (1f - Opacity);

@@ -104,7 +104,7 @@ public class CYEHumanArmyController : CYEArmyController {
                     (InputController as CYEPadController).SetPadID(controlSetup._InputID);
                     break;
                 case CYEGameStateController.ControlSetup.ControlType.Touch:
-                    InputController = gameObject.AddComponent<CYETouchInputController>();
+                    InputController = gameObject.AddComponent<ELVONEXTouchInputController>();
                     break;
                 }
             }
@@ -130,11 +130,11 @@ public class CYEHumanArmyController : CYEArmyController {
                 string[] names = Input.GetJoystickNames();
                 // On mobile a pad is used only if one is connected and gamepad detection is on;
                 // otherwise touch is used.
-                if (names.Length > 0 && (CYEGameStateController.HaveToDetectGamepad() || CYEGameStateController.Get().State.DetectGamePads)) {
+                if (names.Length > 0 && (CYEGameStateController.HaveToDetectGamepad() || CYEGameStateController.Get().GameState.DetectGamePads)) {
                     InputController = gameObject.AddComponent<CYEPadController>();
                     (InputController as CYEPadController).SetPadID((Player == CYE_PLAYER.PLAYER1) ? 0 : 1);
                 } else {
-                    InputController = gameObject.AddComponent<CYETouchInputController>();
+                    InputController = gameObject.AddComponent<ELVONEXTouchInputController>();
                 }
             }
         }
@@ -170,7 +170,7 @@ public class CYEHumanArmyController : CYEArmyController {
         }
 
         // With detection off, an active pad or a missing controller falls back to mouse-keyboard.
-        if (!CYEGameStateController.HaveToDetectGamepad() && !CYEGameStateController.Get().State.DetectGamePads) {
+        if (!CYEGameStateController.HaveToDetectGamepad() && !CYEGameStateController.Get().GameState.DetectGamePads) {
             if (!InputController || InputController.GetType() == typeof(CYEPadController)) {
                 newControllerType = typeof(CYEMouseKeyboardInputController);
             }
@@ -191,9 +191,9 @@ public class CYEHumanArmyController : CYEArmyController {
             
             // Any touch on mobile switches to touch outside versus mode and takes priority over
             // pad detection.
-            if (Application.isMobilePlatform && Input.touchCount > 0 && CYEGameStateController.LocalMultiplayerState != CYEGameStateController.LocalMultiplayerStates.VersusHuman && InputController.GetType() != typeof(CYETouchInputController)) {
-                newControllerType = typeof(CYETouchInputController);
-            } else if(CYEGameStateController.HaveToDetectGamepad() || CYEGameStateController.Get().State.DetectGamePads) {
+            if (Application.isMobilePlatform && Input.touchCount > 0 && CYEGameStateController.LocalMultiplayerState != CYEGameStateController.LocalMultiplayerStates.VersusHuman && InputController.GetType() != typeof(ELVONEXTouchInputController)) {
+                newControllerType = typeof(ELVONEXTouchInputController);
+            } else if(CYEGameStateController.HaveToDetectGamepad() || CYEGameStateController.Get().GameState.DetectGamePads) {
 
                 // Pads are only searched while the current controller is not already a pad; once
                 // on a pad, only touch, a mouse click or turned-off detection switch away.
@@ -269,7 +269,7 @@ public class CYEHumanArmyController : CYEArmyController {
                     if (!otherControllerAssigned && (names.Length <= 0 || AvailableControllers.Count <= 0)) {
 
                         if (Application.isMobilePlatform) {
-                            newControllerType = typeof(CYETouchInputController);
+                            newControllerType = typeof(ELVONEXTouchInputController);
                         } else {
                             newControllerType = typeof(CYEMouseKeyboardInputController);
                         }

@@ -9,7 +9,7 @@ public class CYEInputController : MonoBehaviour
 
 	public EventSystem GlobalEventSystem;
 
-	protected CYEInputMode[] InputModes = new CYEInputMode[5];
+	protected ELVONEXInputMode[] InputModes = new ELVONEXInputMode[5];
 	/// <summary>
 	/// MAX means no mode is active; Update and LateUpdate skip the mode call while it holds.
 	/// </summary>
@@ -159,7 +159,7 @@ public class CYEInputController : MonoBehaviour
 		return CurrentMode;
 	}
 
-	public CYEInputMode GetInputMode( CYEINPUTMODE input_mode )
+	public ELVONEXInputMode GetInputMode( CYEINPUTMODE input_mode )
 	{
 		return InputModes[(int)input_mode];
 	}
@@ -171,7 +171,7 @@ public class CYEInputController : MonoBehaviour
 		InputModes[ 1 ] = new CYEInputModeSetupPhase( CYEINPUTMODE.SETUPPHASE, this );
 		InputModes[ 2 ] = new CYEInputModeItems( CYEINPUTMODE.ITEMS, this );
 		InputModes[ 3 ] = new CYEInputModeMainManu( CYEINPUTMODE.MAIN_MENU, this );
-		InputModes[ 4 ] = new CYEInputMode( CYEINPUTMODE.NONE, this );
+		InputModes[ 4 ] = new ELVONEXInputMode( CYEINPUTMODE.NONE, this );
 	}
 
 	public CYE_PLAYER OwningPlayer { get { return Player; } }

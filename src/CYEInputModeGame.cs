@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// and move orders, and pans the story-map camera. Each active drag is one DragEntry in
 /// DragEntries, keyed by ID.
 /// </summary>
-public class CYEInputModeGame : CYEInputMode
+public class CYEInputModeGame : ELVONEXInputMode
 {
     #region data
 

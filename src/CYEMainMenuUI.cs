@@ -1202,7 +1202,7 @@ public class CYEMainMenuUI : MonoBehaviour
 		List<int> availableGamePads = new List<int>();
 		List<int> availableGamePads_toDrop = new List<int>();
 
-		if (CYEGameStateController.Get().State.DetectGamePads)
+		if (CYEGameStateController.Get().GameState.DetectGamePads)
 		{
 			for (int i = 0; i < Input.GetJoystickNames().Length; ++i)
 			{
@@ -2117,7 +2117,7 @@ public class CYEMainMenuUI : MonoBehaviour
 					first_match_localized_name = difficultSet.LocalizedName;
 				}
 
-				if (found_current_set == false && difficultSet.DifficultLevelName == CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevel)
+				if (found_current_set == false && difficultSet.DifficultLevelName == CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevel)
 				{
 					found_current_set = true;
 				}
@@ -2127,8 +2127,8 @@ public class CYEMainMenuUI : MonoBehaviour
 					{
 						found_next_set = true;
 
-						CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevel = difficultSet.DifficultLevelName;
-						CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevelLocalizedName = difficultSet.LocalizedName;
+						CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevel = difficultSet.DifficultLevelName;
+						CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevelLocalizedName = difficultSet.LocalizedName;
 
 						break;
 					}
@@ -2138,8 +2138,8 @@ public class CYEMainMenuUI : MonoBehaviour
 		
 		if (found_current_set == true && found_next_set == false)
 		{
-			CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevel = first_match;
-			CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevelLocalizedName = first_match_localized_name;
+			CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevel = first_match;
+			CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevelLocalizedName = first_match_localized_name;
 		}
 
 		UpdateDifficultLevel();
@@ -2168,7 +2168,7 @@ public class CYEMainMenuUI : MonoBehaviour
 					first_match_localized_name = difficultSet.LocalizedName;
 				}
 
-				if (found_current_set == false && difficultSet.DifficultLevelName == CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevel)
+				if (found_current_set == false && difficultSet.DifficultLevelName == CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevel)
 				{
 					found_current_set = true;
 				}
@@ -2178,8 +2178,8 @@ public class CYEMainMenuUI : MonoBehaviour
 					{
 						found_prev_set = true;
 
-						CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevel = difficultSet.DifficultLevelName;
-						CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevelLocalizedName = difficultSet.LocalizedName;
+						CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevel = difficultSet.DifficultLevelName;
+						CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevelLocalizedName = difficultSet.LocalizedName;
 
 						break;
 					}
@@ -2189,8 +2189,8 @@ public class CYEMainMenuUI : MonoBehaviour
 		
 		if (found_current_set == true && found_prev_set == false)
 		{
-			CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevel = first_match;
-			CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevelLocalizedName = first_match_localized_name;
+			CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevel = first_match;
+			CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevelLocalizedName = first_match_localized_name;
 		}
 
 		UpdateDifficultLevel();
@@ -2221,10 +2221,10 @@ public class CYEMainMenuUI : MonoBehaviour
 
 				last_difficult_set = i;
 
-				if (difficultSet.DifficultLevelName == CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevel)
+				if (difficultSet.DifficultLevelName == CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevel)
 				{
 					current_difficult_set = i;
-					CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevelLocalizedName = difficultSet.LocalizedName;
+					CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevelLocalizedName = difficultSet.LocalizedName;
 				}
 			}
 		}
@@ -2250,12 +2250,12 @@ public class CYEMainMenuUI : MonoBehaviour
 			// stored name is kept as is.
 			if (first_difficult_set != -1)
 			{
-				CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevel = CYEMainConfig.Get().GameplaySettings.AIArmyControllerByDifficultSets[first_difficult_set].DifficultLevelName;
-				CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevelLocalizedName = CYEMainConfig.Get().GameplaySettings.AIArmyControllerByDifficultSets[first_difficult_set].LocalizedName;
+				CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevel = CYEMainConfig.Get().GameplaySettings.AIArmyControllerByDifficultSets[first_difficult_set].DifficultLevelName;
+				CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevelLocalizedName = CYEMainConfig.Get().GameplaySettings.AIArmyControllerByDifficultSets[first_difficult_set].LocalizedName;
 			}
 		}
 
-		MCBP_DifficultLevelText.text = ScriptLocalization.Get(CYEGameStateController.Get().State.CurrentLocalMultiplayerDifficultLevelLocalizedName);
+		MCBP_DifficultLevelText.text = ScriptLocalization.Get(CYEGameStateController.Get().GameState.CurrentLocalMultiplayerDifficultLevelLocalizedName);
 	}
 
 	public void OnPlayerStatisticsButtonClick()
@@ -2308,7 +2308,7 @@ public class CYEMainMenuUI : MonoBehaviour
 				});
 			}
 
-			string nicknameString = CYEGameStateController.Get().State.PlayerName;
+			string nicknameString = CYEGameStateController.Get().GameState.PlayerName;
 
 			SetNickNameInputFieldText(nicknameString);
 
@@ -2322,11 +2322,11 @@ public class CYEMainMenuUI : MonoBehaviour
 				PlayerDescNameText.text = ScriptLocalization.Get("GUI/multi_username") + ": " + nicknameString;
 			}
 
-			PlayerDescStatisticsText.text = ScriptLocalization.Get("GUI/multi_won") + ": " + CYEGameStateController.Get().State.OnlyMultiGlobalStatistics.Wins.ToString();
+			PlayerDescStatisticsText.text = ScriptLocalization.Get("GUI/multi_won") + ": " + CYEGameStateController.Get().GameState.OnlyMultiGlobalStatistics.Wins.ToString();
 			PlayerDescStatisticsText.text += "\n";
-			PlayerDescStatisticsText.text += ScriptLocalization.Get("GUI/multi_lost") + ": " + CYEGameStateController.Get().State.OnlyMultiGlobalStatistics.Loses.ToString();
+			PlayerDescStatisticsText.text += ScriptLocalization.Get("GUI/multi_lost") + ": " + CYEGameStateController.Get().GameState.OnlyMultiGlobalStatistics.Loses.ToString();
 			PlayerDescStatisticsText.text += "\n";
-			PlayerDescStatisticsText.text += ScriptLocalization.Get("GUI/multi_abandoned") + ": " + CYEGameStateController.Get().State.OnlyMultiGlobalStatistics.Escapes.ToString();
+			PlayerDescStatisticsText.text += ScriptLocalization.Get("GUI/multi_abandoned") + ": " + CYEGameStateController.Get().GameState.OnlyMultiGlobalStatistics.Escapes.ToString();
 
 			UpdatePlayerDescScoreText();
             DoForceUpdateCanvases = true;
@@ -2341,33 +2341,33 @@ public class CYEMainMenuUI : MonoBehaviour
 		string scoreString = ScriptLocalization.Get("GUI/multi_score") + ": " + CYEGameStateController.Get().UpdateCurrentMultiHighScore().ToString();
 		PlayerDescScoreText.text = scoreString;
 		
-		if (CYEGameStateController.Get().State.GlobalRankingPlace > 0)
+		if (CYEGameStateController.Get().GameState.GlobalRankingPlace > 0)
 		{
 			if (PlayerRankingPlaceContainer.GetActive() == false)
 			{
 				PlayerRankingPlaceContainer.SetActive(true);
 			}
 
-			string placeString = ScriptLocalization.Get("GUI/multi_place") + ": " + CYEGameStateController.Get().State.GlobalRankingPlace;
+			string placeString = ScriptLocalization.Get("GUI/multi_place") + ": " + CYEGameStateController.Get().GameState.GlobalRankingPlace;
 
 			int indexOfRankSprite = -1;
 
 			// Places 1 to 3 use sprites 2 to 4. A place that improved since the last update uses
 			// sprite 0, a worse one uses sprite 1, and an equal one keeps the current sprite.
 			// Example: place 2 uses index 3.
-			if (CYEGameStateController.Get().State.GlobalRankingPlace >= 1 && CYEGameStateController.Get().State.GlobalRankingPlace <= 3)
+			if (CYEGameStateController.Get().GameState.GlobalRankingPlace >= 1 && CYEGameStateController.Get().GameState.GlobalRankingPlace <= 3)
 			{
-				indexOfRankSprite = CYEGameStateController.Get().State.GlobalRankingPlace + 1;
+				indexOfRankSprite = CYEGameStateController.Get().GameState.GlobalRankingPlace + 1;
 			}
 			else
 			{
-				if (CYEGameStateController.Get().State.GlobalRankingPlace < CYEGameStateController.Get().State.LastGlobalRankingPlace)
+				if (CYEGameStateController.Get().GameState.GlobalRankingPlace < CYEGameStateController.Get().GameState.LastGlobalRankingPlace)
 				{
 					indexOfRankSprite = 0;
 				}
 				else
 				{
-					if (CYEGameStateController.Get().State.GlobalRankingPlace > CYEGameStateController.Get().State.LastGlobalRankingPlace)
+					if (CYEGameStateController.Get().GameState.GlobalRankingPlace > CYEGameStateController.Get().GameState.LastGlobalRankingPlace)
 					{
 						indexOfRankSprite = 1;
 					}
@@ -2397,7 +2397,7 @@ public class CYEMainMenuUI : MonoBehaviour
 			
 			// The previous place is stored after choosing the arrow, so repeated calls with the
 			// same place do not change the arrow.
-			CYEGameStateController.Get().State.LastGlobalRankingPlace = CYEGameStateController.Get().State.GlobalRankingPlace;
+			CYEGameStateController.Get().GameState.LastGlobalRankingPlace = CYEGameStateController.Get().GameState.GlobalRankingPlace;
 			
             PlayerRankingPlaceText.text = placeString;
         }
@@ -3258,7 +3258,7 @@ public class CYEMainMenuUI : MonoBehaviour
 
 	public void OnToggleGamePadsButton()
 	{
-		CYEGameStateController.Get().State.DetectGamePads = !CYEGameStateController.Get().State.DetectGamePads;
+		CYEGameStateController.Get().GameState.DetectGamePads = !CYEGameStateController.Get().GameState.DetectGamePads;
 		
 		UpdateGamePadsButton();
 	}
@@ -3266,7 +3266,7 @@ public class CYEMainMenuUI : MonoBehaviour
 
 	void UpdateGamePadsButton()
 	{
-		bool isOn = CYEGameStateController.Get().State.DetectGamePads;
+		bool isOn = CYEGameStateController.Get().GameState.DetectGamePads;
 		
 		Text TextComponent = GamePadsButton.GetComponentInChildren<Text>();
 		

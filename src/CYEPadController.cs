@@ -2410,11 +2410,11 @@ public class CYEPadController : CYEInputController
   //--------------------------------------------------------------------------------------------------------------------//------------------------------------------------------------------------------------------------------------------------
   protected override void CreateInputModes()
   {
-    InputModes[0] = new CYEInputModeGamePad(CYEINPUTMODE.GAME, this);
+    InputModes[0] = new ELVONEXInputModeGamePad(CYEINPUTMODE.GAME, this);
     InputModes[1] = new CYEInputModeSetupPhasePad(CYEINPUTMODE.SETUPPHASE, this);
     InputModes[2] = new CYEInputModeItemsPad(CYEINPUTMODE.ITEMS, this);
     InputModes[3] = new CYEInputModeMainManuPad(CYEINPUTMODE.MAIN_MENU, this);
-    InputModes[4] = new CYEInputMode(CYEINPUTMODE.NONE, this);
+    InputModes[4] = new ELVONEXInputMode(CYEINPUTMODE.NONE, this);
   }
   //--------------------------------------------------------------------------------------------------------------------
 }

@@ -211,7 +211,7 @@ public class ELVONEXComplexSpriteAnimator : MonoBehaviour
 
         // The object is removed from the manager only while the world controller still exists,
         // because the manager is reached through the world.
-        if (isPlaying && ELVONEXWorldController.Get()!=null && IsInManager)
+        if (isPlaying && CYEWorldController.Get()!=null && IsInManager)
         {
             ELVONEXSpriteAnimatorManager.Get().RemoveComplexSpriteAnimator(MeInManager);
             IsInManager = false;
@@ -227,8 +227,8 @@ public class ELVONEXComplexSpriteAnimator : MonoBehaviour
     {
         // Nothing is reset during destroy, when the world controller is missing, or during a level
         // load after the world has started.
-        if (ELVONEXWorldController.Get() == null || wasDestroy || 
-            (Application.isLoadingLevel && ELVONEXWorldController.Get().WasStart) )
+        if (CYEWorldController.Get() == null || wasDestroy || 
+            (Application.isLoadingLevel && CYEWorldController.Get().WasStart) )
             return;
 
         // The frame is reset first, so the next start shows frame 0.

@@ -9,7 +9,7 @@ public class ELVONEXDestroySpriteRenderer : MonoBehaviour
     public bool DestroyOnAwake = true;
 
     SpriteRenderer MySpriteRenderer;
-    ELVONEXSpriteSorter MySpriteSorter;
+    CYESpriteSorter MySpriteSorter;
 
     public float DestroyAfterTime;
     float Timer;
@@ -17,7 +17,7 @@ public class ELVONEXDestroySpriteRenderer : MonoBehaviour
 	void Awake ()
     {
         MySpriteRenderer = GetComponent<SpriteRenderer>();
-        MySpriteSorter = GetComponent<ELVONEXSpriteSorter>();
+        MySpriteSorter = GetComponent<CYESpriteSorter>();
 
         if (DestroyOnAwake)
         {

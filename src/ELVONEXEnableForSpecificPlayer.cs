@@ -6,28 +6,28 @@ using UnityEngine;
 /// </summary>
 public class ELVONEXEnableForSpecificPlayer : MonoBehaviour
 {
-    ELVONEXSpriteSorter MySorter;
+    CYESpriteSorter MySorter;
 
     [HideInInspector]
-    public ELVONEX_PLAYER Player = ELVONEX_PLAYER.NONE;
-    public ELVONEX_PLAYER EnableForPlayer = ELVONEX_PLAYER.NONE;
+    public CYE_PLAYER Player = CYE_PLAYER.NONE;
+    public CYE_PLAYER EnableForPlayer = CYE_PLAYER.NONE;
 
     // Use this for initialization
     void Awake()
     {
-        MySorter = GetComponent<ELVONEXSpriteSorter>();
+        MySorter = GetComponent<CYESpriteSorter>();
     }
 
     void Start()
     {
         // The tile is found in this order: the sorter's tile, the tile at this position, then the
         // tile under the parent of the nearest ancestor named "Visual".
-        ELVONEXTileController tileController = null;
+        CYETileController tileController = null;
         if (!tileController && MySorter)
             tileController = MySorter.TileUnder;
 
         if(!tileController)
-            tileController = ELVONEXWorldController.Get().GetTileControllerAt(transform.position);
+            tileController = CYEWorldController.Get().GetTileControllerAt(transform.position);
 
         if (!tileController)
         {
@@ -44,7 +44,7 @@ public class ELVONEXEnableForSpecificPlayer : MonoBehaviour
                 test = test.parent;
             }
 
-            tileController = ELVONEXWorldController.Get().GetTileControllerAt(pos);
+            tileController = CYEWorldController.Get().GetTileControllerAt(pos);
         }
 
         // When no tile is found, the visibility set in the scene is left unchanged.
@@ -54,7 +54,7 @@ public class ELVONEXEnableForSpecificPlayer : MonoBehaviour
         }
     }
 
-    public void SetPlayer(ELVONEX_PLAYER Player)
+    public void SetPlayer(CYE_PLAYER Player)
     {
         this.Player = Player;
 
@@ -83,7 +83,7 @@ public class ELVONEXEnableForSpecificPlayer : MonoBehaviour
             item.enabled = Player == EnableForPlayer;
             if(!wasVisible && item.enabled)
             {
-                ELVONEXSpriteSorter spriteSorter = item.GetComponent<ELVONEXSpriteSorter>();
+                CYESpriteSorter spriteSorter = item.GetComponent<CYESpriteSorter>();
 
                 if (spriteSorter)
                 {

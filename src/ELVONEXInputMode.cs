@@ -10,26 +10,30 @@ public class ELVONEXInputMode {
     protected CYEINPUTMODE Mode;
 
     // input controller
-    protected ELVONEXInputController InputController;
+    protected CYEInputController InputController;
 
     #endregion // Attributes
+
+    // The engine's object calls, which the modes make without a prefix.
+    protected static void Destroy(Object obj) { Object.Destroy(obj); }
+    protected static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Object.Instantiate(original, position, rotation); }
 
     #region Unity Functions
 
     // mode + input controller
-    public ELVONEXInputMode(CYEINPUTMODE mode, ELVONEXInputController inputController) {
+    public ELVONEXInputMode(CYEINPUTMODE mode, CYEInputController inputController) {
         Mode = mode;
         InputController = inputController;
     }
 
     /// <summary>
     /// The pad BACK button counts as escape only when the owning controller's exact type is
-    /// ELVONEXPadController; subclasses are not matched.
+    /// CYEPadController; subclasses are not matched.
     /// </summary>
     private bool IsEscape(bool canBeBackButton = true) {
         // A key press counts only while WasEscape is still false, so a single press is consumed
         // once even though several handlers may check it in the same frame.
-        if (ELVONEXInputController.WasEscape == false && (Input.GetKeyDown(KeyCode.Escape) || (canBeBackButton && InputController && InputController.GetType() == typeof(ELVONEXPadController) && ((ELVONEXPadController)InputController).GetButtonDown(ELVONEXPadController.PAD_BUTTON.BACK)))) {
+        if (CYEInputController.WasEscape == false && (Input.GetKeyDown(KeyCode.Escape) || (canBeBackButton && InputController && InputController.GetType() == typeof(CYEPadController) && ((CYEPadController)InputController).GetButtonDown(CYEPadController.PAD_BUTTON.BACK)))) {
             return true;
         } else {
             return false;
@@ -41,8 +45,8 @@ public class ELVONEXInputMode {
     /// Escape key sets the flag in that case.
     /// </summary>
     private void UpdateEscape(bool canBeBackButton = true) {
-        if (Input.GetKeyDown(KeyCode.Escape) || (canBeBackButton && InputController && InputController.GetType() == typeof(ELVONEXPadController) && ((ELVONEXPadController)InputController).GetButtonDown(ELVONEXPadController.PAD_BUTTON.BACK))) {
-            ELVONEXInputController.WasEscape = true;
+        if (Input.GetKeyDown(KeyCode.Escape) || (canBeBackButton && InputController && InputController.GetType() == typeof(CYEPadController) && ((CYEPadController)InputController).GetButtonDown(CYEPadController.PAD_BUTTON.BACK))) {
+            CYEInputController.WasEscape = true;
         }
     }
 
@@ -52,23 +56,23 @@ public class ELVONEXInputMode {
     public virtual void Update() {
 
         // With no world controller present, escape is handled by the main menu, if one exists.
-        if (ELVONEXWorldController.Get() == null) {
+        if (CYEWorldController.Get() == null) {
 
-            if (ELVONEXMainMenuUI.Get()) {
+            if (CYEMainMenuUI.Get()) {
                 if (IsEscape()){
                     // Escape is ignored while a message box or UI locker is open, so those handle
                     // the key themselves.
-                    if (!ELVONEXGenericMessageBox.GetCurrentMessageBox() && !ELVONEXGenericUILocker.GetCurrentUILocker(false) && ELVONEXMainMenuUI.Get()) {
+                    if (!CYEGenericMessageBox.GetCurrentMessageBox() && !CYEGenericUILocker.GetCurrentUILocker(false) && CYEMainMenuUI.Get()) {
 
                         // Order matters. Credits close first, exit runs only when no panel is
                         // open, and otherwise the menu steps back one level.
-                        if (ELVONEXMainMenuUI.Get().IsCreditsPanelActive()) {
-                            ELVONEXMainMenuUI.Get().SetCreditsPanelActive(false);
+                        if (CYEMainMenuUI.Get().IsCreditsPanelActive()) {
+                            CYEMainMenuUI.Get().SetCreditsPanelActive(false);
                             UpdateEscape();
-                        } else if (!ELVONEXMainMenuUI.Get().CurrentPanel) {
-                            ELVONEXMainMenuUI.Get().OnExit();
+                        } else if (!CYEMainMenuUI.Get().CurrentPanel) {
+                            CYEMainMenuUI.Get().OnExit();
                             UpdateEscape();
-                        } else if (ELVONEXMainMenuUI.Get().TryBackInMenu()){
+                        } else if (CYEMainMenuUI.Get().TryBackInMenu()){
                             UpdateEscape();
                         }
 
@@ -77,50 +81,50 @@ public class ELVONEXInputMode {
             }
 
        
-        } else if (IsEscape() && OwnerController && OwnerController.OwningPlayer == ELVONEXWorldController.Get().GetLeadingPlayer()) {
+        } else if (IsEscape() && OwnerController && OwnerController.OwningPlayer == CYEWorldController.Get().GetLeadingPlayer()) {
 
-            // Casting to ELVONEXInputModeGame relies on every GAME mode deriving from it. An
+            // Casting to CYEInputModeGame relies on every GAME mode deriving from it. An
             // active drag is cancelled before any panel is touched.
-            if (Mode == CYEINPUTMODE.GAME && (((ELVONEXInputModeGame)this).CurrentMovedSquad || ((ELVONEXInputModeGame)this).GetDragEntries().Count > 0)) {
-                ((ELVONEXInputModeGame)this).CancelDrag();
+            if (Mode == CYEINPUTMODE.GAME && (((CYEInputModeGame)this).CurrentMovedSquad || ((CYEInputModeGame)this).GetDragEntries().Count > 0)) {
+                ((CYEInputModeGame)this).CancelDrag();
                 UpdateEscape();
-            } else if (!ELVONEXGenericMessageBox.GetCurrentMessageBox() && !ELVONEXGenericUILocker.GetCurrentUILocker(false)) {
+            } else if (!CYEGenericMessageBox.GetCurrentMessageBox() && !CYEGenericUILocker.GetCurrentUILocker(false)) {
 
-                if (ELVONEXDialogueUI.Get() && ELVONEXDialogueUI.Get().IsDialoguePanelActive()){
+                if (CYEDialogueUI.Get() && CYEDialogueUI.Get().IsDialoguePanelActive()){
                     // The close button is preferred, then the skip button. When neither is usable,
                     // escape finishes the text being written.
-                    if (ELVONEXDialogueUI.Get().CloseButton && ELVONEXDialogueUI.Get().CloseButton.gameObject.activeInHierarchy && ELVONEXDialogueUI.Get().CloseButton.interactable){
-                        ELVONEXDialogueUI.Get().CloseButton.onClick.Invoke();
-                    } else if (ELVONEXDialogueUI.Get().SkipButton && ELVONEXDialogueUI.Get().SkipButton.gameObject.activeInHierarchy) {
-                        ELVONEXDialogueUI.Get().SkipButton.onClick.Invoke();
+                    if (CYEDialogueUI.Get().CloseButton && CYEDialogueUI.Get().CloseButton.gameObject.activeInHierarchy && CYEDialogueUI.Get().CloseButton.interactable){
+                        CYEDialogueUI.Get().CloseButton.onClick.Invoke();
+                    } else if (CYEDialogueUI.Get().SkipButton && CYEDialogueUI.Get().SkipButton.gameObject.activeInHierarchy) {
+                        CYEDialogueUI.Get().SkipButton.onClick.Invoke();
                     } else {
-                        ELVONEXDialogueUI.Get().FinishWriting();
+                        CYEDialogueUI.Get().FinishWriting();
                     }
                     UpdateEscape();
-                } else if (ELVONEXStoryMapUI.Get() && ELVONEXStoryMapUI.Get().IsShopPanelActive()) {
-                    ELVONEXStoryMapUI.Get().OnCloseShopButtonClick();
+                } else if (CYEStoryMapUI.Get() && CYEStoryMapUI.Get().IsShopPanelActive()) {
+                    CYEStoryMapUI.Get().OnCloseShopButtonClick();
                     UpdateEscape();
-                } else if (ELVONEXAlmanachUI.Get() && ELVONEXAlmanachUI.Get().IsAlmanachPanelActive()) {
-                    ELVONEXAlmanachUI.Get().OnCloseClick();
+                } else if (CYEAlmanachUI.Get() && CYEAlmanachUI.Get().IsAlmanachPanelActive()) {
+                    CYEAlmanachUI.Get().OnCloseClick();
                     UpdateEscape();
-                } else if (ELVONEXIngameUI.Get()) {
+                } else if (CYEIngameUI.Get()) {
 
-                    if (ELVONEXMainSetupPhaseController.Get().IsGameStarted == true) {
+                    if (CYEMainSetupPhaseController.Get().IsGameStarted == true) {
 
-                        if (ELVONEXIngameUI.Get().IsGamePanelActive() && !ELVONEXWorldController.Get().FinishedGame) {
+                        if (CYEIngameUI.Get().IsGamePanelActive() && !CYEWorldController.Get().FinishedGame) {
 
                             // While an item is selected for either player, escape does nothing and
                             // the press is not consumed.
-                            if (ELVONEXIngameUI.Get().ItemsControllerForPlayer1 && ELVONEXIngameUI.Get().ItemsControllerForPlayer1.CurrentSelectedItem){
+                            if (CYEIngameUI.Get().ItemsControllerForPlayer1 && CYEIngameUI.Get().ItemsControllerForPlayer1.CurrentSelectedItem){
                                 
-                            } else if (ELVONEXIngameUI.Get().ItemsControllerForPlayer2 && ELVONEXIngameUI.Get().ItemsControllerForPlayer2.CurrentSelectedItem){
+                            } else if (CYEIngameUI.Get().ItemsControllerForPlayer2 && CYEIngameUI.Get().ItemsControllerForPlayer2.CurrentSelectedItem){
                                 
-                            } else if (ELVONEXIngameUI.Get().IsPrepareSplashPanelActive() && ELVONEXIngameUI.Get().PrepareSplashButton && ELVONEXIngameUI.Get().PrepareSplashButton.gameObject.activeInHierarchy) {
-                                ELVONEXIngameUI.Get().PrepareSplashButton.onClick.Invoke();
+                            } else if (CYEIngameUI.Get().IsPrepareSplashPanelActive() && CYEIngameUI.Get().PrepareSplashButton && CYEIngameUI.Get().PrepareSplashButton.gameObject.activeInHierarchy) {
+                                CYEIngameUI.Get().PrepareSplashButton.onClick.Invoke();
                                 UpdateEscape();
-                            } else if (ELVONEXIngameUI.Get().ExitButton && ELVONEXIngameUI.Get().ExitButton.activeInHierarchy) {
+                            } else if (CYEIngameUI.Get().ExitButton && CYEIngameUI.Get().ExitButton.activeInHierarchy) {
 
-                                UnityEngine.UI.Button btn = ELVONEXIngameUI.Get().ExitButton.GetComponent<UnityEngine.UI.Button>();
+                                UnityEngine.UI.Button btn = CYEIngameUI.Get().ExitButton.GetComponent<UnityEngine.UI.Button>();
                                 if (btn) {
                                     btn.onClick.Invoke();
                                     // Only the Escape key is marked as consumed, so a pad BACK
@@ -129,70 +133,70 @@ public class ELVONEXInputMode {
                                 }
 
                             } else {
-                                ELVONEXIngameUI.Get().OnPauseButtonClick();
+                                CYEIngameUI.Get().OnPauseButtonClick();
                                 UpdateEscape(false);
                             }
 
-                        } else if (ELVONEXIngameUI.Get().IsPrepareSplashPanelActive()) {
+                        } else if (CYEIngameUI.Get().IsPrepareSplashPanelActive()) {
                             // This branch does not call UpdateEscape, so the same press can still
                             // be read later in this frame.
-                            ELVONEXIngameUI.Get().OnPrepareSplashButtonThingyClick();
-                        } else if (ELVONEXIngameUI.Get().IsSuccessSplashActive() || ELVONEXIngameUI.Get().IsFailureSplashPanelActive()) {
-                            ELVONEXIngameUI.Get().OnCloseSplashButtonClick();
-                        } else if (ELVONEXIngameUI.Get().IsPausePanelActive()) {
+                            CYEIngameUI.Get().OnPrepareSplashButtonThingyClick();
+                        } else if (CYEIngameUI.Get().IsSuccessSplashActive() || CYEIngameUI.Get().IsFailureSplashPanelActive()) {
+                            CYEIngameUI.Get().OnCloseSplashButtonClick();
+                        } else if (CYEIngameUI.Get().IsPausePanelActive()) {
 
-                            if (ELVONEXIngameUI.Get().PP_PauseOnly && ELVONEXIngameUI.Get().PP_PauseOnly.activeInHierarchy) {
-                                ELVONEXIngameUI.Get().ShowOnContinueQuestionBoxWithText("GUI/question_surrender");
-                            } else if (ELVONEXIngameUI.Get().PP_PauseAfterGoalWonOnly && ELVONEXIngameUI.Get().PP_PauseAfterGoalWonOnly.activeInHierarchy) {
-                                ELVONEXIngameUI.Get().ShowOnContinueQuestionBoxWithText("GUI/question_leave_after_win");
+                            if (CYEIngameUI.Get().PP_PauseOnly && CYEIngameUI.Get().PP_PauseOnly.activeInHierarchy) {
+                                CYEIngameUI.Get().ShowOnContinueQuestionBoxWithText("GUI/question_surrender");
+                            } else if (CYEIngameUI.Get().PP_PauseAfterGoalWonOnly && CYEIngameUI.Get().PP_PauseAfterGoalWonOnly.activeInHierarchy) {
+                                CYEIngameUI.Get().ShowOnContinueQuestionBoxWithText("GUI/question_leave_after_win");
                             }
                             // Continue runs right after any question box is shown, so both happen
                             // on the same press.
-                            ELVONEXIngameUI.Get().OnContinue("campaign_map");
+                            CYEIngameUI.Get().OnContinue("campaign_map");
                             UpdateEscape();
                         }
-                    } else if (!ELVONEXWorldController.Get().FinishedGame && !ELVONEXIngameUI.Get().IsPrepareSplashPanelActive() && !ELVONEXGenericMessageBox.GetCurrentMessageBox()){
+                    } else if (!CYEWorldController.Get().FinishedGame && !CYEIngameUI.Get().IsPrepareSplashPanelActive() && !CYEGenericMessageBox.GetCurrentMessageBox()){
 
                         // ExitButton is dereferenced without a null check here, unlike in the
                         // branch above.
-                        if (ELVONEXIngameUI.Get().ExitButton.activeInHierarchy) {
+                        if (CYEIngameUI.Get().ExitButton.activeInHierarchy) {
 
-                            UnityEngine.UI.Button btn = ELVONEXIngameUI.Get().ExitButton.GetComponent<UnityEngine.UI.Button>();
+                            UnityEngine.UI.Button btn = CYEIngameUI.Get().ExitButton.GetComponent<UnityEngine.UI.Button>();
                             if (btn) {
                                 btn.onClick.Invoke();
                                 UpdateEscape(false);
                             }
 
                         } else {
-                            ELVONEXMainSetupPhaseController.Get().OnReadyButtonClick();
+                            CYEMainSetupPhaseController.Get().OnReadyButtonClick();
                             UpdateEscape(false);
                         }
 
                     }
 
-                }else if (ELVONEXStoryMapUI.Get()){
+                }else if (CYEStoryMapUI.Get()){
 
-                    if (ELVONEXStoryMapUI.Get().IsBattlePanelActive()) {
-                        ELVONEXStoryMapUI.Get().OnInStoryMapMenuHide();
-                        ELVONEXStoryMapUI.Get().HideBattlePanel();
-                        ELVONEXStoryMapUI.Get().SetGamePanelActive(true);
+                    if (CYEStoryMapUI.Get().IsBattlePanelActive()) {
+                        CYEStoryMapUI.Get().OnInStoryMapMenuHide();
+                        CYEStoryMapUI.Get().HideBattlePanel();
+                        CYEStoryMapUI.Get().SetGamePanelActive(true);
                         UpdateEscape();
-                    } else if (ELVONEXStoryMapUI.Get().IsGamePanelActive()) {
-                        ELVONEXStoryMapUI.Get().SetPausePanelActive(true);
-                        ELVONEXStoryMapUI.Get().OnInStoryMapMenuShow();
-                        ELVONEXStoryMapUI.Get().SetGamePanelActive(false);
+                    } else if (CYEStoryMapUI.Get().IsGamePanelActive()) {
+                        CYEStoryMapUI.Get().SetPausePanelActive(true);
+                        CYEStoryMapUI.Get().OnInStoryMapMenuShow();
+                        CYEStoryMapUI.Get().SetGamePanelActive(false);
                         UpdateEscape(false);
-                    } else if (ELVONEXStoryMapUI.Get().IsPausePanelActive()){
+                    } else if (CYEStoryMapUI.Get().IsPausePanelActive()){
 
                         // IsEscape was already true to enter this path and WasEscape has not been
                         // set since, so this check holds and the else path cannot run.
                         if (IsEscape()) {
-                            ELVONEXStoryMapUI.Get().OnMainMenu();
+                            CYEStoryMapUI.Get().OnMainMenu();
                             UpdateEscape();
                         } else {
-                            ELVONEXStoryMapUI.Get().OnInStoryMapMenuHide();
-                            ELVONEXStoryMapUI.Get().SetPausePanelActive(false);
-                            ELVONEXStoryMapUI.Get().SetGamePanelActive(true);
+                            CYEStoryMapUI.Get().OnInStoryMapMenuHide();
+                            CYEStoryMapUI.Get().SetPausePanelActive(false);
+                            CYEStoryMapUI.Get().SetGamePanelActive(true);
                         }
 
                     }
@@ -222,7 +226,7 @@ public class ELVONEXInputMode {
 
     #region Getter & Setter
 
-    public ELVONEXInputController OwnerController {
+    public CYEInputController OwnerController {
         get { return InputController; }
     }
 

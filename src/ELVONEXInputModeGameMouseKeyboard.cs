@@ -4,9 +4,9 @@ using UnityEngine;
 /// Mouse and keyboard game input: left button starts and ends drags, right button closes the radial
 /// menu or cancels a drag, middle button sends the first dragged squad.
 /// </summary>
-public class ELVONEXInputModeGameMouseKeyboard : ELVONEXInputModeGame
+public class ELVONEXInputModeGameMouseKeyboard : CYEInputModeGame
 {
-	public ELVONEXInputModeGameMouseKeyboard(CYEINPUTMODE mode, ELVONEXInputController inputController) : base(mode, inputController)
+	public ELVONEXInputModeGameMouseKeyboard(CYEINPUTMODE mode, CYEInputController inputController) : base(mode, inputController)
 	{
 	}
 
@@ -55,7 +55,7 @@ public class ELVONEXInputModeGameMouseKeyboard : ELVONEXInputModeGame
 		if (Input.GetMouseButtonDown(2) && DragEntries.Count > 0 && DragEntries[0].Path.Count > 0)
 		{
 			//middle button - send squad
-			if (ELVONEXMainConfig.Get().InputSettings.RadialMenuForPeopleToSend &&
+			if (CYEMainConfig.Get().InputSettings.RadialMenuForPeopleToSend &&
 				DragEntries[0].DraggedSquad)
 			{
 				// With RadialMenuForPeopleToSend on, the middle button ignores the menu choice and
@@ -72,7 +72,7 @@ public class ELVONEXInputModeGameMouseKeyboard : ELVONEXInputModeGame
 			OnMouseButtonDown();
 
 			// Recorded after OnMouseButtonDown so drag detection measures from the press position.
-			ELVONEXInputModeGame.StartScreenDragPosition = Input.mousePosition; //for drag detection
+			CYEInputModeGame.StartScreenDragPosition = Input.mousePosition; //for drag detection
 		}
 
 		//mouse button up - try eject squad of target to path
@@ -90,14 +90,14 @@ public class ELVONEXInputModeGameMouseKeyboard : ELVONEXInputModeGame
 			}
 		}
 
-		ELVONEXInputModeGame.CurrentScreenDragPosition = Input.mousePosition;
+		CYEInputModeGame.CurrentScreenDragPosition = Input.mousePosition;
 
 		// Operator precedence makes this DragEntries.Count > 0 OR (no story map AND AutomaticPath
 		// AND a moved squad owned by this player), so the path keeps following the cursor for
 		// automatic paths even with no drag entry.
 		if (DragEntries.Count > 0 ||
-		!ELVONEXWorldController.Get().StoryMapController &&
-		    (ELVONEXMainConfig.Get().InputSettings.AutomaticPath) && CurrentMovedSquad && InputController.OwningPlayer == CurrentMovedSquad.Player)
+		!CYEWorldController.Get().StoryMapController &&
+		    (CYEMainConfig.Get().InputSettings.AutomaticPath) && CurrentMovedSquad && InputController.OwningPlayer == CurrentMovedSquad.Player)
 		{
 			Vector3 worldSpaceMousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			UpdateDrag(worldSpaceMousePosition, 0, -1, Input.GetMouseButton(0));
@@ -136,12 +136,12 @@ public class ELVONEXInputModeGameMouseKeyboard : ELVONEXInputModeGame
 		// exists and no menu items are shown; otherwise the release ends the drag attempt
 		// normally.
 		if(DragEntries.Count > 0 &&
-		   !ELVONEXMainConfig.Get().InputSettings.RadialMenuTapTap &&
+		   !CYEMainConfig.Get().InputSettings.RadialMenuTapTap &&
 		   DragEntries[0].Path.Count > 0 &&
 		   DragEntries[0].SquadCountButtonsParentObject.transform.childCount <= 0)
 		{
 			//automatically send all people by releasing finger after automatic path created 
-			if (ELVONEXMainConfig.Get().InputSettings.RadialMenuForPeopleToSend &&
+			if (CYEMainConfig.Get().InputSettings.RadialMenuForPeopleToSend &&
 				DragEntries[0].DraggedSquad)
 			{
 				DragEntries[0].DraggedSquad.UpdateHPSum();

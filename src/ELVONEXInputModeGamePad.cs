@@ -5,7 +5,7 @@ using UnityEngine;
 /// radial ribbon, the left stick snaps to the nearest count button, and A, B, Y, X click, cancel or
 /// pick fixed buttons.
 /// </summary>
-public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
+public class ELVONEXInputModeGamePad : CYEInputModeGame
 {
 	private float TimeSinceSmoothAppear = 0f;
 	private bool WasLeftStickDown = false;
@@ -19,19 +19,19 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 	/// Placeholder position until the pad controller reports a real cursor.
 	/// </summary>
 	private Vector2 VirtualCursorPosition = new Vector2(-666, -666);
-	private ELVONEXPadController MyPadController;
+	private CYEPadController MyPadController;
 
-	public ELVONEXInputModeGamePad(CYEINPUTMODE mode, ELVONEXInputController inputController) : base(mode, inputController)
+	public ELVONEXInputModeGamePad(CYEINPUTMODE mode, CYEInputController inputController) : base(mode, inputController)
 	{
-		// The controller passed in must be a ELVONEXPadController; the cast throws otherwise.
-		MyPadController = (ELVONEXPadController)inputController;
+		// The controller passed in must be a CYEPadController; the cast throws otherwise.
+		MyPadController = (CYEPadController)inputController;
 	}
 
 	//per frame events
 	public override void Update()
 	{
 		//в сторимапе не нужно здесь работать
-		if (ELVONEXStoryMapUI.Get() && ELVONEXStoryMapUI.Get().IsBattlePanelActive())
+		if (CYEStoryMapUI.Get() && CYEStoryMapUI.Get().IsBattlePanelActive())
 		{
 			return;
 		}
@@ -77,7 +77,7 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 		{
 			// The pad cursor is only toggled when no visible mouse cursor competes with it, or in
 			// local versus mode where each pad keeps its own cursor.
-			if (!Input.mousePresent || !Cursor.visible || ELVONEXGameStateController.LocalMultiplayerState == ELVONEXGameStateController.LocalMultiplayerStates.VersusHuman)
+			if (!Input.mousePresent || !Cursor.visible || CYEGameStateController.LocalMultiplayerState == CYEGameStateController.LocalMultiplayerStates.VersusHuman)
 				MyPadController.PadCursor.SetActive(!isRadialMenuActive);
 		}
 		if (MyPadController)
@@ -90,7 +90,7 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 		bool WasSmoothThisUpdate = false;
 		for (int i = DragEntries.Count - 1; i >= 0; i--)
 		{
-			ELVONEXInputModeGame.DragEntry dragEntry = DragEntries[i];
+			CYEInputModeGame.DragEntry dragEntry = DragEntries[i];
 			if (dragEntry != null &&
 			dragEntry.DraggedSquad &&
 			dragEntry.DraggedSquad.Player == InputController.OwningPlayer)
@@ -99,27 +99,27 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 				if (dragEntry.SquadCountButtonsParentObject &&
 				dragEntry.SquadCountButtonsParentObject.transform.childCount > 0)
 				{
-					ELVONEXSquadSmoothCountController smoothCountController = null;
-					if (dragEntry.DraggedSquad.Player == ELVONEX_PLAYER.PLAYER1 && ELVONEXWorldController.Get().SquadSmoothCountControllerForPlayer1)
+					CYESquadSmoothCountController smoothCountController = null;
+					if (dragEntry.DraggedSquad.Player == CYE_PLAYER.PLAYER1 && CYEWorldController.Get().SquadSmoothCountControllerForPlayer1)
 					{
-						smoothCountController = ELVONEXWorldController.Get().SquadSmoothCountControllerForPlayer1;
+						smoothCountController = CYEWorldController.Get().SquadSmoothCountControllerForPlayer1;
 					}
-					else if (dragEntry.DraggedSquad.Player == ELVONEX_PLAYER.PLAYER2 && ELVONEXWorldController.Get().SquadSmoothCountControllerForPlayer2)
+					else if (dragEntry.DraggedSquad.Player == CYE_PLAYER.PLAYER2 && CYEWorldController.Get().SquadSmoothCountControllerForPlayer2)
 					{
-						smoothCountController = ELVONEXWorldController.Get().SquadSmoothCountControllerForPlayer2;
+						smoothCountController = CYEWorldController.Get().SquadSmoothCountControllerForPlayer2;
 					}
 
 					if (smoothCountController)
 					{
 						bool TotalSmoothNeedDrag = true;
 						isRadialMenuActive = true;
-						Vector2 rightStick = new Vector2(MyPadController.GetAxis(ELVONEXPadController.PAD_AXIS.RS_X_AXIS), -MyPadController.GetAxis(ELVONEXPadController.PAD_AXIS.RS_Y_AXIS));
+						Vector2 rightStick = new Vector2(MyPadController.GetAxis(CYEPadController.PAD_AXIS.RS_X_AXIS), -MyPadController.GetAxis(CYEPadController.PAD_AXIS.RS_Y_AXIS));
 						if (rightStick.magnitude > 0.06f && smoothCountController.SmoothCountDisplay)
 						{
 							WasSomeSmooth = true;
 							// The stick X value is squared with its sign kept, so small
 							// deflections move slowly: 0.5 gives 0.25, -0.5 gives -0.25.
-							float DotUp = MyPadController.GetAxis(ELVONEXPadController.PAD_AXIS.RS_X_AXIS);
+							float DotUp = MyPadController.GetAxis(CYEPadController.PAD_AXIS.RS_X_AXIS);
 							if (DotUp < 0)
 							{
 								DotUp = -Mathf.Pow(DotUp, 2f);
@@ -134,16 +134,16 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 							// Bottom ribbons run the scrub opposite to top ones, so the reference
 							// axis, half-turn offset and sign of the SmoothValue change depend on
 							// the side.
-							if (smoothCountController.SideOfTheRibbon == ELVONEXSquadSmoothCountController.RibbonSide.Bottom ||
-								smoothCountController.SideOfTheRibbon == ELVONEXSquadSmoothCountController.RibbonSide.BottomLeft ||
-								smoothCountController.SideOfTheRibbon == ELVONEXSquadSmoothCountController.RibbonSide.BottomRight)
+							if (smoothCountController.SideOfTheRibbon == CYESquadSmoothCountController.RibbonSide.Bottom ||
+								smoothCountController.SideOfTheRibbon == CYESquadSmoothCountController.RibbonSide.BottomLeft ||
+								smoothCountController.SideOfTheRibbon == CYESquadSmoothCountController.RibbonSide.BottomRight)
 							{
-								if (smoothCountController.SideOfTheRibbon == ELVONEXSquadSmoothCountController.RibbonSide.BottomLeft ||
-									smoothCountController.SideOfTheRibbon == ELVONEXSquadSmoothCountController.RibbonSide.BottomRight)
+								if (smoothCountController.SideOfTheRibbon == CYESquadSmoothCountController.RibbonSide.BottomLeft ||
+									smoothCountController.SideOfTheRibbon == CYESquadSmoothCountController.RibbonSide.BottomRight)
 								{
 									bottomButtonPos = new Vector3(1, 0, 0);
 								}
-								if (smoothCountController.SideOfTheRibbon == ELVONEXSquadSmoothCountController.RibbonSide.BottomRight)
+								if (smoothCountController.SideOfTheRibbon == CYESquadSmoothCountController.RibbonSide.BottomRight)
 								{
 									SmoothFloatPosOffset++;
 								}
@@ -155,11 +155,11 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 							}
 							else
 							{
-								if (smoothCountController.SideOfTheRibbon == ELVONEXSquadSmoothCountController.RibbonSide.TopLeft)
+								if (smoothCountController.SideOfTheRibbon == CYESquadSmoothCountController.RibbonSide.TopLeft)
 								{
 									bottomButtonPos = new Vector3(-1, 0, 0);
 								}
-								else if (smoothCountController.SideOfTheRibbon == ELVONEXSquadSmoothCountController.RibbonSide.TopRight)
+								else if (smoothCountController.SideOfTheRibbon == CYESquadSmoothCountController.RibbonSide.TopRight)
 								{
 									bottomButtonPos = new Vector3(-1, 0, 0);
 									SmoothFloatPosOffset++;
@@ -168,7 +168,7 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 								{
 									bottomButtonPos = new Vector3(0, -1, 0);
 								}
-								if (smoothCountController.SideOfTheRibbon == ELVONEXSquadSmoothCountController.RibbonSide.Top)
+								if (smoothCountController.SideOfTheRibbon == CYESquadSmoothCountController.RibbonSide.Top)
 								{
 									SmoothFloatPosOffset++;
 								}
@@ -307,7 +307,7 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 						}
 						if (!WasSomeSmooth)
 						{
-							Vector2 leftStick = new Vector2(MyPadController.GetAxis(ELVONEXPadController.PAD_AXIS.LS_X_AXIS), -MyPadController.GetAxis(ELVONEXPadController.PAD_AXIS.LS_Y_AXIS));
+							Vector2 leftStick = new Vector2(MyPadController.GetAxis(CYEPadController.PAD_AXIS.LS_X_AXIS), -MyPadController.GetAxis(CYEPadController.PAD_AXIS.LS_Y_AXIS));
 							if (smoothCountController.SmoothCountDisplay)
 							{
 								TimeSinceSmoothAppear += Time.unscaledDeltaTime;
@@ -320,9 +320,9 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 								WasLeftStickDown = true;
 								leftStick.Normalize();
 								Vector2 targetPoint = leftStick * smoothCountController.FinalCountPosOffset.y + new Vector2(smoothCountController.PivotPostition.x, smoothCountController.PivotPostition.y);
-								ELVONEXSquadCountButtonController ClosestSmoothCountBtn = null;
+								CYESquadCountButtonController ClosestSmoothCountBtn = null;
 								float min = 99999f;
-								foreach (ELVONEXSquadCountButtonController squadCountBtnController in smoothCountController.PredefinedListOfButtons)
+								foreach (CYESquadCountButtonController squadCountBtnController in smoothCountController.PredefinedListOfButtons)
 								{
 									if (squadCountBtnController)
 									{
@@ -332,7 +332,7 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 											continue;
 										if (!squadCountBtnController.gameObject.activeInHierarchy)
 											continue;
-										if (squadCountBtnController.GetComponent<ELVONEXGraphicIgnoreRaycast>())
+										if (squadCountBtnController.GetComponent<CYEGraphicIgnoreRaycast>())
 											continue;
 										squadCountBtnController.ResetOnDown();
 										Vector2 vector = new Vector2(squadCountBtnController.transform.position.x, squadCountBtnController.transform.position.y) - targetPoint;
@@ -366,7 +366,7 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 								{
 									WasLeftStickDown = false;
 									TimeSinceSmoothAppear = 0f;
-									foreach (ELVONEXSquadCountButtonController squadCountBtnController in smoothCountController.PredefinedListOfButtons)
+									foreach (CYESquadCountButtonController squadCountBtnController in smoothCountController.PredefinedListOfButtons)
 									{
 										if (squadCountBtnController)
 										{
@@ -387,7 +387,7 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 							WasLeftStickDown = false;
 							TimeSinceSmoothAppear = 0f;
 						}
-						if (MyPadController.GetButtonDown(ELVONEXPadController.PAD_BUTTON.A))
+						if (MyPadController.GetButtonDown(CYEPadController.PAD_BUTTON.A))
 						{
 							if (smoothCountController.PredefinedListOfButtons.Count >= 1 && smoothCountController.PredefinedListOfButtons[0])
 							{
@@ -397,7 +397,7 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 								needTryClickSquadCountButtons = true;
 							}
 						}
-						else if (MyPadController.GetButtonDown(ELVONEXPadController.PAD_BUTTON.B))
+						else if (MyPadController.GetButtonDown(CYEPadController.PAD_BUTTON.B))
 						{
 							// As with the mouse, B empties the menu first; with no items it
 							// releases the squad with zero people.
@@ -421,23 +421,23 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 							SmoothValue = 1f;
 							WasFirstSmoothValue = false;
 						}
-						else if (!WasLeftStickDown && !WasSomeSmooth && MyPadController.GetButtonDown(ELVONEXPadController.PAD_BUTTON.Y))
+						else if (!WasLeftStickDown && !WasSomeSmooth && MyPadController.GetButtonDown(CYEPadController.PAD_BUTTON.Y))
 						{
 							if (smoothCountController.PredefinedListOfButtons.Count >= 3 && smoothCountController.PredefinedListOfButtons[2] && smoothCountController.PredefinedListOfButtons[2].gameObject.activeInHierarchy)
 							{
-								if (ELVONEXGameStateController.LocalMultiplayerState == ELVONEXGameStateController.LocalMultiplayerStates.VersusHuman ||
-									!smoothCountController.PredefinedListOfButtons[2].GetComponent<ELVONEXGraphicIgnoreRaycast>())
+								if (CYEGameStateController.LocalMultiplayerState == CYEGameStateController.LocalMultiplayerStates.VersusHuman ||
+									!smoothCountController.PredefinedListOfButtons[2].GetComponent<CYEGraphicIgnoreRaycast>())
 								{
 									smoothCountController.PredefinedListOfButtons[2].OnClick();
 								}
 							}
 						}
-						else if (!WasLeftStickDown && !WasSomeSmooth && MyPadController.GetButtonDown(ELVONEXPadController.PAD_BUTTON.X))
+						else if (!WasLeftStickDown && !WasSomeSmooth && MyPadController.GetButtonDown(CYEPadController.PAD_BUTTON.X))
 						{
 							if (smoothCountController.PredefinedListOfButtons.Count >= 4 && smoothCountController.PredefinedListOfButtons[3] && smoothCountController.PredefinedListOfButtons[3].gameObject.activeInHierarchy)
 							{
-								if (ELVONEXGameStateController.LocalMultiplayerState == ELVONEXGameStateController.LocalMultiplayerStates.VersusHuman ||
-									!smoothCountController.PredefinedListOfButtons[3].GetComponent<ELVONEXGraphicIgnoreRaycast>())
+								if (CYEGameStateController.LocalMultiplayerState == CYEGameStateController.LocalMultiplayerStates.VersusHuman ||
+									!smoothCountController.PredefinedListOfButtons[3].GetComponent<CYEGraphicIgnoreRaycast>())
 								{
 									smoothCountController.PredefinedListOfButtons[3].OnClick();
 								}
@@ -453,7 +453,7 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 				}
 				// B outside an open menu cancels this drag; the flag stops the same press from
 				// also removing a drag whose menu B just handled.
-				if (!wasSquadCountButtonClicked && MyPadController.GetButtonDown(ELVONEXPadController.PAD_BUTTON.B))
+				if (!wasSquadCountButtonClicked && MyPadController.GetButtonDown(CYEPadController.PAD_BUTTON.B))
 				{
 					RemoveDrag(dragEntry);
 					CurrentMovedSquad = null;
@@ -468,20 +468,20 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 
 		if (!needTryClickSquadCountButtons)
 		{
-			if (MyPadController.GetButtonDown(ELVONEXPadController.PAD_BUTTON.A))
+			if (MyPadController.GetButtonDown(CYEPadController.PAD_BUTTON.A))
 			{
 				OnActionButtonDown();
 				// Recorded after OnActionButtonDown so drag detection measures from the press
 				// position.
-				ELVONEXInputModeGame.StartScreenDragPosition = VirtualCursorPosition; //for drag detection
+				CYEInputModeGame.StartScreenDragPosition = VirtualCursorPosition; //for drag detection
 			}
 
-			if (MyPadController.GetButtonUp(ELVONEXPadController.PAD_BUTTON.A))
+			if (MyPadController.GetButtonUp(CYEPadController.PAD_BUTTON.A))
 			{
 				OnActionButtonUp();
 				for (int i = DragEntries.Count - 1; i >= 0; i--)
 				{
-					ELVONEXInputModeGame.DragEntry dragEntry = DragEntries[i];
+					CYEInputModeGame.DragEntry dragEntry = DragEntries[i];
 					if (dragEntry != null &&
 						dragEntry.DraggedSquad &&
 						dragEntry.DraggedSquad.Player == MyPadController.OwningPlayer &&
@@ -492,19 +492,19 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 				}
 			}
 		}
-		ELVONEXInputModeGame.CurrentScreenDragPosition = VirtualCursorPosition;
+		CYEInputModeGame.CurrentScreenDragPosition = VirtualCursorPosition;
 
 		if (!needTryClickSquadCountButtons) {
 			if (DragEntries.Count > 0 ||
-			!ELVONEXWorldController.Get().StoryMapController &&
-			    (ELVONEXMainConfig.Get().InputSettings.AutomaticPath) && CurrentMovedSquad && InputController.OwningPlayer == CurrentMovedSquad.Player) {
+			!CYEWorldController.Get().StoryMapController &&
+			    (CYEMainConfig.Get().InputSettings.AutomaticPath) && CurrentMovedSquad && InputController.OwningPlayer == CurrentMovedSquad.Player) {
 				Vector3 worldSpaceMousePosition = Camera.main.ScreenToWorldPoint (VirtualCursorPosition);
 				// While the menu is open the drag follows the scrubbed ribbon point rather than
 				// the free cursor.
 				if (isRadialMenuActive) {
 					worldSpaceMousePosition = Camera.main.ScreenToWorldPoint (SmoothPos);
 				}
-				UpdateDrag (worldSpaceMousePosition, MyPadController.PadID, MyPadController.PadID, MyPadController.GetButton (ELVONEXPadController.PAD_BUTTON.A));
+				UpdateDrag (worldSpaceMousePosition, MyPadController.PadID, MyPadController.PadID, MyPadController.GetButton (CYEPadController.PAD_BUTTON.A));
 			}
 		}
 	}
@@ -514,11 +514,11 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 	{
 		base.LateUpdate();
 
-		if (MyPadController.GetButtonUp(ELVONEXPadController.PAD_BUTTON.A))
+		if (MyPadController.GetButtonUp(CYEPadController.PAD_BUTTON.A))
 		{
 			for (int i = DragEntries.Count - 1; i >= 0; i--)
 			{
-				ELVONEXInputModeGame.DragEntry dragEntry = DragEntries[i];
+				CYEInputModeGame.DragEntry dragEntry = DragEntries[i];
 				if (dragEntry != null &&
 				    dragEntry.DraggedSquad &&
 				    dragEntry.DraggedSquad.Player == MyPadController.OwningPlayer &&
@@ -535,8 +535,8 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 		Vector3 worldSpaceMousePosition = Camera.main.ScreenToWorldPoint(VirtualCursorPosition);
 		// The press position is clamped to the world bounds, so a cursor off the map still starts
 		// a drag at the nearest edge.
-		worldSpaceMousePosition.x = Mathf.Clamp(worldSpaceMousePosition.x, ELVONEXWorldController.Get().GlobalBounds.min.x, ELVONEXWorldController.Get().GlobalBounds.max.x);
-		worldSpaceMousePosition.y = Mathf.Clamp(worldSpaceMousePosition.y, ELVONEXWorldController.Get().GlobalBounds.min.y, ELVONEXWorldController.Get().GlobalBounds.max.y);
+		worldSpaceMousePosition.x = Mathf.Clamp(worldSpaceMousePosition.x, CYEWorldController.Get().GlobalBounds.min.x, CYEWorldController.Get().GlobalBounds.max.x);
+		worldSpaceMousePosition.y = Mathf.Clamp(worldSpaceMousePosition.y, CYEWorldController.Get().GlobalBounds.min.y, CYEWorldController.Get().GlobalBounds.max.y);
 		OnDragAttemptStart(worldSpaceMousePosition, MyPadController.PadID, MyPadController.PadID);
 	}
 
@@ -545,12 +545,12 @@ public class ELVONEXInputModeGamePad : ELVONEXInputModeGame
 		// Mirrors the mouse release: sends at once only with tap-tap off, a path present and no
 		// menu items shown.
 		if (DragEntries.Count > 0 &&
-		   !ELVONEXMainConfig.Get().InputSettings.RadialMenuTapTap &&
+		   !CYEMainConfig.Get().InputSettings.RadialMenuTapTap &&
 		    DragEntries[0].Path.Count > 0 &&
 		    DragEntries[0].SquadCountButtonsParentObject.transform.childCount <= 0)
 		{
 			//automatically send all people by releasing button
-			if (ELVONEXMainConfig.Get().InputSettings.RadialMenuForPeopleToSend &&
+			if (CYEMainConfig.Get().InputSettings.RadialMenuForPeopleToSend &&
 				DragEntries[0].DraggedSquad)
 			{
 				DragEntries[0].DraggedSquad.UpdateHPSum();

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ELVONEXTouchInputController : ELVONEXInputController {
+public class ELVONEXTouchInputController : CYEInputController {
     #region Unity Functions
 
     public ELVONEXTouchInputController() {
@@ -25,7 +25,7 @@ public class ELVONEXTouchInputController : ELVONEXInputController {
         InputModes[0] = new ELVONEXInputModeGameTouch(CYEINPUTMODE.GAME, this);
 		InputModes[1] = new ELVONEXInputModeSetupPhaseTouch(CYEINPUTMODE.SETUPPHASE, this);
         InputModes[2] = new ELVONEXInputModeItemsTouch(CYEINPUTMODE.ITEMS, this);
-        InputModes[3] = new ELVONEXInputModeMainManu(CYEINPUTMODE.MAIN_MENU, this);
+        InputModes[3] = new CYEInputModeMainManu(CYEINPUTMODE.MAIN_MENU, this);
         InputModes[4] = new ELVONEXInputMode(CYEINPUTMODE.NONE, this);
 
     }

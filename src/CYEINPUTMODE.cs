@@ -1,0 +1,9 @@
+public enum CYEINPUTMODE
+{
+	GAME,
+	SETUPPHASE,
+	ITEMS,
+	MAIN_MENU,
+	NONE,
+	MAX
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+//////////////////////////////////////////////
+//
+// CYEMarginTile
+//
+// A decoration tile of the map's margin.
+//
+//////////////////////////////////////////////
+public class CYEMarginTile : MonoBehaviour
+{
+}

@@ -1,0 +1,11 @@
+//////////////////////////////////////////////
+//
+// CYEPathVertex
+//
+// One step of a path found over the walking graph.
+//
+//////////////////////////////////////////////
+public class CYEPathVertex
+{
+	public CYEWalkingVertex Vertex;
+}

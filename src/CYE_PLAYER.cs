@@ -1,0 +1,8 @@
+public enum CYE_PLAYER
+{
+	NONE,
+	PLAYER1,
+	PLAYER2,
+	NEUTRAL,
+	MAX
+}
