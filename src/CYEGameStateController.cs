@@ -260,6 +260,8 @@ public class CYEGameStateController : MonoBehaviour
 
 		CYECampaignState newState = new CYECampaignState();
 		newState.NameID = campaignName;
+		// The first campaign of the list is open from the start.
+		newState.IsUnlocked = CampaignsList != null && CampaignsList.Campaigns.Count > 0 && CampaignsList.Campaigns[0] && CampaignsList.Campaigns[0].name == campaignName;
 		GameState.VisitedCampaigns.Add(newState);
 		CurrentCampaign = newState;
 		return true;

@@ -140,7 +140,17 @@ namespace UnityEngine.EventSystems
 		{
 			List<T> handlers = Handlers<T>(target);
 			foreach (T h in handlers)
-				functor(h, eventData);
+			{
+				// A handler's exception is logged and the others still run (as in the engine).
+				try
+				{
+					functor(h, eventData);
+				}
+				catch (System.Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
 			return handlers.Count > 0;
 		}
 

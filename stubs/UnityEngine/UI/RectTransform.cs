@@ -38,7 +38,7 @@ namespace UnityEngine
 			{
 				Vector2 offset = value - offsetMax;
 				sizeDelta += offset;
-				anchoredPosition -= Vector2.Scale(offset, pivot);
+				anchoredPosition += Vector2.Scale(offset, pivot);
 			}
 		}
 
