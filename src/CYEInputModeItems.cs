@@ -6,13 +6,9 @@ using UnityEngine;
 /// escape drops the selection. This base form reads the mouse; the pad and touch forms override
 /// ReadPointer.
 /// </summary>
-public class CYEInputModeItems : ELVONEXInputMode
+public class CYEInputModeItems : CYEInputModeBoardClick
 {
 	protected CYEItemsController MyItemsController;
-
-	protected bool IsPointerPressed = false;
-	protected int PressedPointerID = -1;
-	protected CYETileController PressedTile;
 
 	public CYEInputModeItems(CYEINPUTMODE mode, CYEInputController inputController) : base(mode, inputController)
 	{
@@ -34,13 +30,6 @@ public class CYEInputModeItems : ELVONEXInputMode
 			MyItemsController = CYEIngameUI.Get().GetItemsControllerForPlayer(InputController.OwningPlayer);
 		}
 		return MyItemsController;
-	}
-
-	public override void OnExit()
-	{
-		base.OnExit();
-		IsPointerPressed = false;
-		PressedTile = null;
 	}
 
 	public override void Update()
@@ -78,59 +67,10 @@ public class CYEInputModeItems : ELVONEXInputMode
 	}
 
 	/// <summary>
-	/// Mouse: left button places, right button cancels.
+	/// Places the selected item on the clicked tile.
 	/// </summary>
-	protected virtual void ReadPointer()
+	protected override void OnTileClicked(CYETileController tile, Vector3 worldPosition)
 	{
-		if (Input.GetMouseButtonDown(1))
-		{
-			CancelDrag();
-			return;
-		}
-
-		if (Input.GetMouseButtonDown(0))
-		{
-			OnPointerDown(Input.mousePosition, -1);
-		}
-
-		if (Input.GetMouseButtonUp(0))
-		{
-			OnPointerUp(Input.mousePosition, -1);
-		}
-	}
-
-	protected bool IsPointerOverUI(int pointerID)
-	{
-		return OwnerController.GlobalEventSystem && OwnerController.GlobalEventSystem.IsPointerOverGameObject(pointerID);
-	}
-
-	protected void OnPointerDown(Vector3 screenPosition, int pointerID)
-	{
-		if (IsPointerOverUI(pointerID))
-		{
-			return;
-		}
-
-		PressedTile = CYEWorldController.Get().GetTileControllerAt(Camera.main.ScreenToWorldPoint(screenPosition));
-		IsPointerPressed = PressedTile != null;
-		PressedPointerID = pointerID;
-	}
-
-	protected void OnPointerUp(Vector3 screenPosition, int pointerID)
-	{
-		if (!IsPointerPressed || pointerID != PressedPointerID)
-		{
-			return;
-		}
-		IsPointerPressed = false;
-
-		Vector3 worldPosition = Camera.main.ScreenToWorldPoint(screenPosition);
-		CYETileController tile = CYEWorldController.Get().GetTileControllerAt(worldPosition);
-		if (!tile || tile != PressedTile)
-		{
-			return;
-		}
-
 		CYEItemsController items = GetItemsController();
 		if (items && !items.TryUseSelectedItemAt(worldPosition))
 		{
@@ -141,7 +81,7 @@ public class CYEInputModeItems : ELVONEXInputMode
 	/// <summary>
 	/// Drops a press in progress and the selected item.
 	/// </summary>
-	public void CancelDrag()
+	public override void CancelDrag()
 	{
 		IsPointerPressed = false;
 		PressedTile = null;

@@ -7,21 +7,10 @@ using UnityEngine;
 /// selection. This base form reads the mouse; the pad and touch forms override ReadPointer. Time is
 /// stopped during setup, so nothing here waits for it.
 /// </summary>
-public class CYEInputModeSetupPhase : ELVONEXInputMode
+public class CYEInputModeSetupPhase : CYEInputModeBoardClick
 {
-	protected bool IsPointerPressed = false;
-	protected int PressedPointerID = -1;
-	protected CYETileController PressedTile;
-
 	public CYEInputModeSetupPhase(CYEINPUTMODE mode, CYEInputController inputController) : base(mode, inputController)
 	{
-	}
-
-	public override void OnExit()
-	{
-		base.OnExit();
-		IsPointerPressed = false;
-		PressedTile = null;
 	}
 
 	public override void Update()
@@ -47,59 +36,10 @@ public class CYEInputModeSetupPhase : ELVONEXInputMode
 	}
 
 	/// <summary>
-	/// Mouse: left button clicks, right button drops the slot selection.
+	/// Hands a click on a setup slot to the setup controller.
 	/// </summary>
-	protected virtual void ReadPointer()
+	protected override void OnTileClicked(CYETileController tile, Vector3 worldPosition)
 	{
-		if (Input.GetMouseButtonDown(1))
-		{
-			CancelDrag();
-			return;
-		}
-
-		if (Input.GetMouseButtonDown(0))
-		{
-			OnPointerDown(Input.mousePosition, -1);
-		}
-
-		if (Input.GetMouseButtonUp(0))
-		{
-			OnPointerUp(Input.mousePosition, -1);
-		}
-	}
-
-	protected bool IsPointerOverUI(int pointerID)
-	{
-		return OwnerController.GlobalEventSystem && OwnerController.GlobalEventSystem.IsPointerOverGameObject(pointerID);
-	}
-
-	protected void OnPointerDown(Vector3 screenPosition, int pointerID)
-	{
-		if (IsPointerOverUI(pointerID))
-		{
-			return;
-		}
-
-		PressedTile = CYEWorldController.Get().GetTileControllerAt(Camera.main.ScreenToWorldPoint(screenPosition));
-		IsPointerPressed = PressedTile != null;
-		PressedPointerID = pointerID;
-	}
-
-	protected void OnPointerUp(Vector3 screenPosition, int pointerID)
-	{
-		if (!IsPointerPressed || pointerID != PressedPointerID)
-		{
-			return;
-		}
-		IsPointerPressed = false;
-
-		Vector3 worldPosition = Camera.main.ScreenToWorldPoint(screenPosition);
-		CYETileController tile = CYEWorldController.Get().GetTileControllerAt(worldPosition);
-		if (!tile || tile != PressedTile)
-		{
-			return;
-		}
-
 		CYESetupSlotController slot = CYEWorldController.Get().GetSetupSlotAt(worldPosition);
 		if (slot)
 		{
@@ -110,7 +50,7 @@ public class CYEInputModeSetupPhase : ELVONEXInputMode
 	/// <summary>
 	/// Drops a press in progress and, on this player's turn, the slot selection.
 	/// </summary>
-	public void CancelDrag()
+	public override void CancelDrag()
 	{
 		IsPointerPressed = false;
 		PressedTile = null;

@@ -12,27 +12,6 @@ public class ELVONEXInputModeItemsTouch : CYEInputModeItems
 
 	protected override void ReadPointer()
 	{
-		for (int i = 0; i < Input.touchCount; i++)
-		{
-			Touch touch = Input.GetTouch(i);
-			switch (touch.phase)
-			{
-				case TouchPhase.Began:
-					if (!IsPointerPressed)
-					{
-						OnPointerDown(touch.position, touch.fingerId);
-					}
-					break;
-				case TouchPhase.Ended:
-					OnPointerUp(touch.position, touch.fingerId);
-					break;
-				case TouchPhase.Canceled:
-					if (touch.fingerId == PressedPointerID)
-					{
-						IsPointerPressed = false;
-					}
-					break;
-			}
-		}
+		ReadTouches();
 	}
 }
