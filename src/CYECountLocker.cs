@@ -22,8 +22,24 @@ public class CYECountLocker : MonoBehaviour
 			CYEWorldController.Get().AllCountLockers.Remove(this);
 	}
 
+	// The one count that may be sent (0: the squad's whole count).
+	public float AllowedCount = 0;
+
+	/// <summary>
+	/// Only the count buttons that send the allowed count can be clicked.
+	/// </summary>
 	public void UpdateLock()
 	{
-		throw new System.NotImplementedException();
+		if(!isActiveAndEnabled)
+			return;
+
+		foreach(CYESquadCountButtonController countButton in FindObjectsOfType<CYESquadCountButtonController>())
+		{
+			UnityEngine.UI.Button button = countButton.GetComponent<UnityEngine.UI.Button>();
+			if(!button || !countButton.AttachedSquad)
+				continue;
+			float allowed = AllowedCount > 0 ? AllowedCount : Mathf.Ceil(countButton.AttachedSquad.PeopleHPSumValue + countButton.AttachedSquad.InactivePeopleHPSumValue);
+			button.interactable = Mathf.Approximately(countButton.SquadCountToSent, allowed);
+		}
 	}
 }

@@ -28,6 +28,21 @@ public class CYEInterruptActionConditionSet : MonoBehaviour
 	/// </summary>
 	public bool CheckConditions(CYESquadController squad, List<Vector3> path, float peopleToSend)
 	{
-		throw new System.NotImplementedException();
+		if(!squad || (ForPlayer != CYE_PLAYER.NONE && squad.Player != ForPlayer))
+			return false;
+
+		if(peopleToSend < MinPeopleToSend)
+			return true;
+
+		foreach(Vector3 position in path)
+			if(ForbiddenTiles.Contains(CYEWorldController.Get().GetTileControllerAt(position)))
+				return true;
+		return false;
 	}
+
+	// Whose sends are checked (NONE: every side's).
+	public CYE_PLAYER ForPlayer = CYE_PLAYER.NONE;
+	// A send of fewer people, or over one of these tiles, is cancelled.
+	public float MinPeopleToSend = 0;
+	public List<CYETileController> ForbiddenTiles = new List<CYETileController>();
 }

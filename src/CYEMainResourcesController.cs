@@ -57,4 +57,26 @@ public class CYEMainResourcesController : MonoBehaviour
 
 		return 0;
 	}
+
+	/// <summary>
+	/// Adds to the quantity of a resource type the side holds.
+	/// </summary>
+	public void AddResourceQuantity(CYE_PLAYER player, string type, float amount)
+	{
+		List<CYEResourcesInfoData> list = player == CYE_PLAYER.PLAYER1 ? ResourcesQuantityForPlayer1 : player == CYE_PLAYER.PLAYER2 ? ResourcesQuantityForPlayer2 : null;
+		if(list == null)
+			return;
+
+		foreach(CYEResourcesInfoData data in list)
+			if(data != null && data.Type == type)
+			{
+				data.Quantity += amount;
+				return;
+			}
+
+		CYEResourcesInfoData added = new CYEResourcesInfoData();
+		added.Type = type;
+		added.Quantity = amount;
+		list.Add(added);
+	}
 }

@@ -19,8 +19,36 @@ public class CYEResourceController : MonoBehaviour
 	// World area the extracting people spread over; zero size keeps them in the squad.
 	public Rect ExtractingArea;
 
+	// What is left to gather; the squads gathering it take ExtractingSpeedPerPerson a second
+	// for each person.
+	public float Quantity = 100f;
+	public float ExtractingSpeedPerPerson = 0.5f;
+
 	[HideInInspector]
 	public CYETileController Tile;
+
+	/// <summary>
+	/// The squad's people gather for a time: what they take goes to their side.
+	/// </summary>
+	public void Extract(CYESquadController squad, float time)
+	{
+		float amount = Mathf.Min(Quantity, squad.PeopleHPSumValue * ExtractingSpeedPerPerson * time);
+		if(amount <= 0)
+			return;
+		if(CYENetArmyController.Get())
+			CYENetArmyController.Get().ExtractResource(this, amount);
+		TakeQuantity(squad.Player, amount);
+	}
+
+	/// <summary>
+	/// Amount of the resource goes from here to the side.
+	/// </summary>
+	public void TakeQuantity(CYE_PLAYER player, float amount)
+	{
+		Quantity = Mathf.Max(0, Quantity - amount);
+		if(CYEMainResourcesController.Get())
+			CYEMainResourcesController.Get().AddResourceQuantity(player, Type, amount);
+	}
 
 	void Awake()
 	{

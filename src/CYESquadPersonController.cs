@@ -95,18 +95,53 @@ public class CYESquadPersonController : MonoBehaviour
 		SetCombat(person.DuringCombat);
 	}
 
+	// Walking speed in world units a second, times the tiles' speed multipliers.
+	public float WalkSpeed = 1.5f;
+
+	// Set while the person walks to Destination (after the timeout).
+	[HideInInspector]
+	public bool IsDuringMove = false;
+	[HideInInspector]
+	public Vector3 Destination;
+
+	private float MoveTimeout = 0;
+	private float FromTileSpeedMultiplier = 1;
+	private float ToTileSpeedMultiplier = 1;
+	private Vector3 MoveStart;
+	// Whether reaching Destination makes the person one of the squad's standing people.
+	private bool ActivateOnArrival = false;
+
 	/// <summary>
 	/// Starts the walk to destination after timeout, at the speeds of the tile left and the tile
-	/// entered.
+	/// entered; on arrival the person stands in its squad.
 	/// </summary>
 	public void BeginMove(Vector3 destination, float timeout, float fromTileSpeedMultiplier, float toTileSpeedMultiplier, bool easyCalculation)
 	{
-		throw new System.NotImplementedException();
+		BeginMoveWithoutActivationChange(destination, timeout, fromTileSpeedMultiplier, toTileSpeedMultiplier, easyCalculation, true);
+		IsActive = false;
+		ActivateOnArrival = true;
 	}
 
+	/// <summary>
+	/// The same walk, leaving the person's place in its squad as it is; without keepOffset the
+	/// destination becomes the person's new place around the squad.
+	/// </summary>
 	public void BeginMoveWithoutActivationChange(Vector3 destination, float timeout, float fromTileSpeedMultiplier, float toTileSpeedMultiplier, bool easyCalculation, bool keepOffset)
 	{
-		throw new System.NotImplementedException();
+		destination.z = transform.position.z;
+		if(!keepOffset && MySquad)
+		{
+			MoveOffset = destination - MySquad.transform.position;
+			MoveOffset.z = 0;
+		}
+
+		Destination = destination;
+		MoveStart = transform.position;
+		MoveTimeout = timeout;
+		FromTileSpeedMultiplier = Mathf.Max(fromTileSpeedMultiplier, 0.01f);
+		ToTileSpeedMultiplier = Mathf.Max(toTileSpeedMultiplier, 0.01f);
+		ActivateOnArrival = false;
+		IsDuringMove = true;
 	}
 
 	/// <summary>
@@ -114,11 +149,61 @@ public class CYESquadPersonController : MonoBehaviour
 	/// </summary>
 	public void ResetOffset(Vector3 position, float xMin, float xMax, float yMin, float yMax)
 	{
-		throw new System.NotImplementedException();
+		if(xMin == 0 && xMax == 0 && yMin == 0 && yMax == 0)
+		{
+			MoveOffset = new Vector3(Random.Range(-0.3f, 0.3f), Random.Range(-0.3f, 0.3f), 0);
+			IsOffsetFromManualSpacing = false;
+		}
+		else
+		{
+			MoveOffset = new Vector3(Random.Range(xMin, xMax), Random.Range(yMin, yMax), 0);
+			IsOffsetFromManualSpacing = true;
+		}
 	}
 
+	/// <summary>
+	/// Puts the person at once at its place on the tile; one still walking to its squad stands
+	/// in it.
+	/// </summary>
 	public void TeleportToTile(CYETileController tile)
 	{
-		throw new System.NotImplementedException();
+		Vector3 position = tile.transform.position + MoveOffset;
+		position.z = transform.position.z;
+		transform.position = position;
+		Destination = position;
+		IsDuringMove = false;
+		if(!IsActive && MySquad)
+			MySquad.ActivatePerson(this);
+		ActivateOnArrival = false;
+	}
+
+	void Update()
+	{
+		if(!IsDuringMove || IsDie)
+			return;
+
+		if(MoveTimeout > 0)
+		{
+			MoveTimeout -= Time.deltaTime;
+			return;
+		}
+
+		// The first half of the way goes at the speed of the tile left, the rest at the speed of
+		// the tile entered.
+		float whole = (Destination - MoveStart).magnitude;
+		float left = (Destination - transform.position).magnitude;
+		float speed = WalkSpeed * (left > whole * 0.5f ? FromTileSpeedMultiplier : ToTileSpeedMultiplier);
+		transform.position = Vector3.MoveTowards(transform.position, Destination, speed * Time.deltaTime);
+
+		if((transform.position - Destination).magnitude > 0.001f)
+			return;
+
+		IsDuringMove = false;
+		if(ActivateOnArrival)
+		{
+			ActivateOnArrival = false;
+			if(MySquad && !IsActive)
+				MySquad.ActivatePerson(this);
+		}
 	}
 }

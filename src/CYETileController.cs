@@ -138,23 +138,196 @@ public class CYETileController : MonoBehaviour
 		AllItemsList.Remove(item);
 	}
 
+	// Brightening of a clicked tile, and of a tile people are sent to; both fade out.
+	[HideInInspector]
+	public float ClickHighlight = 0;
+	[HideInInspector]
+	public float SendingHighlight = 0;
+
+	// The side taking the tile over now (NONE: nobody).
+	[HideInInspector]
+	public CYE_PLAYER MorphingPlayer = CYE_PLAYER.NONE;
+
+	// Time to the next combat tick on the tile.
+	private float CombatTimer = 0;
+
 	public void NotifyIsClicked()
 	{
-		throw new System.NotImplementedException();
+		ClickHighlight = 1;
 	}
 
 	public void NotifyIsClickedWhenUnachievable()
 	{
-		throw new System.NotImplementedException();
+		DestTileBlackout = 1;
+		IsAchievable = false;
 	}
 
 	public void NotifyIsSendingPeople()
 	{
-		throw new System.NotImplementedException();
+		SendingHighlight = 1;
 	}
 
+	/// <summary>
+	/// The dragged squad can't reach the tile: it stays marked so until its darkening has faded.
+	/// </summary>
 	public void NotifyIsUnachievable()
 	{
-		throw new System.NotImplementedException();
+		IsAchievable = false;
+		if(DestTileBlackout <= 0)
+			DestTileBlackout = CYETileSubsidenceController.Get() ? CYETileSubsidenceController.Get().UnachievableTileDarkening : 0.5f;
+	}
+
+	void Update()
+	{
+		float fade = Time.unscaledDeltaTime * 2;
+		ClickHighlight = Mathf.Max(0, ClickHighlight - fade);
+		SendingHighlight = Mathf.Max(0, SendingHighlight - fade);
+		if(DestTileBlackout > 0)
+		{
+			DestTileBlackout = Mathf.Max(0, DestTileBlackout - fade);
+			if(DestTileBlackout <= 0)
+				IsAchievable = true;
+		}
+
+		if(Time.deltaTime <= 0)
+			return;
+
+		UpdateCombat();
+		UpdateTakeOver();
+	}
+
+	static bool AreEnemies(CYESquadController a, CYESquadController b)
+	{
+		if(a.Player == b.Player)
+			return false;
+		// Neutral people are taken over, not fought; a neutral dragon fights everybody.
+		if(a.Player == CYE_PLAYER.NONE)
+			return a.ThisIsDragon;
+		if(b.Player == CYE_PLAYER.NONE)
+			return b.ThisIsDragon;
+		return true;
+	}
+
+	/// <summary>
+	/// Squads of enemy sides on the tile fight: each combat tick every squad with standing people
+	/// kills some of the first enemy's, more the more it has. All blows of a tick land together.
+	/// </summary>
+	void UpdateCombat()
+	{
+		bool combat = false;
+		foreach(CYESquadController squad in SquadsList)
+			foreach(CYESquadController other in SquadsList)
+				if(squad.PeopleHPSumValue > 0 && other.PeopleHPSumValue > 0 && AreEnemies(squad, other))
+					combat = true;
+
+		if(combat != DuringCombat)
+		{
+			DuringCombat = combat;
+			CombatTimer = 0;
+			foreach(CYESquadController squad in SquadsList.ToArray())
+			{
+				squad.DuringCombat = combat;
+				squad.IsThisRealCombat = combat;
+				foreach(CYESquadPersonController person in squad.People)
+					person.SetCombat(combat);
+				squad.ReorganizeSquadDuringBattle();
+			}
+		}
+		if(!combat)
+			return;
+
+		CYECombatSettings settings = CYEMainConfig.Get().CombatSettings;
+		CombatTimer += Time.deltaTime;
+		while(CombatTimer >= settings.CombatTickInterval)
+		{
+			CombatTimer -= settings.CombatTickInterval;
+
+			List<KeyValuePair<CYESquadController, CYESquadController>> blows = new List<KeyValuePair<CYESquadController, CYESquadController>>();
+			List<float> power = new List<float>();
+			foreach(CYESquadController squad in SquadsList)
+			{
+				if(squad.PeopleHPSumValue <= 0)
+					continue;
+				foreach(CYESquadController other in SquadsList)
+				{
+					if(other.PeopleHPSumValue <= 0 || !AreEnemies(squad, other))
+						continue;
+					blows.Add(new KeyValuePair<CYESquadController, CYESquadController>(squad, other));
+					power.Add(Mathf.Max(CYEMainConfig.Get().GameplaySettings.MinimumKillCountPerSquad, settings.CombatTickPowerMultiplier * Mathf.Pow(squad.PeopleHPSumValue, settings.MassEffectConst)));
+					break;
+				}
+			}
+
+			for(int i = 0; i < blows.Count; i++)
+			{
+				CYESquadController killer = blows[i].Key, target = blows[i].Value;
+				if(!target || target.IsKilled)
+					continue;
+				float killed = Mathf.Min(power[i], target.PeopleHPSumValue + target.InactivePeopleHPSumValue);
+				if(target.Player != CYE_PLAYER.NONE)
+					CYEWorldController.Get().UpdateKillStatistics(killer.Player, killer.SquadType, killed, this);
+
+				// Online every side kills only its own people (and the master the neutral ones),
+				// and tells the other.
+				if(CYENetArmyController.Get())
+				{
+					bool mine = target.Player == CYEWorldController.Get().GetLeadingPlayer() || target.Player == CYE_PLAYER.NONE && PhotonNetwork.isMasterClient;
+					if(!mine)
+						continue;
+					CYENetArmyController.Get().KillPeople(target.NetID, killed, power[i], true);
+				}
+				target.KillPeople(killed, power[i], true, false, killer.transform.position.x - target.transform.position.x, killer.transform.position.y - target.transform.position.y);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The one side with standing people on a tile not its own takes it over, the faster the
+	/// more people it has; the tile's building follows the tile's owner. With nobody taking it,
+	/// the progress falls back.
+	/// </summary>
+	void UpdateTakeOver()
+	{
+		if(Player == CYE_PLAYER.NEUTRAL || DuringCombat)
+			return;
+
+		CYE_PLAYER taker = CYE_PLAYER.NONE;
+		float speed = 0;
+		foreach(CYESquadController squad in SquadsList)
+		{
+			if(squad.PeopleHPSumValue <= 0 || squad.Player == Player || (squad.Player != CYE_PLAYER.PLAYER1 && squad.Player != CYE_PLAYER.PLAYER2))
+				continue;
+			taker = squad.Player;
+			speed += MorphingSpeedPerPerson * squad.RealTileMorphingSpeed;
+		}
+
+		CYEGameplaySettings settings = CYEMainConfig.Get().GameplaySettings;
+		if(taker == CYE_PLAYER.NONE)
+		{
+			MorphingPlayer = CYE_PLAYER.NONE;
+			MorphProgress = Mathf.Max(0, MorphProgress - settings.TileMorphingProgressFalldownTimeMult * Time.deltaTime);
+			return;
+		}
+
+		if(MorphingPlayer != taker)
+		{
+			MorphingPlayer = taker;
+			MorphProgress = 0;
+			if(CYEWorldController.Get().IsHumanPlayer(taker))
+				CYESoundManager.Get().SpawnRandomSound(CYEMainConfig.Get().AudioSettings.TileTakingOverSounds, transform.position);
+		}
+
+		// Online each side takes tiles for itself only; the other side's tiles come as messages.
+		if(CYENetArmyController.Get() && taker != CYEWorldController.Get().GetLeadingPlayer())
+			return;
+
+		MorphProgress += Mathf.Max(settings.MinimumTileTakeOverSpeed, speed) * Time.deltaTime;
+		if(MorphProgress < 1)
+			return;
+
+		MorphProgress = 0;
+		MorphingPlayer = CYE_PLAYER.NONE;
+		Player = taker;
+		CYESoundManager.Get().SpawnRandomSound(CYEMainConfig.Get().AudioSettings.TileTakeOverFinishSounds, transform.position);
 	}
 }

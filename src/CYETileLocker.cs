@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 //////////////////////////////////////////////
 //
@@ -21,8 +22,23 @@ public class CYETileLocker : MonoBehaviour
 			CYEWorldController.Get().AllTileLockers.Remove(this);
 	}
 
+	// The tiles kept closed, until the goal (if one is given) is completed.
+	public List<CYETileController> LockedTiles = new List<CYETileController>();
+	public CYEMissionGoal UnlockWhenCompleted;
+
+	public bool IsLocked
+	{
+		get { return isActiveAndEnabled && !(UnlockWhenCompleted && UnlockWhenCompleted.IsCompleted); }
+	}
+
+	/// <summary>
+	/// Locked tiles can't be entered; once unlocked they can.
+	/// </summary>
 	public void UpdateState()
 	{
-		throw new System.NotImplementedException();
+		bool locked = IsLocked;
+		foreach(CYETileController tile in LockedTiles)
+			if(tile)
+				tile.Enterable = !locked;
 	}
 }

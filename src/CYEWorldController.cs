@@ -1866,7 +1866,7 @@ public class CYEWorldController : MonoBehaviour
 	  ReturnPosition.y = Mathf.Min(Mathf.FloorToInt(ReturnPosition.y), TileCountY-1);
 	  ReturnPosition += GlobalBoundsMin;
 
-	  ReturnPosition += new Vector3(0.5f,0.5f,0.5f);
+	  ReturnPosition += new Vector3(0.5f,0.5f,0);
 	  
 	  return ReturnPosition;
   }

@@ -479,6 +479,14 @@ public class CYEConsoleHost
 			{
 				world.Append(", resource ").Append(tile.ResourceOnTile.Type);
 			}
+			if (tile.MorphingPlayer != CYE_PLAYER.NONE && tile.MorphProgress > 0)
+			{
+				world.Append(", taken by ").Append(tile.MorphingPlayer).Append(" ").Append(Mathf.FloorToInt(tile.MorphProgress * 100)).Append("%");
+			}
+			if (tile.DuringCombat)
+			{
+				world.Append(", fighting");
+			}
 			if (tile.StoryBattleOnTile)
 			{
 				world.Append(", battle ").Append(tile.StoryBattleOnTile.name).Append(tile.StoryBattleOnTile.IsWon() ? " (won)" : string.Empty);
@@ -493,11 +501,36 @@ public class CYEConsoleHost
 				world.Append(", ").Append(squad.SquadType);
 			}
 			world.Append(", people ").Append(Mathf.Ceil(squad.PeopleHPSumValue + squad.InactivePeopleHPSumValue).ToString(CultureInfo.InvariantCulture));
+			if (squad.InactivePeople.Count > 0)
+			{
+				world.Append(" (").Append(squad.InactivePeople.Count).Append(" walking)");
+			}
 			if (squad.SquadTile)
 			{
 				world.Append(" on ").Append(squad.SquadTile.name);
 			}
-			world.AppendLine(WorldLabel(squad.gameObject) + At(squad.gameObject));
+			world.Append(WorldLabel(squad.gameObject) + At(squad.gameObject));
+			if (squad.People.Count + squad.InactivePeople.Count > 0)
+			{
+				Vector2 people = Camera.main.WorldToScreenPoint(squad.AvargePeoplePosition);
+				world.Append(", people at ").Append(Mathf.RoundToInt(people.x)).Append(" ").Append(Mathf.RoundToInt(people.y));
+			}
+			if (squad.MovementPath.Count > 0)
+			{
+				world.Append(", ").Append(squad.WaitForTileSeizure ? "waiting to go " : "going ").Append(squad.MovementPath.Count).Append(" tiles on");
+			}
+			world.AppendLine();
+		}
+		if (CYEMainResourcesController.Get())
+		{
+			foreach (CYEResourcesInfoData data in CYEMainResourcesController.Get().ResourcesQuantityForPlayer1)
+			{
+				world.Append("  PLAYER1 holds ").Append(data.Type).Append(" ").AppendLine(Mathf.FloorToInt(data.Quantity).ToString(CultureInfo.InvariantCulture));
+			}
+			foreach (CYEResourcesInfoData data in CYEMainResourcesController.Get().ResourcesQuantityForPlayer2)
+			{
+				world.Append("  PLAYER2 holds ").Append(data.Type).Append(" ").AppendLine(Mathf.FloorToInt(data.Quantity).ToString(CultureInfo.InvariantCulture));
+			}
 		}
 		foreach (CYETributeIcon icon in UnityEngine.Object.FindObjectsOfType<CYETributeIcon>())
 		{

@@ -37,7 +37,8 @@ public static class CYEBattleScene
 		CYEContentKit.Squad(squads, tiles[0, 0], CYE_PLAYER.PLAYER1, Player1SquadType, 6);
 		CYEContentKit.Squad(squads, tiles[0, 2], CYE_PLAYER.PLAYER1, Player1SquadType, 4);
 		CYEContentKit.Squad(squads, tiles[3, 0], CYE_PLAYER.PLAYER2, Player2SquadType, 3 + variant);
-		CYEContentKit.Squad(squads, tiles[3, 2], CYE_PLAYER.PLAYER2, Player2SquadType, 3 + variant);
+		// Its squad on the top right shoots at the squads next to it.
+		CYEContentKit.Squad(squads, tiles[3, 2], CYE_PLAYER.PLAYER2, Player2SquadType, 3 + variant).gameObject.AddComponent<CYESquadDistantAttacks>().TickCountForDistantAttackCooldown = 4;
 		CYEContentKit.Building(CYEContentKit.Child(world, "Buildings"), tiles[1, 1], CYE_PLAYER.NONE, "hut");
 		CYEContentKit.Building(CYEContentKit.Child(world, "Buildings"), tiles[3, 1], CYE_PLAYER.PLAYER2, "barracks");
 		CYEContentKit.Resource(CYEContentKit.Child(world, "Resources"), tiles[2, 1], "Food");
@@ -51,6 +52,7 @@ public static class CYEBattleScene
 		setup.AvailableItems.Add(Item("booze_item", typeof(CYEBoozeItemController)));
 		setup.AvailableItems.Add(Item("tent_item", typeof(CYETentItemController)));
 		CYEContentKit.Obj("PoolManager", null, typeof(CYEPoolManager));
+		CYEContentKit.Obj("TileSubsidenceController", null, typeof(CYETileSubsidenceController));
 
 		CYEIngameUI ui = IngameUI(setup);
 		CYEContentKit.DialogueUI(ui.DialoguePanel);
@@ -119,6 +121,9 @@ public static class CYEBattleScene
 		};
 		CYEContentKit.FillUI(ui, root.transform, prefixes);
 		ui.HeadAnimators = new Animator[0];
+		// The pads' cursors show where the pads point; they catch no clicks.
+		ui.P1PadCursor.GetComponent<Image>().raycastTarget = false;
+		ui.P2PadCursor.GetComponent<Image>().raycastTarget = false;
 		foreach (string box in new[] { "checkbox_none", "checkbox_yes", "checkbox_no" })
 		{
 			ui.CheckboxSprites.Add(CYEContentKit.Art(box));
