@@ -240,17 +240,26 @@ public class CYEStoryMapUI : MonoBehaviour
 		Time.timeScale = CYEMainConfig.Get().GameplaySettings.GameSpeed;
 	}
 
+	/// <summary>
+	/// A hint panel on the map was clicked or hid: the game panel's darkening goes with it, so the
+	/// army squad may be dragged again.
+	/// </summary>
 	public void OnInStoryMapPanelClick()
 	{
-		// What a click on a hint panel changes on the map is not known yet.
-		throw new System.NotImplementedException();
+		if (GamePanelDarkeningPanel)
+		{
+			GamePanelDarkeningPanel.SetActive(false);
+		}
 	}
 
+	/// <summary>
+	/// Tells that the army squad can't march where it was sent (an OK message over the map, which
+	/// holds the map's input while it is shown).
+	/// </summary>
 	public void NotifyCantMoveSquad()
 	{
-		// How the map tells that the squad can't be moved (while input passes through the UI) is
-		// not known yet.
-		throw new System.NotImplementedException();
+		CYEGenericMessageBox.Show(string.Empty, I2.Loc.ScriptLocalization.Get("GUI/storymap_cant_move", false), CYEGenericMessageBox.ButtonsConfigEnum.CUSTOM,
+			I2.Loc.ScriptLocalization.Get("GUI/ok", false), null, null, null, false, false, true);
 	}
 
 	public void OnShopButtonClick()
