@@ -48,6 +48,14 @@ public class CYEStoryMapBattleController : MonoBehaviour
 			}
 		}
 
+		// A premium battle is grey for a free account (its "Let's fight" opens the premium message).
+		CYEBattleDescription description = GetDescription();
+		SpriteRenderer look = GetComponent<SpriteRenderer>();
+		if (look && description && !description.AvailableOnFreeAccountStatus && CYEGameStateController.Get().IsFreeAccount())
+		{
+			look.color = Color.grey;
+		}
+
 		if (world.StoryMapController && !world.StoryMapController.AllStoryMapBattles.Contains(this))
 		{
 			world.StoryMapController.AllStoryMapBattles.Add(this);

@@ -4,7 +4,9 @@ using UnityEngine.UI;
 /// <summary>
 /// The campaign map: a road of 10x2 tiles in three areas, a village with its battle in each area
 /// (a won battle opens the next area), the campaign's army squad at the start, the shop, and the
-/// map UI (game panel, battle panel with "Let's fight", pause and shop panels).
+/// map UI (game panel, battle panel with "Let's fight", pause and shop panels), the almanach, a
+/// tutorial and the premium message. Every control has a place of its own on the 1280x720 screen
+/// (x, y from its panel's centre), clear of the road's tiles.
 /// </summary>
 public static class CYECampaignMapScene
 {
@@ -53,6 +55,47 @@ public static class CYECampaignMapScene
 
 		StoryMapUI();
 		CYEContentKit.DialogueUI();
+		AlmanachUI();
+		TutorialUI();
+		CYEContentKit.Obj("storymap_intro", null, typeof(CYETutorialSet));
+	}
+
+	/// <summary>
+	/// The story added to a campaign battle's scene: the first battle opens with a dialogue of
+	/// three statements (the terms "Dialogues/" + its name + 0, 1, 2).
+	/// </summary>
+	public static void BattleStory(string battleName, int variant)
+	{
+		if (variant == 0)
+		{
+			CYEDialogueSet dialogue = CYEContentKit.Obj(battleName + "_intro", null, typeof(CYEDialogueSet)).GetComponent<CYEDialogueSet>();
+			dialogue.Category = "Dialogues";
+			dialogue.ReloadContent();
+		}
+	}
+
+	/// <summary>
+	/// Puts a UI object at x, y from its parent's centre with a size.
+	/// </summary>
+	static void Place(Component c, float x, float y, float w, float h)
+	{
+		RectTransform rt = (RectTransform)c.transform;
+		rt.anchoredPosition = new Vector2(x, y);
+		rt.sizeDelta = new Vector2(w, h);
+	}
+
+	static void Place(GameObject go, float x, float y, float w, float h)
+	{
+		Place(go.transform, x, y, w, h);
+	}
+
+	/// <summary>
+	/// A screen-sized panel that lets the pointer through to the map.
+	/// </summary>
+	static void Screen(GameObject panel)
+	{
+		Place(panel, 0, 0, 1280, 720);
+		panel.GetComponent<Image>().raycastTarget = false;
 	}
 
 	/// <summary>
@@ -100,27 +143,52 @@ public static class CYECampaignMapScene
 		ui.GamePanelDarkeningPanel.SetActive(false);
 		CYEContentKit.Label("NotEnoughRespectText", ui.NotEnoughRespect.transform, "Not enough respect");
 
-		CYEContentKit.Wire(ui, "BP_LetsFightButton", ui.OnLetsFightButtonClick);
-		CYEContentKit.Button("CloseBattlePanelButton", ui.BattlePanel.transform, "Close", () => { ui.HideBattlePanel(); ui.SetGamePanelActive(true); });
+		// The game panel: beer and respect on the left of the top bar, its buttons on the right.
+		Screen(ui.GamePanel);
+		Screen(ui.GamePanelDarkeningPanel);
+		Place(ui.BeerCountText, -560, 320, 120, 40);
+		Place(ui.RespectPointsText, -420, 320, 120, 40);
 
-		CYEContentKit.Button("PauseButton", ui.GamePanel.transform, "Pause", () => { ui.SetGamePanelActive(false); ui.OnInStoryMapMenuShow(); ui.SetPausePanelActive(true); });
-		CYEContentKit.Button("ShopButton", ui.GamePanel.transform, "Shop", ui.OnShopButtonClick);
-		CYEContentKit.Button("ResumeButton", ui.PausePanel.transform, "Resume", () => { ui.SetPausePanelActive(false); ui.OnInStoryMapMenuHide(); ui.SetGamePanelActive(true); });
-		CYEContentKit.Button("MainMenuButton", ui.PausePanel.transform, "Main menu", ui.OnMainMenu);
+		// The battle panel above the road: the battle's name, "Let's fight" (or not enough
+		// respect) and close.
+		Place(ui.BattlePanel, 0, 230, 700, 180);
+		Screen(ui.BattlePanel_SimplePanel);
+		Place(ui.BattlePanel_SimplePanel, 0, 0, 700, 180);
+		ui.BattlePanel_SimplePanel.GetComponent<Image>().raycastTarget = true;
+		Place(ui.BP_BattleNameText, 0, 50, 600, 40);
+		Place(ui.BP_LetsFightButton, 150, -40, 240, 50);
+		Place(ui.NotEnoughRespect, 150, -40, 240, 50);
+
+		CYEContentKit.Wire(ui, "BP_LetsFightButton", ui.OnLetsFightButtonClick);
+		Place(CYEContentKit.Button("CloseBattlePanelButton", ui.BattlePanel.transform, "Close", () => { ui.HideBattlePanel(); ui.SetGamePanelActive(true); }), -150, -40, 240, 50);
+
+		Place(CYEContentKit.Button("PauseButton", ui.GamePanel.transform, "Pause", () => { ui.SetGamePanelActive(false); ui.OnInStoryMapMenuShow(); ui.SetPausePanelActive(true); }), 540, 320, 180, 50);
+		Place(CYEContentKit.Button("ShopButton", ui.GamePanel.transform, "Shop", ui.OnShopButtonClick), 340, 320, 180, 50);
+		Screen(ui.PausePanel);
+		Place(CYEContentKit.Button("ResumeButton", ui.PausePanel.transform, "Resume", () => { ui.SetPausePanelActive(false); ui.OnInStoryMapMenuHide(); ui.SetGamePanelActive(true); }), 0, 50, 240, 50);
+		Place(CYEContentKit.Button("MainMenuButton", ui.PausePanel.transform, "Main menu", ui.OnMainMenu), 0, -50, 240, 50);
 
 		// The shop panel: an item button per item, the buying panel and the close button.
 		CYEShopUI shop = ui.ShopPanel.AddComponent<CYEShopUI>();
 		CYEContentKit.FillUI(shop, ui.ShopPanel.transform, null);
+		Place(ui.ShopPanel, 0, 0, 1280, 720);
 		shop.BuyingPanelPriceText.transform.SetParent(shop.BuyingPanel.transform, false);
 		shop.BuyingPanelBuyButton.transform.SetParent(shop.BuyingPanel.transform, false);
 		shop.BuyingPanelBuyButton.onClick.AddListener(shop.OnBuyButtonClick);
+		shop.BuyingPanelBuyButton.GetComponentInChildren<Text>().text = "Buy";
+		Place(shop.BuyingPanel, 0, -60, 600, 120);
+		Place(shop.BuyingPanelPriceText, -150, 0, 200, 40);
+		Place(shop.BuyingPanelBuyButton, 150, 0, 200, 50);
 		shop.BuyingPanel.SetActive(false);
-		foreach (string item in new[] { "booze_item", "tent_item" })
+		string[] items = { "booze_item", "tent_item" };
+		for (int i = 0; i < items.Length; i++)
 		{
-			string nameID = item;
-			CYEContentKit.Button("ShopItem_" + item, ui.ShopPanel.transform, item, () => shop.OnItemClick(nameID));
+			string nameID = items[i];
+			Place(CYEContentKit.Button("ShopItem_" + nameID, ui.ShopPanel.transform, nameID, () => shop.OnItemClick(nameID)), -150 + 300 * i, 120, 240, 50);
 		}
-		CYEContentKit.Button("CloseShopButton", ui.ShopPanel.transform, "Close", ui.OnCloseShopButtonClick);
+		Place(CYEContentKit.Button("CloseShopButton", ui.ShopPanel.transform, "Close", ui.OnCloseShopButtonClick), 0, -250, 240, 50);
+
+		PremiumSummaryMessage(root.transform);
 
 		ui.UILockingObjects.Add(ui.PausePanel);
 		ui.UILockingObjects.Add(ui.ShopPanel);
@@ -129,5 +197,69 @@ public static class CYECampaignMapScene
 		{
 			closed.SetActive(false);
 		}
+	}
+
+	/// <summary>
+	/// The free account's message about the premium account, on the map's canvas (it hides itself
+	/// when it wakes).
+	/// </summary>
+	static void PremiumSummaryMessage(Transform root)
+	{
+		GameObject go = CYEContentKit.Panel("PremiumSummaryMessage", root);
+		Place(go, 0, 0, 1280, 720);
+		CYEPremiumSummaryMessage message = go.AddComponent<CYEPremiumSummaryMessage>();
+		message.Pages.Add(CYEContentKit.Label("Page1", go.transform, "Premium: every battle, online duels with friends.").gameObject);
+		message.Pages.Add(CYEContentKit.Label("Page2", go.transform, "Premium: no ads.").gameObject);
+		foreach (GameObject page in message.Pages)
+		{
+			Place(page, 0, 100, 1000, 80);
+		}
+		message.NextPageButton = CYEContentKit.Button("NextPageButton", go.transform, "Next", message.ShowNextPage);
+		Place(message.NextPageButton, 250, -100, 240, 50);
+		message.NoButton = CYEContentKit.Button("NoButton", go.transform, "No, thanks", message.Hide);
+		Place(message.NoButton, -250, -100, 240, 50);
+	}
+
+	/// <summary>
+	/// The almanach: a button on the map's game panel and, on a canvas of its own, its panel with
+	/// a hint per squad kind of the campaign (its text shown once discovered, "New" while fresh).
+	/// </summary>
+	static void AlmanachUI()
+	{
+		CYEAlmanachUI almanach = CYEContentKit.Canvas("AlmanachUI", typeof(CYEAlmanachUI)).GetComponent<CYEAlmanachUI>();
+		almanach.AlmanachPanel = CYEContentKit.Panel("AlmanachPanel", almanach.transform, false);
+		Place(almanach.AlmanachPanel, 0, 0, 1280, 720);
+		almanach.ContentScrollView = CYEContentKit.Obj("ContentScrollView", almanach.AlmanachPanel.transform, typeof(RectTransform), typeof(ScrollRect)).GetComponent<ScrollRect>();
+		Place(almanach.ContentScrollView, 0, 40, 1000, 500);
+		string[] hints = { CYEBattleScene.Player1SquadType, CYEBattleScene.Player2SquadType };
+		for (int i = 0; i < hints.Length; i++)
+		{
+			GameObject row = CYEContentKit.Obj("Hint_" + hints[i], almanach.ContentScrollView.transform, typeof(RectTransform), typeof(CYEAlmanachHint));
+			Place(row, 0, 150 - 120 * i, 900, 100);
+			CYEAlmanachHint hint = row.GetComponent<CYEAlmanachHint>();
+			hint.NameID = hints[i];
+			hint.Content = CYEContentKit.Label("HintText", row.transform, I2.Loc.ScriptLocalization.Get("Almanach/" + hints[i], false)).gameObject;
+			Place(hint.Content, 0, 0, 700, 40);
+			hint.FreshMarker = CYEContentKit.Label("FreshMarker", row.transform, "New").gameObject;
+			Place(hint.FreshMarker, 420, 0, 60, 40);
+		}
+		Place(CYEContentKit.Button("CloseAlmanachButton", almanach.AlmanachPanel.transform, "Close", almanach.OnCloseClick), 0, -280, 240, 50);
+
+		CYEStoryMapUI ui = Object.FindObjectOfType<CYEStoryMapUI>();
+		Place(CYEContentKit.Button("AlmanachButton", ui.GamePanel.transform, "Almanach", () => almanach.ShowAlmanach(string.Empty)), 140, 320, 180, 50);
+	}
+
+	/// <summary>
+	/// The tutorial panel (its text and OK), locking the map while shown.
+	/// </summary>
+	static void TutorialUI()
+	{
+		CYETutorialUI tutorial = CYEContentKit.Canvas("TutorialUI", typeof(CYETutorialUI)).GetComponent<CYETutorialUI>();
+		tutorial.TutorialPanel = CYEContentKit.Panel("TutorialPanel", tutorial.transform, false);
+		Place(tutorial.TutorialPanel, 0, 0, 1280, 720);
+		tutorial.TutorialText = CYEContentKit.Label("TutorialText", tutorial.TutorialPanel.transform, string.Empty);
+		Place(tutorial.TutorialText, 0, 100, 1000, 80);
+		Place(CYEContentKit.Button("TutorialOKButton", tutorial.TutorialPanel.transform, "OK", tutorial.OnCloseClick), 0, -100, 240, 50);
+		Object.FindObjectOfType<CYEStoryMapUI>().UILockingObjects.Add(tutorial.TutorialPanel);
 	}
 }

@@ -22,7 +22,7 @@ public static class CYEStartContent
 		{
 			string name = CampaignBattles[i];
 			int variant = i;
-			EngineHost.RegisterScene(name, () => CYEBattleScene.Build(name, CYEBattleScene.Kind.Campaign, variant));
+			EngineHost.RegisterScene(name, () => { CYEBattleScene.Build(name, CYEBattleScene.Kind.Campaign, variant); CYECampaignMapScene.BattleStory(name, variant); });
 		}
 		EngineHost.RegisterScene(SkirmishBattle, () => CYEBattleScene.Build(SkirmishBattle, CYEBattleScene.Kind.Local, 1));
 		EngineHost.RegisterScene(DuelBattle, () => CYEBattleScene.Build(DuelBattle, CYEBattleScene.Kind.Online, 0));
@@ -48,9 +48,10 @@ public static class CYEStartContent
 			CYECampaignDescription description = campaign.GetComponent<CYECampaignDescription>();
 			description.CampaignName = "Campaigns/" + CampaignMapScene;
 			description.TotalRespectCount = 3 * CampaignBattles.Length;
-			foreach (string battle in CampaignBattles)
+			// The last battle is premium: not for a free account.
+			for (int i = 0; i < CampaignBattles.Length; i++)
 			{
-				campaign.GetComponent<CYEBattlesList>().Battles.Add(Battle(battle, campaign.transform, true));
+				campaign.GetComponent<CYEBattlesList>().Battles.Add(Battle(CampaignBattles[i], campaign.transform, i < CampaignBattles.Length - 1));
 			}
 			list.Campaigns.Add(description);
 			list.LocalMultiBattles.Add(Battle(SkirmishBattle, root.transform, true));

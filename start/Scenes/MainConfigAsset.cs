@@ -118,6 +118,9 @@ public static class CYEMainConfigAsset
 		gameplay.SquadFlagPrefab = Asset(SquadFlag());
 		gameplay.BeerTributeIconPrefab = Asset(SpriteObject("BeerTributeIcon"));
 		gameplay.BeerTributeIconPrefab.AddComponent<CYETributeIcon>();
+		// Picked up by a click on it (its collider); flies out of its village in an arc.
+		gameplay.BeerTributeIconPrefab.AddComponent<CircleCollider2D>().radius = 0.3f;
+		gameplay.BeerTributeIconPrefab.AddComponent<CYEParabolicMove>();
 
 		// The skirmish difficulties: the computer army of each is a prefab of its own.
 		foreach (string level in new[] { "easy", "normal", "hard" })
