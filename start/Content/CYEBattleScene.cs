@@ -205,12 +205,94 @@ public static class CYEBattleScene
 		CYEContentKit.Button("ReadyButton", ui.SetupPhasePanel.transform, "Ready", setup.OnReadyButtonClick);
 		setup.SetupPhasePanel = ui.SetupPhasePanel;
 
+		Layout(ui);
+
 		// Closed until the battle shows them.
 		foreach (GameObject closed in new[] { ui.PausePanel, ui.PauseSkirmishPanel, ui.SuccessSplash, ui.FailureSplash, ui.PrepareSplash, ui.MissionGoalsPanel, ui.MultiPanel, ui.DialoguePanel, ui.SelectionRectangle, ui.P1PadCursor, ui.P2PadCursor })
 		{
 			closed.SetActive(false);
 		}
 		return ui;
+	}
+
+	/// <summary>
+	/// Every control at a screen point of its own (x, y from the screen's centre): the top bar
+	/// (goals, challenges, timer, exit, faster, pause), the item bars down the sides, ready at the
+	/// bottom, and on each panel its buttons in rows near the bottom. Only controls and the
+	/// panels that stop the game take the pointer; the rest lets it through to the board.
+	/// </summary>
+	static void Layout(CYEIngameUI ui)
+	{
+		GameObject[] modal = { ui.PausePanel, ui.PauseSkirmishPanel, ui.SuccessSplash, ui.FailureSplash, ui.MissionGoalsPanel, ui.MultiPanel, ui.PrepareSplash, ui.DialoguePanel };
+		foreach (Graphic g in ui.GetComponentsInChildren<Graphic>(true))
+		{
+			if (!g.GetComponentInParent<Selectable>() && System.Array.IndexOf(modal, g.gameObject) < 0)
+			{
+				g.raycastTarget = false;
+			}
+		}
+		foreach (GameObject screen in new[] { ui.GamePanel, ui.InGameElements, ui.SetupPhasePanel, ui.PausePanel, ui.PauseSkirmishPanel, ui.SuccessSplash, ui.FailureSplash, ui.MissionGoalsPanel, ui.MultiPanel, ui.PrepareSplash })
+		{
+			CYEContentKit.Place(screen, 0, 0, 1280, 720);
+		}
+
+		CYEContentKit.Place(ui.TopBar, 0, 320, 1280, 80);
+		CYEContentKit.Place(ui.GamePanel.transform.FindChild("GoalsButton"), -560, 320, 140, 50);
+		CYEContentKit.Place(ui.ChallengesBar, -290, 320, 400, 60);
+		for (int i = 0; i < ui.ChallengesBar.transform.childCount; i++)
+		{
+			CYEContentKit.Place(ui.ChallengesBar.transform.GetChild(i), -135 + 135 * i, 0, 130, 50);
+		}
+		CYEContentKit.Place(ui.VS_Text, 0, 320, 80, 40);
+		CYEContentKit.Place(ui.TimerPanelObject, 120, 320, 120, 50);
+		CYEContentKit.Place(ui.ExitButton, 280, 320, 140, 50);
+		CYEContentKit.Place(ui.FasterButton, 430, 320, 140, 50);
+		CYEContentKit.Place(ui.PauseButton, 580, 320, 120, 50);
+		CYEContentKit.Place(ui.LeftResourcesSlots, -450, 260, 200, 40);
+		CYEContentKit.Place(ui.RightResourcesSlots, 450, 260, 200, 40);
+		CYEContentKit.Place(ui.NotificationPanel, 0, 200, 600, 50);
+		CYEContentKit.Place(ui.SingleNotifyBarObject, 0, 200, 600, 50);
+
+		foreach (CYEItemsController bar in new[] { ui.ItemsControllerForPlayer1, ui.ItemsControllerForPlayer2 })
+		{
+			CYEContentKit.Place(bar, bar.OnRightSide ? 570 : -570, -20, 110, 380);
+			for (int i = 0; i < bar.transform.childCount; i++)
+			{
+				CYEContentKit.Place(bar.transform.GetChild(i), 0, 130 - 130 * i, 100, 100);
+			}
+		}
+		Row(ui.SetupPhasePanel.transform, -310);
+
+		Row(ui.SimplePanelInPausePanel.transform, -200);
+		CYEContentKit.Place(ui.SimplePanelInPausePanel, 0, 0, 1280, 720);
+		foreach (GameObject buttons in new[] { ui.PP_PauseOnly, ui.PP_PauseAfterGoalWonOnly, ui.PP_WinOnly, ui.PP_LoseOnly, ui.SS_ButtonsForSingleFinal, ui.SS_ButtonsForSingleOneGoal, ui.SS_ButtonsForMulti, ui.FS_ButtonsForSingle, ui.FS_ButtonsForMulti })
+		{
+			CYEContentKit.Place(buttons, 0, 0, 1280, 720);
+			Row(buttons.transform, -280);
+		}
+		foreach (GameObject panel in new[] { ui.PauseSkirmishPanel, ui.SuccessSplash, ui.FailureSplash, ui.MissionGoalsPanel, ui.MultiPanel, ui.PrepareSplash })
+		{
+			Row(panel.transform, -200);
+		}
+	}
+
+	/// <summary>
+	/// The buttons right under parent in a row at height y, centred.
+	/// </summary>
+	static void Row(Transform parent, float y)
+	{
+		List<Transform> buttons = new List<Transform>();
+		foreach (Transform child in parent)
+		{
+			if (child.GetComponent<Button>())
+			{
+				buttons.Add(child);
+			}
+		}
+		for (int i = 0; i < buttons.Count; i++)
+		{
+			CYEContentKit.Place(buttons[i], (i - (buttons.Count - 1) * 0.5f) * 260, y, 240, 50);
+		}
 	}
 
 	static void GoalRows(Transform parent)

@@ -75,26 +75,11 @@ public static class CYECampaignMapScene
 	}
 
 	/// <summary>
-	/// Puts a UI object at x, y from its parent's centre with a size.
-	/// </summary>
-	static void Place(Component c, float x, float y, float w, float h)
-	{
-		RectTransform rt = (RectTransform)c.transform;
-		rt.anchoredPosition = new Vector2(x, y);
-		rt.sizeDelta = new Vector2(w, h);
-	}
-
-	static void Place(GameObject go, float x, float y, float w, float h)
-	{
-		Place(go.transform, x, y, w, h);
-	}
-
-	/// <summary>
 	/// A screen-sized panel that lets the pointer through to the map.
 	/// </summary>
 	static void Screen(GameObject panel)
 	{
-		Place(panel, 0, 0, 1280, 720);
+		CYEContentKit.Place(panel, 0, 0, 1280, 720);
 		panel.GetComponent<Image>().raycastTarget = false;
 	}
 
@@ -146,47 +131,47 @@ public static class CYECampaignMapScene
 		// The game panel: beer and respect on the left of the top bar, its buttons on the right.
 		Screen(ui.GamePanel);
 		Screen(ui.GamePanelDarkeningPanel);
-		Place(ui.BeerCountText, -560, 320, 120, 40);
-		Place(ui.RespectPointsText, -420, 320, 120, 40);
+		CYEContentKit.Place(ui.BeerCountText, -560, 320, 120, 40);
+		CYEContentKit.Place(ui.RespectPointsText, -420, 320, 120, 40);
 
 		// The battle panel above the road: the battle's name, "Let's fight" (or not enough
 		// respect) and close.
-		Place(ui.BattlePanel, 0, 230, 700, 180);
+		CYEContentKit.Place(ui.BattlePanel, 0, 230, 700, 180);
 		Screen(ui.BattlePanel_SimplePanel);
-		Place(ui.BattlePanel_SimplePanel, 0, 0, 700, 180);
+		CYEContentKit.Place(ui.BattlePanel_SimplePanel, 0, 0, 700, 180);
 		ui.BattlePanel_SimplePanel.GetComponent<Image>().raycastTarget = true;
-		Place(ui.BP_BattleNameText, 0, 50, 600, 40);
-		Place(ui.BP_LetsFightButton, 150, -40, 240, 50);
-		Place(ui.NotEnoughRespect, 150, -40, 240, 50);
+		CYEContentKit.Place(ui.BP_BattleNameText, 0, 50, 600, 40);
+		CYEContentKit.Place(ui.BP_LetsFightButton, 150, -40, 240, 50);
+		CYEContentKit.Place(ui.NotEnoughRespect, 150, -40, 240, 50);
 
 		CYEContentKit.Wire(ui, "BP_LetsFightButton", ui.OnLetsFightButtonClick);
-		Place(CYEContentKit.Button("CloseBattlePanelButton", ui.BattlePanel.transform, "Close", () => { ui.HideBattlePanel(); ui.SetGamePanelActive(true); }), -150, -40, 240, 50);
+		CYEContentKit.Place(CYEContentKit.Button("CloseBattlePanelButton", ui.BattlePanel.transform, "Close", () => { ui.HideBattlePanel(); ui.SetGamePanelActive(true); }), -150, -40, 240, 50);
 
-		Place(CYEContentKit.Button("PauseButton", ui.GamePanel.transform, "Pause", () => { ui.SetGamePanelActive(false); ui.OnInStoryMapMenuShow(); ui.SetPausePanelActive(true); }), 540, 320, 180, 50);
-		Place(CYEContentKit.Button("ShopButton", ui.GamePanel.transform, "Shop", ui.OnShopButtonClick), 340, 320, 180, 50);
+		CYEContentKit.Place(CYEContentKit.Button("PauseButton", ui.GamePanel.transform, "Pause", () => { ui.SetGamePanelActive(false); ui.OnInStoryMapMenuShow(); ui.SetPausePanelActive(true); }), 540, 320, 180, 50);
+		CYEContentKit.Place(CYEContentKit.Button("ShopButton", ui.GamePanel.transform, "Shop", ui.OnShopButtonClick), 340, 320, 180, 50);
 		Screen(ui.PausePanel);
-		Place(CYEContentKit.Button("ResumeButton", ui.PausePanel.transform, "Resume", () => { ui.SetPausePanelActive(false); ui.OnInStoryMapMenuHide(); ui.SetGamePanelActive(true); }), 0, 50, 240, 50);
-		Place(CYEContentKit.Button("MainMenuButton", ui.PausePanel.transform, "Main menu", ui.OnMainMenu), 0, -50, 240, 50);
+		CYEContentKit.Place(CYEContentKit.Button("ResumeButton", ui.PausePanel.transform, "Resume", () => { ui.SetPausePanelActive(false); ui.OnInStoryMapMenuHide(); ui.SetGamePanelActive(true); }), 0, 50, 240, 50);
+		CYEContentKit.Place(CYEContentKit.Button("MainMenuButton", ui.PausePanel.transform, "Main menu", ui.OnMainMenu), 0, -50, 240, 50);
 
 		// The shop panel: an item button per item, the buying panel and the close button.
 		CYEShopUI shop = ui.ShopPanel.AddComponent<CYEShopUI>();
 		CYEContentKit.FillUI(shop, ui.ShopPanel.transform, null);
-		Place(ui.ShopPanel, 0, 0, 1280, 720);
+		CYEContentKit.Place(ui.ShopPanel, 0, 0, 1280, 720);
 		shop.BuyingPanelPriceText.transform.SetParent(shop.BuyingPanel.transform, false);
 		shop.BuyingPanelBuyButton.transform.SetParent(shop.BuyingPanel.transform, false);
 		shop.BuyingPanelBuyButton.onClick.AddListener(shop.OnBuyButtonClick);
 		shop.BuyingPanelBuyButton.GetComponentInChildren<Text>().text = "Buy";
-		Place(shop.BuyingPanel, 0, -60, 600, 120);
-		Place(shop.BuyingPanelPriceText, -150, 0, 200, 40);
-		Place(shop.BuyingPanelBuyButton, 150, 0, 200, 50);
+		CYEContentKit.Place(shop.BuyingPanel, 0, -60, 600, 120);
+		CYEContentKit.Place(shop.BuyingPanelPriceText, -150, 0, 200, 40);
+		CYEContentKit.Place(shop.BuyingPanelBuyButton, 150, 0, 200, 50);
 		shop.BuyingPanel.SetActive(false);
 		string[] items = { "booze_item", "tent_item" };
 		for (int i = 0; i < items.Length; i++)
 		{
 			string nameID = items[i];
-			Place(CYEContentKit.Button("ShopItem_" + nameID, ui.ShopPanel.transform, nameID, () => shop.OnItemClick(nameID)), -150 + 300 * i, 120, 240, 50);
+			CYEContentKit.Place(CYEContentKit.Button("ShopItem_" + nameID, ui.ShopPanel.transform, nameID, () => shop.OnItemClick(nameID)), -150 + 300 * i, 120, 240, 50);
 		}
-		Place(CYEContentKit.Button("CloseShopButton", ui.ShopPanel.transform, "Close", ui.OnCloseShopButtonClick), 0, -250, 240, 50);
+		CYEContentKit.Place(CYEContentKit.Button("CloseShopButton", ui.ShopPanel.transform, "Close", ui.OnCloseShopButtonClick), 0, -250, 240, 50);
 
 		PremiumSummaryMessage(root.transform);
 
@@ -206,18 +191,18 @@ public static class CYECampaignMapScene
 	static void PremiumSummaryMessage(Transform root)
 	{
 		GameObject go = CYEContentKit.Panel("PremiumSummaryMessage", root);
-		Place(go, 0, 0, 1280, 720);
+		CYEContentKit.Place(go, 0, 0, 1280, 720);
 		CYEPremiumSummaryMessage message = go.AddComponent<CYEPremiumSummaryMessage>();
 		message.Pages.Add(CYEContentKit.Label("Page1", go.transform, "Premium: every battle, online duels with friends.").gameObject);
 		message.Pages.Add(CYEContentKit.Label("Page2", go.transform, "Premium: no ads.").gameObject);
 		foreach (GameObject page in message.Pages)
 		{
-			Place(page, 0, 100, 1000, 80);
+			CYEContentKit.Place(page, 0, 100, 1000, 80);
 		}
 		message.NextPageButton = CYEContentKit.Button("NextPageButton", go.transform, "Next", message.ShowNextPage);
-		Place(message.NextPageButton, 250, -100, 240, 50);
+		CYEContentKit.Place(message.NextPageButton, 250, -100, 240, 50);
 		message.NoButton = CYEContentKit.Button("NoButton", go.transform, "No, thanks", message.Hide);
-		Place(message.NoButton, -250, -100, 240, 50);
+		CYEContentKit.Place(message.NoButton, -250, -100, 240, 50);
 	}
 
 	/// <summary>
@@ -228,25 +213,25 @@ public static class CYECampaignMapScene
 	{
 		CYEAlmanachUI almanach = CYEContentKit.Canvas("AlmanachUI", typeof(CYEAlmanachUI)).GetComponent<CYEAlmanachUI>();
 		almanach.AlmanachPanel = CYEContentKit.Panel("AlmanachPanel", almanach.transform, false);
-		Place(almanach.AlmanachPanel, 0, 0, 1280, 720);
+		CYEContentKit.Place(almanach.AlmanachPanel, 0, 0, 1280, 720);
 		almanach.ContentScrollView = CYEContentKit.Obj("ContentScrollView", almanach.AlmanachPanel.transform, typeof(RectTransform), typeof(ScrollRect)).GetComponent<ScrollRect>();
-		Place(almanach.ContentScrollView, 0, 40, 1000, 500);
+		CYEContentKit.Place(almanach.ContentScrollView, 0, 40, 1000, 500);
 		string[] hints = { CYEBattleScene.Player1SquadType, CYEBattleScene.Player2SquadType };
 		for (int i = 0; i < hints.Length; i++)
 		{
 			GameObject row = CYEContentKit.Obj("Hint_" + hints[i], almanach.ContentScrollView.transform, typeof(RectTransform), typeof(CYEAlmanachHint));
-			Place(row, 0, 150 - 120 * i, 900, 100);
+			CYEContentKit.Place(row, 0, 150 - 120 * i, 900, 100);
 			CYEAlmanachHint hint = row.GetComponent<CYEAlmanachHint>();
 			hint.NameID = hints[i];
 			hint.Content = CYEContentKit.Label("HintText", row.transform, I2.Loc.ScriptLocalization.Get("Almanach/" + hints[i], false)).gameObject;
-			Place(hint.Content, 0, 0, 700, 40);
+			CYEContentKit.Place(hint.Content, 0, 0, 700, 40);
 			hint.FreshMarker = CYEContentKit.Label("FreshMarker", row.transform, "New").gameObject;
-			Place(hint.FreshMarker, 420, 0, 60, 40);
+			CYEContentKit.Place(hint.FreshMarker, 420, 0, 60, 40);
 		}
-		Place(CYEContentKit.Button("CloseAlmanachButton", almanach.AlmanachPanel.transform, "Close", almanach.OnCloseClick), 0, -280, 240, 50);
+		CYEContentKit.Place(CYEContentKit.Button("CloseAlmanachButton", almanach.AlmanachPanel.transform, "Close", almanach.OnCloseClick), 0, -280, 240, 50);
 
 		CYEStoryMapUI ui = Object.FindObjectOfType<CYEStoryMapUI>();
-		Place(CYEContentKit.Button("AlmanachButton", ui.GamePanel.transform, "Almanach", () => almanach.ShowAlmanach(string.Empty)), 140, 320, 180, 50);
+		CYEContentKit.Place(CYEContentKit.Button("AlmanachButton", ui.GamePanel.transform, "Almanach", () => almanach.ShowAlmanach(string.Empty)), 140, 320, 180, 50);
 	}
 
 	/// <summary>
@@ -256,10 +241,10 @@ public static class CYECampaignMapScene
 	{
 		CYETutorialUI tutorial = CYEContentKit.Canvas("TutorialUI", typeof(CYETutorialUI)).GetComponent<CYETutorialUI>();
 		tutorial.TutorialPanel = CYEContentKit.Panel("TutorialPanel", tutorial.transform, false);
-		Place(tutorial.TutorialPanel, 0, 0, 1280, 720);
+		CYEContentKit.Place(tutorial.TutorialPanel, 0, 0, 1280, 720);
 		tutorial.TutorialText = CYEContentKit.Label("TutorialText", tutorial.TutorialPanel.transform, string.Empty);
-		Place(tutorial.TutorialText, 0, 100, 1000, 80);
-		Place(CYEContentKit.Button("TutorialOKButton", tutorial.TutorialPanel.transform, "OK", tutorial.OnCloseClick), 0, -100, 240, 50);
+		CYEContentKit.Place(tutorial.TutorialText, 0, 100, 1000, 80);
+		CYEContentKit.Place(CYEContentKit.Button("TutorialOKButton", tutorial.TutorialPanel.transform, "OK", tutorial.OnCloseClick), 0, -100, 240, 50);
 		Object.FindObjectOfType<CYEStoryMapUI>().UILockingObjects.Add(tutorial.TutorialPanel);
 	}
 }

@@ -274,6 +274,21 @@ public static class CYEContentKit
 	}
 
 	/// <summary>
+	/// Puts a UI object at x, y from its parent's centre with a size.
+	/// </summary>
+	public static void Place(Component c, float x, float y, float w, float h)
+	{
+		RectTransform rt = (RectTransform)c.transform;
+		rt.anchoredPosition = new Vector2(x, y);
+		rt.sizeDelta = new Vector2(w, h);
+	}
+
+	public static void Place(GameObject go, float x, float y, float w, float h)
+	{
+		Place(go.transform, x, y, w, h);
+	}
+
+	/// <summary>
 	/// The button (Button component or GameObject) in a script's field, with a listener added.
 	/// </summary>
 	public static void Wire(MonoBehaviour ui, string field, UnityEngine.Events.UnityAction click)
@@ -284,15 +299,29 @@ public static class CYEContentKit
 	}
 
 	/// <summary>
-	/// The dialogue UI on its own canvas (or on a given panel): statement, actors and buttons.
+	/// The dialogue UI on its own canvas (or on a given panel): statement, actors and buttons. A
+	/// click on the panel (anywhere off its buttons) writes out or moves on; skip and close end
+	/// the dialogue.
 	/// </summary>
 	public static CYEDialogueUI DialogueUI(GameObject panel = null)
 	{
 		CYEDialogueUI ui = Canvas("DialogueUI", typeof(CYEDialogueUI)).GetComponent<CYEDialogueUI>();
 		ui.DialoguePanel = panel ? panel : Panel("DialoguePanel", ui.transform, false);
 		FillUI(ui, ui.DialoguePanel.transform, null);
-		Wire(ui, "CloseButton", ui.OnPanelClick);
-		Wire(ui, "SkipButton", ui.OnPanelClick);
+		Place(ui.DialoguePanel, 0, 0, 1280, 720);
+		// The whole panel, under the rest, takes the click on the panel.
+		Button panelClick = Button("DialoguePanelClick", ui.DialoguePanel.transform, "Next", ui.OnPanelClick);
+		panelClick.transform.SetAsFirstSibling();
+		Place(panelClick, 0, 0, 1280, 720);
+		Place(ui.StatementText, 0, -180, 900, 120);
+		Place(ui.LeftActor, -500, -100, 160, 200);
+		Place(ui.RightActor, 500, -100, 160, 200);
+		Place(ui.SkipButton, 520, 310, 200, 50);
+		Place(ui.CloseButton, 520, 310, 200, 50);
+		Place(ui.IUnderstandButton, 0, -300, 240, 50);
+		Place(ui.BuyButton, -300, -300, 240, 50);
+		Wire(ui, "CloseButton", ui.CloseDialogue);
+		Wire(ui, "SkipButton", ui.CloseDialogue);
 		Wire(ui, "IUnderstandButton", ui.OnIUnderstandClick);
 		return ui;
 	}
