@@ -161,4 +161,19 @@ public class CampaignMapTests : EngineTest
 
 		Assert.Contains("Your army can't march there.", host.Execute("show"));
 	}
+
+	[Fact]
+	public void HintHidingOnTheMapLiftsTheGamePanelsDarkening()
+	{
+		CYEConsoleHost host = OpenMap();
+		host.Execute("click TutorialOKButton");
+		CYEStoryMapUI.Get().GamePanelDarkeningPanel.SetActive(true);
+		CYEHintBox hint = new GameObject("Hint", typeof(CYEHintBox)).GetComponent<CYEHintBox>();
+		hint.ForceToShow = true;
+		host.Execute("wait 1");
+		hint.HideBox();
+		host.Execute("wait 1");
+
+		Assert.False(CYEStoryMapUI.Get().GamePanelDarkeningPanel.activeSelf);
+	}
 }
