@@ -68,7 +68,11 @@ public class CampaignMapTests : EngineTest
 
 		Assert.True(Village("battle_village1").IsWon());
 		Assert.Equal(CYE_PLAYER.PLAYER1, Village("battle_village1").Tile.Player);
-		Assert.False(Village("battle_village2").IsLockingTile(CYEWorldController.Get().GetTileControllerAt(new Vector3(4, 0, 0))));
+		// The next village's area opens; the one behind it stays closed.
+		CYEStoryMapController map = Object.FindObjectOfType<CYEStoryMapController>();
+		CYEWorldController world = CYEWorldController.Get();
+		Assert.True(map.CanEnterTile(world.GetTileControllerAt(new Vector3(3, 0, 0)), world.GetTileControllerAt(new Vector3(5, 0, 0)), map.CurrentSquad));
+		Assert.False(map.CanEnterTile(world.GetTileControllerAt(new Vector3(6, 0, 0)), world.GetTileControllerAt(new Vector3(7, 0, 0)), map.CurrentSquad));
 		CYETributeIcon icon = Object.FindObjectOfType<CYETributeIcon>();
 		Assert.Equal(5, icon.TributeCount);
 		host.Execute("wait 120");
