@@ -137,9 +137,7 @@ public static class CYECampaignMapScene
 		// The battle panel above the road: the battle's name, "Let's fight" (or not enough
 		// respect) and close.
 		CYEContentKit.Place(ui.BattlePanel, 0, 230, 700, 180);
-		Screen(ui.BattlePanel_SimplePanel);
 		CYEContentKit.Place(ui.BattlePanel_SimplePanel, 0, 0, 700, 180);
-		ui.BattlePanel_SimplePanel.GetComponent<Image>().raycastTarget = true;
 		CYEContentKit.Place(ui.BP_BattleNameText, 0, 50, 600, 40);
 		CYEContentKit.Place(ui.BP_LetsFightButton, 150, -40, 240, 50);
 		CYEContentKit.Place(ui.NotEnoughRespect, 150, -40, 240, 50);
