@@ -156,10 +156,16 @@ public class CYETileController : MonoBehaviour
 		ClickHighlight = 1;
 	}
 
+	/// <summary>
+	/// A click on a tile the squad can't reach: the tile darkens; on the campaign map the army is
+	/// told it can't march there.
+	/// </summary>
 	public void NotifyIsClickedWhenUnachievable()
 	{
 		DestTileBlackout = 1;
 		IsAchievable = false;
+		if(CYEWorldController.IsStoryMap && CYEStoryMapUI.Get())
+			CYEStoryMapUI.Get().NotifyCantMoveSquad();
 	}
 
 	public void NotifyIsSendingPeople()
