@@ -5,7 +5,8 @@ using System.Collections.Generic;
 // CYECaptureBuildingGoal
 //
 // Own every building on AllBuildingTileObjects (all buildings of the map when the list is
-// empty); with MustRebuildOwnBuilding they must also be complete.
+// empty); with MustRebuildOwnBuilding they must also be complete; with RequairedSquadTypes
+// each must be taken while a squad of one of those types stands on it.
 //
 //////////////////////////////////////////////
 public class CYECaptureBuildingGoal : CYEMissionGoal
@@ -14,6 +15,11 @@ public class CYECaptureBuildingGoal : CYEMissionGoal
 	public bool MustRebuildOwnBuilding = false;
 	public string RequairedSquadTypes = string.Empty;
 
+	/// <summary>
+	/// Buildings seen owned by MyPlayer while a squad of a required type stood on their tile.
+	/// </summary>
+	List<CYETileController> TakenByRequiredSquadTypes = new List<CYETileController>();
+
 	public static int GetMyHashType()
 	{
 		return typeof(CYECaptureBuildingGoal).Name.GetHashCode();
@@ -21,10 +27,6 @@ public class CYECaptureBuildingGoal : CYEMissionGoal
 
 	protected override void StartGoal()
 	{
-		// Which squad type took a building is not known to the goal yet.
-		if(RequairedSquadTypes != string.Empty)
-			throw new System.NotImplementedException();
-
 		if(AllBuildingTileObjects.Count <= 0 && CYEWorldController.Get())
 		{
 			foreach(CYEBuildingController building in CYEWorldController.Get().AllBuildings)
@@ -35,7 +37,35 @@ public class CYECaptureBuildingGoal : CYEMissionGoal
 
 	protected override void UpdateGoal()
 	{
+		if(RequairedSquadTypes != string.Empty)
+			UpdateTakenByRequiredSquadTypes();
+
 		UpdateGameState(CheckCanBeCompleted(false));
+	}
+
+	void UpdateTakenByRequiredSquadTypes()
+	{
+		foreach(CYETileController tile in AllBuildingTileObjects)
+		{
+			if(!tile || !tile.BuildingOnTile)
+				continue;
+
+			if(tile.BuildingOnTile.OwnerPlayer != MyPlayer)
+			{
+				TakenByRequiredSquadTypes.Remove(tile);
+				continue;
+			}
+
+			if(TakenByRequiredSquadTypes.Contains(tile))
+				continue;
+
+			foreach(CYESquadController squad in tile.SquadsList)
+			if(squad && squad.Player == MyPlayer && squad.SquadType != string.Empty && RequairedSquadTypes.Contains(squad.SquadType))
+			{
+				TakenByRequiredSquadTypes.Add(tile);
+				break;
+			}
+		}
 	}
 
 	/// <summary>
@@ -53,6 +83,8 @@ public class CYECaptureBuildingGoal : CYEMissionGoal
 				continue;
 
 			if(tile.BuildingOnTile.OwnerPlayer != MyPlayer || (MustRebuildOwnBuilding && tile.BuildingOnTile.Incomplete))
+				return false;
+			if(RequairedSquadTypes != string.Empty && !TakenByRequiredSquadTypes.Contains(tile))
 				return false;
 		}
 

@@ -6,8 +6,8 @@ using System.Collections.Generic;
 //
 // Wipe out EnemyPlayer's squads, on AreaTiles only when the list is not empty. Optional
 // terms: a number of kills (at least / at most), people left alive (of a squad type), all
-// enemy tiles seized. The world controller completes it when the enemy is gone; an area goal
-// completes itself once its area is clear.
+// enemy tiles seized, kills only by (or never by) some squad types, the final strike by a
+// squad type. It completes itself once the enemy (of its area) is gone and the terms are met.
 //
 //////////////////////////////////////////////
 public class CYECrushYourEnemiesGoal : CYEMissionGoal
@@ -37,6 +37,12 @@ public class CYECrushYourEnemiesGoal : CYEMissionGoal
 	public string RequairedSquadTypes = string.Empty;
 	public string ProhibitedSquadTypes = string.Empty;
 
+	/// <summary>
+	/// MyPlayer's kills by squad type as last counted, and the types that made the latest kills.
+	/// </summary>
+	Dictionary<string, float> LastKillsByType = new Dictionary<string, float>();
+	List<string> LastStrikeSquadTypes = new List<string>();
+
 	public static int GetMyHashType()
 	{
 		return typeof(CYECrushYourEnemiesGoal).Name.GetHashCode();
@@ -44,22 +50,21 @@ public class CYECrushYourEnemiesGoal : CYEMissionGoal
 
 	protected override void StartGoal()
 	{
-		// Which squad types made the kills and the final strike is not known to the goal yet.
-		if(RequairedFinalStrikeSquadType != string.Empty || RequairedSquadTypes != string.Empty || ProhibitedSquadTypes != string.Empty)
-			throw new System.NotImplementedException();
+		foreach(CYEWorldController.KillStatistics kills in GetMyKillStatistics())
+			LastKillsByType[kills.KillerSquadType] = kills.KillsCount;
 	}
 
 	protected override void UpdateGoal()
 	{
 		UpdateCounters();
 
-		if(RequiredMaximumKillsCount >= 0 && CurrentKillsCount > RequiredMaximumKillsCount)
+		if((RequiredMaximumKillsCount >= 0 && CurrentKillsCount > RequiredMaximumKillsCount) || HasKillsOfWrongSquadType())
 		{
 			SetPermanentlyCantBeAchieved();
 			return;
 		}
 
-		if(AreaTiles.Count > 0 && CanBeAchieved && AreTermsMet())
+		if(CanBeAchieved && AreTermsMet())
 		{
 			if(SetIsCompleted())
 				CheckCanShowStuff();
@@ -83,6 +88,17 @@ public class CYECrushYourEnemiesGoal : CYEMissionGoal
 			return;
 
 		CurrentKillsCount = world.GetTotalKillsCount(MyPlayer);
+
+		List<string> strikers = new List<string>();
+		foreach(CYEWorldController.KillStatistics kills in GetMyKillStatistics())
+		{
+			float last;
+			if(!LastKillsByType.TryGetValue(kills.KillerSquadType, out last) || kills.KillsCount > last)
+				strikers.Add(kills.KillerSquadType);
+			LastKillsByType[kills.KillerSquadType] = kills.KillsCount;
+		}
+		if(strikers.Count > 0)
+			LastStrikeSquadTypes = strikers;
 
 		float people = 0;
 		foreach(CYESquadController squad in world.AllSquads)
@@ -145,7 +161,42 @@ public class CYECrushYourEnemiesGoal : CYEMissionGoal
 			return false;
 		if(RequiredSeizedAllEnemyTiles && CountEnemyTiles() > 0)
 			return false;
+		if(HasKillsOfWrongSquadType())
+			return false;
+		// The last kills that wiped the enemy out must be made by the named squad type.
+		if(RequairedFinalStrikeSquadType != string.Empty && !LastStrikeSquadTypes.Exists(type => type != string.Empty && RequairedFinalStrikeSquadType.Contains(type)))
+			return false;
 
 		return true;
+	}
+
+	/// <summary>
+	/// Kills of MyPlayer made by a squad type outside RequairedSquadTypes (when set) or inside
+	/// ProhibitedSquadTypes.
+	/// </summary>
+	bool HasKillsOfWrongSquadType()
+	{
+		foreach(CYEWorldController.KillStatistics kills in GetMyKillStatistics())
+		{
+			if(kills.KillsCount <= 0)
+				continue;
+			if(RequairedSquadTypes != string.Empty && (kills.KillerSquadType == string.Empty || !RequairedSquadTypes.Contains(kills.KillerSquadType)))
+				return true;
+			if(ProhibitedSquadTypes != string.Empty && kills.KillerSquadType != string.Empty && ProhibitedSquadTypes.Contains(kills.KillerSquadType))
+				return true;
+		}
+		return false;
+	}
+
+	List<CYEWorldController.KillStatistics> GetMyKillStatistics()
+	{
+		CYEWorldController world = CYEWorldController.Get();
+		if(!world)
+			return new List<CYEWorldController.KillStatistics>();
+		if(MyPlayer == CYE_PLAYER.PLAYER1)
+			return world.KillStatisticsForPlayer1;
+		if(MyPlayer == CYE_PLAYER.PLAYER2)
+			return world.KillStatisticsForPlayer2;
+		return world.KillStatisticsForOtherPlayers;
 	}
 }

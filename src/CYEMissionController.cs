@@ -1274,7 +1274,7 @@ public class CYEMissionController : MonoBehaviour
 								if (reward.Name == "Respect")
 								{
 									CurrentBattleState.ObtainedRespectPoints += (int)reward.Quantity;
-									CYEGameStateController.Get().CurrentCampaign.RespectPoints += (int)(reward.Quantity - CurrentBattleState.ObtainedRespectPoints);
+									CYEGameStateController.Get().CurrentCampaign.RespectPoints += (int)reward.Quantity;
 								}
 								else if (reward.Name == "Beer")
 								{

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using I2.Loc;
 
 //////////////////////////////////////////////
 //
@@ -51,6 +52,7 @@ public class CYEMissionGoal : MonoBehaviour
 	public int RequiredMaxPeoplePerSquad = 0;
 	[HideInInspector]
 	public int PeopleCountInMyBiggestSquad = 0;
+	float LastMyPeopleCount = 0;
 
 	/// <summary>
 	/// Whether completing the goal during the battle shows the success splash.
@@ -95,12 +97,12 @@ public class CYEMissionGoal : MonoBehaviour
 
 	void Start()
 	{
-		// These options need the battle to report recruiting, item use and squad sizes to the
-		// goals, which nothing does yet.
-		if(TakeYourTime > 0 || !CanUseItems || WithoutRecruiting || RequiredMaxPeoplePerSquad > 0)
-			throw new System.NotImplementedException();
+		Name = GetCompiledName();
+		Description = Compile(Description);
 
 		InTimeCounter = InTime;
+		TakeYourTimeCounter = TakeYourTime;
+		LastMyPeopleCount = CountMyPeople();
 		StartGoal();
 		WasStart = true;
 	}
@@ -118,6 +120,15 @@ public class CYEMissionGoal : MonoBehaviour
 			return;
 		if(CYEWorldController.Get() && CYEWorldController.Get().FinishedGame)
 			return;
+
+		if(TakeYourTimeCounter > 0)
+			TakeYourTimeCounter = Mathf.Max(0, TakeYourTimeCounter - Time.deltaTime);
+
+		if(!CheckOptions())
+		{
+			SetPermanentlyCantBeAchieved();
+			return;
+		}
 
 		if(InTime > 0 && InTimeCounter > 0)
 		{
@@ -155,6 +166,13 @@ public class CYEMissionGoal : MonoBehaviour
 		if(IsCompleted || !PermanentlyCanBeAchieved)
 			return false;
 
+		// Reached before TakeYourTime has passed, or against its options: the goal is failed.
+		if(TakeYourTimeCounter > 0 || !CheckOptions())
+		{
+			SetPermanentlyCantBeAchieved();
+			return false;
+		}
+
 		IsCompleted = true;
 		LastCompletedGoal = this;
 
@@ -189,8 +207,95 @@ public class CYEMissionGoal : MonoBehaviour
 			CYEWorldController.Get().QueueStuffToShow(StuffToShowOnComplete);
 	}
 
+	/// <summary>
+	/// The name in the current language (Name may be a localization term) with the goal's
+	/// numbers put in: {0} the time it has (InTime, else TakeYourTime) as mm:ss, {1}
+	/// RequiredMaxPeoplePerSquad.
+	/// </summary>
 	public string GetCompiledName()
 	{
-		throw new System.NotImplementedException();
+		return Compile(Name);
+	}
+
+	string Compile(string text)
+	{
+		string localized = ScriptLocalization.Get(text);
+		if(localized != string.Empty)
+			text = localized;
+		if(!text.Contains("{"))
+			return text;
+
+		float time = InTime > 0 ? InTime : TakeYourTime;
+		int minutes = Mathf.FloorToInt(time / 60);
+		string timeText = string.Format("{0:00}:{1:00}", minutes, Mathf.RoundToInt(time - minutes * 60));
+		return string.Format(text, timeText, RequiredMaxPeoplePerSquad);
+	}
+
+	/// <summary>
+	/// False once MyPlayer has broken one of the goal's options: used an item (CanUseItems off),
+	/// gained people (WithoutRecruiting; a dummy item's squad does not count) or has a squad
+	/// bigger than RequiredMaxPeoplePerSquad.
+	/// </summary>
+	bool CheckOptions()
+	{
+		CYEWorldController world = CYEWorldController.Get();
+		if(!world)
+			return true;
+
+		if(!CanUseItems)
+		{
+			foreach(CYEItem item in world.AllItems)
+			if(item && item.OwnerPlayer == MyPlayer)
+				return false;
+		}
+
+		if(RequiredMaxPeoplePerSquad > 0)
+		{
+			PeopleCountInMyBiggestSquad = 0;
+			foreach(CYESquadController squad in world.AllSquads)
+			if(IsMyRealSquad(squad))
+				PeopleCountInMyBiggestSquad = Mathf.Max(PeopleCountInMyBiggestSquad, Mathf.CeilToInt(squad.PeopleHPSumValue + squad.InactivePeopleHPSumValue));
+
+			if(PeopleCountInMyBiggestSquad > RequiredMaxPeoplePerSquad)
+				return false;
+		}
+
+		if(WithoutRecruiting)
+		{
+			// Fights and rounding only take people away; a whole person more is a recruit.
+			float people = CountMyPeople();
+			bool recruited = people - LastMyPeopleCount >= 1f;
+			LastMyPeopleCount = people;
+			if(recruited)
+				return false;
+		}
+
+		return true;
+	}
+
+	float CountMyPeople()
+	{
+		float people = 0;
+		if(CYEWorldController.Get())
+		{
+			foreach(CYESquadController squad in CYEWorldController.Get().AllSquads)
+			if(IsMyRealSquad(squad))
+				people += squad.PeopleHPSumValue + squad.InactivePeopleHPSumValue;
+		}
+		return people;
+	}
+
+	bool IsMyRealSquad(CYESquadController squad)
+	{
+		if(!squad || squad.Player != MyPlayer)
+			return false;
+
+		foreach(CYEItem item in CYEWorldController.Get().AllItems)
+		{
+			CYEDummyItemController dummy = item ? item.GetComponent<CYEDummyItemController>() : null;
+			if(dummy && dummy.MySquad == squad)
+				return false;
+		}
+		return true;
 	}
 }
