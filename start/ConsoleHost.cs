@@ -451,6 +451,12 @@ public class CYEConsoleHost
 		{
 			texts.Append("  ").Append(t.name).Append(": ").AppendLine(OneLine(text.text));
 		}
+		// A goal's checkbox shows its state by its picture (none, yes, no).
+		Image image = t.GetComponent<Image>();
+		if (image && image.enabled && image.sprite && t.name.Contains("Checkbox"))
+		{
+			texts.Append("  ").Append(t.name).Append(": [").Append(image.sprite.name).AppendLine("]");
+		}
 		foreach (Transform child in t)
 		{
 			Walk(child, texts, controls);

@@ -38,14 +38,15 @@ public static class CYEBattleScene
 		CYEContentKit.Squad(squads, tiles[0, 2], CYE_PLAYER.PLAYER1, Player1SquadType, 4);
 		CYEContentKit.Squad(squads, tiles[3, 0], CYE_PLAYER.PLAYER2, Player2SquadType, 3 + variant);
 		CYEContentKit.Squad(squads, tiles[3, 2], CYE_PLAYER.PLAYER2, Player2SquadType, 3 + variant);
-		CYEContentKit.Building(CYEContentKit.Child(world, "Buildings"), tiles[1, 1], CYE_PLAYER.NONE, "hut");
+		// In the third campaign battle the hut is the player's, to be protected.
+		CYEContentKit.Building(CYEContentKit.Child(world, "Buildings"), tiles[1, 1], kind == Kind.Campaign && variant == 2 ? CYE_PLAYER.PLAYER1 : CYE_PLAYER.NONE, "hut");
 		CYEContentKit.Building(CYEContentKit.Child(world, "Buildings"), tiles[3, 1], CYE_PLAYER.PLAYER2, "barracks");
 		CYEContentKit.Resource(CYEContentKit.Child(world, "Resources"), tiles[2, 1], "Food");
 
 		// The battle's own description (the world controller looks it up), named like the scene.
 		CYEStartContent.Battle(sceneName, null, true);
 
-		Goals(variant, tiles[1, 1]);
+		Goals(kind, variant, tiles[1, 1]);
 
 		CYEMainSetupPhaseController setup = CYEContentKit.Obj("SetupPhaseController", null, typeof(CYEMainSetupPhaseController)).GetComponent<CYEMainSetupPhaseController>();
 		setup.AvailableItems.Add(Item("booze_item", typeof(CYEBoozeItemController)));
@@ -57,29 +58,77 @@ public static class CYEBattleScene
 	}
 
 	/// <summary>
-	/// Crush the enemy (main goal) with a respect reward; from the second battle on, taking the
-	/// middle building as an additional goal.
+	/// The mission goals, each with its reward. Skirmish and duel: crush the enemy (main goal),
+	/// from variant 1 on taking the middle building too. The campaign's battles hold every kind
+	/// of goal between them: 1) crush; without items; no squad above 8 people and no kills by
+	/// Generia. 2) crush; take the hut with Barbarians; take your time, recruit no one, Barbarians
+	/// strike last. 3) survive; protect the hut; gather food; fall with honour.
 	/// </summary>
-	static void Goals(int variant, CYETileController buildingTile)
+	static void Goals(Kind kind, int variant, CYETileController hutTile)
 	{
 		GameObject go = CYEContentKit.Obj("MissionController", null, typeof(CYEMissionController));
-		CYECrushYourEnemiesGoal crush = go.AddComponent<CYECrushYourEnemiesGoal>();
-		crush.NameID = "crush";
-		crush.Name = "Crush your enemies";
-		crush.Description = "Defeat every enemy squad.";
-		crush.IsMainGoal = true;
-		crush.Rewards.Add(new CYEGoalReward { Name = "Respect", Quantity = 2 });
-		go.GetComponent<CYEMissionController>().DefaultMainGoal = crush;
-		if (variant > 0)
+		CYEMissionGoal main;
+		if (kind == Kind.Campaign && variant == 2)
 		{
-			CYECaptureBuildingGoal capture = go.AddComponent<CYECaptureBuildingGoal>();
-			capture.NameID = "capture";
-			capture.Name = "Take the hut";
-			capture.Description = "Capture the building in the middle.";
-			capture.SortID = 1;
-			capture.AllBuildingTileObjects.Add(buildingTile);
-			capture.Rewards.Add(new CYEGoalReward { Name = "Respect", Quantity = 1 });
+			CYETimeSurvivalGoal survive = Goal<CYETimeSurvivalGoal>(go, "survive", 0, "Respect", 2);
+			survive.InTime = 120;
+			main = survive;
 		}
+		else
+		{
+			main = Goal<CYECrushYourEnemiesGoal>(go, "crush", 0, "Respect", 2);
+		}
+		main.IsMainGoal = true;
+		go.GetComponent<CYEMissionController>().DefaultMainGoal = main;
+
+		if (kind != Kind.Campaign)
+		{
+			if (variant > 0)
+			{
+				Goal<CYECaptureBuildingGoal>(go, "capture", 1, "Respect", 1).AllBuildingTileObjects.Add(hutTile);
+			}
+			return;
+		}
+
+		if (variant == 0)
+		{
+			Goal<CYECrushYourEnemiesGoal>(go, "no_items", 1, "Respect", 1).CanUseItems = false;
+			CYECrushYourEnemiesGoal small = Goal<CYECrushYourEnemiesGoal>(go, "small_squads", 2, "Beer", 5);
+			small.RequiredMaxPeoplePerSquad = 8;
+			small.ProhibitedSquadTypes = Player2SquadType;
+		}
+		else if (variant == 1)
+		{
+			CYECaptureBuildingGoal capture = Goal<CYECaptureBuildingGoal>(go, "capture_with_barbarians", 1, "Respect", 1);
+			capture.AllBuildingTileObjects.Add(hutTile);
+			capture.RequairedSquadTypes = Player1SquadType;
+			CYECrushYourEnemiesGoal slow = Goal<CYECrushYourEnemiesGoal>(go, "take_your_time", 2, "Beer", 5);
+			slow.TakeYourTime = 30;
+			slow.WithoutRecruiting = true;
+			slow.RequairedFinalStrikeSquadType = Player1SquadType;
+		}
+		else
+		{
+			Goal<CYEProtectTheBuildingGoal>(go, "protect_hut", 1, "Respect", 1).AllBuildingTileObjects.Add(hutTile);
+			CYEGatherResourceGoal gather = Goal<CYEGatherResourceGoal>(go, "gather_food", 2, "Beer", 5);
+			gather.ResourceType = "Food";
+			gather.RequiredTotalExtractedQuantity = 3;
+			Goal<CYELetTheEnemiesCrushYouGoal>(go, "fall_with_honour", 3, "Beer", 1);
+		}
+	}
+
+	/// <summary>
+	/// A goal named by localization terms ("Goals/" + nameID, and + "_desc" for its description).
+	/// </summary>
+	static T Goal<T>(GameObject go, string nameID, int sortID, string reward, float quantity) where T : CYEMissionGoal
+	{
+		T goal = go.AddComponent<T>();
+		goal.NameID = nameID;
+		goal.Name = "Goals/" + nameID;
+		goal.Description = "Goals/" + nameID + "_desc";
+		goal.SortID = sortID;
+		goal.Rewards.Add(new CYEGoalReward { Name = reward, Quantity = quantity });
+		return goal;
 	}
 
 	/// <summary>
@@ -119,6 +168,8 @@ public static class CYEBattleScene
 		};
 		CYEContentKit.FillUI(ui, root.transform, prefixes);
 		ui.HeadAnimators = new Animator[0];
+		ui.BarbarianVoiceSet = new CYEIngameUI.VoiceSet();
+		ui.GeneriaVoiceSet = new CYEIngameUI.VoiceSet();
 		foreach (string box in new[] { "checkbox_none", "checkbox_yes", "checkbox_no" })
 		{
 			ui.CheckboxSprites.Add(CYEContentKit.Art(box));
@@ -178,7 +229,7 @@ public static class CYEBattleScene
 		CYEContentKit.Wire(ui, "ExitButton", ui.OnExitButtonClick);
 
 		// Result splashes.
-		CYEContentKit.Button("YeahButton", ui.SS_ButtonsForSingleFinal.transform, "Yeah", () => ui.OnContinue(CYEStartContent.CampaignMapScene));
+		CYEContentKit.Button("YeahButton", ui.SS_ButtonsForSingleFinal.transform, "Yeah", ui.OnCloseSplashButtonClick);
 		CYEContentKit.Button("NextButton", ui.SS_ButtonsForSingleOneGoal.transform, "Continue", ui.OnCloseSplashButtonClick);
 		CYEContentKit.Button("DamnButton", ui.FS_ButtonsForSingle.transform, "Damn", ui.OnTryAgain);
 		CYEContentKit.Button("MainMenuButton", ui.SS_ButtonsForMulti.transform, "Main menu", ui.OnMainMenu);
