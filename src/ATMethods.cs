@@ -36,9 +36,27 @@ public abstract class ATMethods : MonoBehaviour
 		Log("UnlockAchievement " + id);
 	}
 
+	/// <summary>
+	/// Lists the platform's achievements with their state and steps (the platform's own view of
+	/// them is not reached from here).
+	/// </summary>
 	public virtual void DisplayAchievements()
 	{
 		Log("DisplayAchievements");
+		List<ATAchievements.Achievement> achievements = GetAllAchievements();
+		if (achievements == null)
+		{
+			Debug.Log("Achievements: none known");
+			return;
+		}
+		Debug.Log("Achievements:");
+		foreach (ATAchievements.Achievement achievement in achievements)
+		{
+			if (achievement != null)
+			{
+				Debug.Log("  " + achievement.ID + " " + achievement.State + " " + achievement.CurrentSteps + "/" + achievement.TotalSteps);
+			}
+		}
 	}
 
 	protected void Log(string message)

@@ -40,6 +40,8 @@ public class CYEGameStateController : MonoBehaviour
 
 	public const string SaveFileName = "GameState.xml";
 	public const string NoneCampaignNameID = "none_campaign_map";
+	public const string TotalRespectAchievementID = "TOTAL_RESPECT";
+	public const string TotalBeerAchievementID = "TOTAL_BEER";
 
 	public static bool ShowOtherLogs = false;
 	public static LocalMultiplayerStates LocalMultiplayerState = LocalMultiplayerStates.None;
@@ -349,16 +351,53 @@ public class CYEGameStateController : MonoBehaviour
 		return true;
 	}
 
+	/// <summary>
+	/// Sets the steps of the achievement that follows the respect of all campaigns together.
+	/// With value off the platform is told only when the total has grown past the saved steps.
+	/// </summary>
 	public void UpdateTotalRespectPointsForAchievementSteps(bool value = true)
 	{
-		// Which achievements follow the total respect, and what the flag means, is not known yet.
-		throw new System.NotImplementedException();
+		int total = 0;
+		foreach (CYECampaignState campaign in GameState.VisitedCampaigns)
+		{
+			if (campaign != null)
+			{
+				total += Mathf.Max(campaign.RespectPoints, 0);
+			}
+		}
+		SetAchievementSteps(TotalRespectAchievementID, total, value);
 	}
 
+	/// <summary>
+	/// Sets the steps of the achievement that follows the beer of all campaigns together, the
+	/// way the respect one is set.
+	/// </summary>
 	public void UpdateTotalBeerForAchievementSteps(bool value = true)
 	{
-		// Which achievements follow the total beer, and what the flag means, is not known yet.
-		throw new System.NotImplementedException();
+		int total = 0;
+		foreach (CYECampaignState campaign in GameState.VisitedCampaigns)
+		{
+			if (campaign != null)
+			{
+				total += Mathf.Max(campaign.BeerCount, 0);
+			}
+		}
+		SetAchievementSteps(TotalBeerAchievementID, total, value);
+	}
+
+	void SetAchievementSteps(string id, int steps, bool always)
+	{
+		if (!AchieveThat.Get() || !AchieveThat.Get().Achievements || !AchieveThat.Get().Achievements.Methods || steps <= 0)
+		{
+			return;
+		}
+
+		ATAchievements.Achievement saved = AchieveThat.Get().Achievements.GetAchievementSavedState(id);
+		if (always || saved == null || saved.CurrentSteps < steps)
+		{
+			AchieveThat.Get().Achievements.Methods.SetStepsAchievement(id, steps);
+			AchieveThat.Get().Achievements.UpdateSavedState(id);
+		}
 	}
 
 	/// <summary>
@@ -401,10 +440,12 @@ public class CYEGameStateController : MonoBehaviour
 		return GameState.CurrentMultiHighScore;
 	}
 
+	/// <summary>
+	/// Three points a won duel, one off a lost one and two off an abandoned one; never below 0.
+	/// </summary>
 	public int CalculateScore(int wonCount, int loseCount, int abandonedCount)
 	{
-		// The score formula is not known yet.
-		throw new System.NotImplementedException();
+		return Mathf.Max(0, wonCount * 3 - loseCount - abandonedCount * 2);
 	}
 
 	/// <summary>

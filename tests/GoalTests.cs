@@ -9,7 +9,7 @@ using Xunit;
 /// </summary>
 public class GoalTests : EngineTest
 {
-	static CYEConsoleHost StartGame()
+	internal static CYEConsoleHost StartGame()
 	{
 		CYEStart.Start();
 		EngineHost.Step();
@@ -17,7 +17,7 @@ public class GoalTests : EngineTest
 	}
 
 	// Conquer, the campaign, and "Let's fight" on the village's battle panel.
-	static string OpenCampaignMap(CYEConsoleHost host)
+	internal static string OpenCampaignMap(CYEConsoleHost host)
 	{
 		host.Execute("click ConquerButton");
 		host.Execute("click " + CYEStartContent.CampaignMapScene + "Button");
@@ -25,7 +25,7 @@ public class GoalTests : EngineTest
 		return host.Execute("show");
 	}
 
-	static void Fight(CYEConsoleHost host, string battle)
+	internal static void Fight(CYEConsoleHost host, string battle)
 	{
 		foreach (CYEStoryMapBattleController village in Object.FindObjectsOfType<CYEStoryMapBattleController>())
 		{
@@ -40,7 +40,7 @@ public class GoalTests : EngineTest
 		host.Execute("wait 10");
 	}
 
-	static void RemoveSquads(CYE_PLAYER player)
+	internal static void RemoveSquads(CYE_PLAYER player)
 	{
 		foreach (CYESquadController squad in new List<CYESquadController>(CYEWorldController.Get().AllSquads))
 		{

@@ -68,6 +68,7 @@ public static class CYEMainMenuScene
 		BuildSettingsPanel(menu, ui);
 
 		menu.PlayerStatisticsPanel = Panel(menu, ui, "PlayerStatisticsPanel", "Statistics");
+		menu.PlayerStatisticsPanel.AddComponent<CYEStartStatisticsView>().StatisticsText = CYEStartUI.Label(menu.PlayerStatisticsPanel.transform, "StatisticsText", string.Empty, 0, 50, 600, 300);
 		menu.CreditScreen = Panel(menu, ui, "CreditScreen", "Credits");
 		CYEStartUI.Label(menu.CreditScreen.transform, "CreditsText", "Made with the game's scripts, run by the start program.", 0, 100, 1000, 80);
 		menu.KeyboardControlsPanel = ClosablePanel(ui, "KeyboardControlsPanel", "Drag a squad along a path with the mouse; Escape goes back.");
@@ -279,11 +280,12 @@ public static class CYEMainMenuScene
 		platform.UILockerPrefab = CYEMainConfigAsset.UILocker();
 		go.AddComponent<InitializeCloudOnce>();
 		ATFakeSarver server = go.AddComponent<ATFakeSarver>();
-		foreach (string id in new[] { "FIRST_BEER", "HITEM_WITH_ECONOMY", "GO_BACK_TO_CASUAL_GAMES", "DEATH", "MEGADETH", "MANOWAR", "SUICIDAL_TENDENCIES", "CRUSHING_STREAK" })
+		foreach (string id in new[] { "FIRST_BEER", "HITEM_WITH_ECONOMY", "GO_BACK_TO_CASUAL_GAMES", "DEATH", "MEGADETH", "MANOWAR", "SUICIDAL_TENDENCIES", "CRUSHING_STREAK", CYEGameStateController.TotalRespectAchievementID, CYEGameStateController.TotalBeerAchievementID })
 		{
 			ATAchievements.Achievement achievement = new ATAchievements.Achievement();
 			achievement.ID = id;
-			achievement.TotalSteps = id == "MEGADETH" || id == "MANOWAR" ? 10 : id == "SUICIDAL_TENDENCIES" || id == "CRUSHING_STREAK" ? 3 : 1;
+			// The respect and beer ones follow the totals of all campaigns.
+			achievement.TotalSteps = id == "MEGADETH" || id == "MANOWAR" || id == CYEGameStateController.TotalBeerAchievementID ? 10 : id == "SUICIDAL_TENDENCIES" || id == "CRUSHING_STREAK" || id == CYEGameStateController.TotalRespectAchievementID ? 3 : 1;
 			server.Achievements.Add(achievement);
 		}
 		ATSteamMethods methods = go.AddComponent<ATSteamMethods>();
