@@ -65,9 +65,11 @@ public class GoalTests : EngineTest
 		Assert.Contains("AdditionalGoalText2: No squad above 8", goals);
 		host.Execute("click CloseGoalsButton");
 
-		// An item of the player on the board breaks "Without items".
+		// An item of the player on the board breaks "Without items", a kill by a Generia squad
+		// of the player the third goal.
 		CYEItemsController items = CYEIngameUI.Get().ItemsControllerForPlayer1;
 		items.SpawnItem(CYEMainSetupPhaseController.Get().AvailableItems[0].ItemPrefab, CYEWorldController.Get().AllTiles[0], CYE_PLAYER.PLAYER1, Vector3.zero, 0, -1);
+		CYEWorldController.Get().UpdateKillStatistics(CYE_PLAYER.PLAYER1, CYEBattleScene.Player2SquadType, 1, null);
 		RemoveSquads(CYE_PLAYER.PLAYER2);
 		host.Execute("wait 300");
 		Assert.Contains("YeahButton (button)", host.Execute("show"));
@@ -76,7 +78,7 @@ public class GoalTests : EngineTest
 		string summary = host.Execute("show");
 		Assert.Contains("MainGoalCheckbox: [checkbox_yes]", summary);
 		Assert.Contains("AdditionalGoalCheckbox1: [checkbox_no]", summary);
-		Assert.Contains("AdditionalGoalCheckbox2: [checkbox_yes]", summary);
+		Assert.Contains("AdditionalGoalCheckbox2: [checkbox_no]", summary);
 
 		host.Execute("click CampaignMapButton");
 		host.Execute("wait 150");
