@@ -396,7 +396,11 @@ public class CYEGameStateController : MonoBehaviour
 		if (always || saved == null || saved.CurrentSteps < steps)
 		{
 			AchieveThat.Get().Achievements.Methods.SetStepsAchievement(id, steps);
-			AchieveThat.Get().Achievements.UpdateSavedState(id);
+			// The saved state is what the achievement server takes over on the next start.
+			if (AchieveThat.Get().Achievements.UpdateSavedState(id))
+			{
+				NotifySaveState(1f);
+			}
 		}
 	}
 

@@ -58,6 +58,12 @@ public class AchievementsTests : EngineTest
 			host.Execute("click BackButton");
 			host.Execute("wait 30");
 			Assert.DoesNotContain("CreditsText:", host.Execute("show"));
+
+			// The achievement server takes the unlocked one over after a restart.
+			host.Execute("quit");
+			EngineHost.Reset();
+			GoalTests.StartGame().Execute("wait 1");
+			Assert.Equal(ATAchievements.Achievement.STATE.UNLOCKED, AchieveThat.Get().Achievements.Methods.GetAchievement(CYEGameStateController.TotalRespectAchievementID).State);
 		}
 		finally
 		{
