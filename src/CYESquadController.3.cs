@@ -578,6 +578,14 @@ public partial class CYESquadController : MonoBehaviour
 				if(squad != this && squad.Player == Player && squad.SquadType == SquadType && !squad.Killed && !squad.WasDestroyed && !squad.IsDuringMovement)
 					target = squad;
 
+		if(wholeSquad && !target)
+		{
+			if(CYENetArmyController.Get() && !IsRemoteSquad())
+				CYENetArmyController.Get().MoveSquad(NetID, NetID, nextTile.transform.position, amount);
+			StepWholeSquad(nextTile, overrideTask ? newTask : CurrentTask);
+			return null;
+		}
+
 		List<CYESquadPersonController> movingPeople = TransferPeople(amount);
 		if(movingPeople.Count <= 0)
 			return null;
@@ -605,12 +613,55 @@ public partial class CYESquadController : MonoBehaviour
 				person.transform.parent = target.transform;
 		target.RefreshDestinationTile();
 
-		if(wholeSquad || People.Count + InactivePeople.Count <= 0)
+		if(People.Count + InactivePeople.Count <= 0)
 			DestroySquad();
 		else
 			StopMovement();
 
 		return target;
+	}
+
+	/// <summary>
+	/// The whole squad steps onto the next tile: it stands there at once, and its people walk
+	/// after it.
+	/// </summary>
+	private void StepWholeSquad(CYETileController nextTile, TASK task)
+	{
+		CYETileController fromTile = MyTile;
+		PreviousTile = fromTile;
+		PreviousPosition = transform.position;
+		CurrentTask = task;
+
+		// The people keep their places while the squad's centre moves away from them.
+		List<Transform> children = new List<Transform>();
+		foreach(Transform child in transform)
+			children.Add(child);
+		Vector3 position = nextTile.transform.position;
+		position.z = transform.position.z;
+		Vector3 shift = position - transform.position;
+		transform.position = position;
+		foreach(Transform child in children)
+			child.position -= shift;
+
+		MyTile = nextTile;
+		Path.RemoveAt(0);
+		for(int i = DrawPath.Count - 1; i >= 0; i--)
+			if(CYEWorldController.Get().GetTileControllerAt(((CYELineDrawer.PathVertex)DrawPath[i]).Position) == fromTile)
+				DrawPath.RemoveAt(i);
+		if(LineDrawer)
+			LineDrawer.SetPath(DrawPath);
+		DuringMovement = Path.Count > 0;
+
+		float timeout = GlobalMovementCooldown / (fromTile.MovementSpeedMultiplier * 0.5f + nextTile.MovementSpeedMultiplier * 0.5f);
+		while(People.Count > 0)
+		{
+			CYESquadPersonController person = People.First.Value;
+			People.RemoveFirst();
+			InactivePeople.AddLast(person.LLNode);
+			person.BeginMove(CalculateNewPositionForPerson(person, 0, 0, true), timeout, fromTile.MovementSpeedMultiplier, nextTile.MovementSpeedMultiplier, true);
+		}
+		UpdateHPSum();
+		RefreshDestinationTile();
 	}
 
 	/// <summary>
