@@ -318,12 +318,13 @@ public class CYEMainSetupPhaseController : MonoBehaviour
 				return;
 			}
 
+			// Opened before it is filled: an entry's first Awake resets its slot.
 			CurrentSelectedSlot = button;
-			FillChoiceBox(slot.MyItemsController);
 			if (ChoiceBox && !ChoiceBox.GetActive())
 			{
 				ChoiceBox.SetActive(true);
 			}
+			FillChoiceBox(slot.MyItemsController);
 		}
 		else if (CurrentSelectedSlot)
 		{
@@ -333,7 +334,8 @@ public class CYEMainSetupPhaseController : MonoBehaviour
 
 	/// <summary>
 	/// Puts the choice box entry's item into the selected bar slot. When the item already sits in
-	/// another slot of the bar, the two slots trade their items.
+	/// another slot of the bar, the two slots trade their items; choosing the item the slot holds
+	/// empties the slot.
 	/// </summary>
 	private void ChooseItem(CYEInventoryItemController entry)
 	{
@@ -357,9 +359,17 @@ public class CYEMainSetupPhaseController : MonoBehaviour
 				{
 					other.ItemPrefab = null;
 					other.SetItemSprite(null);
+					other.SetName(string.Empty);
 				}
 			}
 			target.Ini(entry.ItemPrefab, null, entry.AvailableCount);
+		}
+		else
+		{
+			target.Ini(null, null, 0);
+			target.ItemPrefab = null;
+			target.SetItemSprite(null);
+			target.SetName(string.Empty);
 		}
 
 		ClearCurrentSelection();
@@ -399,11 +409,28 @@ public class CYEMainSetupPhaseController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A click on a setup slot on the board during the setup phase.
+	/// A click on a setup slot on the board during the setup phase: one of the selected bar slot's
+	/// item is laid there, by the same placing rules and with the same cost as in the battle.
 	/// </summary>
 	public void OnSetupSlotClick(CYESetupSlotController slot)
 	{
-		throw new System.NotImplementedException();
+		if (!slot || !slot.MyTile || IsGameStarted || WasReadyAndStart || !CurrentSelectedSlot)
+		{
+			return;
+		}
+
+		CYEInventoryItemController selected = CurrentSelectedSlot.GetComponent<CYEInventoryItemController>();
+		if (selected && selected.MyItemsController && selected.MyItemsController.OwnerPlayer == CurrentPlayer)
+		{
+			CYEItemsController bar = selected.MyItemsController;
+			bar.CurrentSelectedItem = selected;
+			if (!bar.TryUseSelectedItemAt(slot.MyTile.transform.position))
+			{
+				bar.ClearSelection();
+			}
+		}
+
+		ClearCurrentSelection();
 	}
 
 	public GameObject GetItemPrefab(string nameID)
