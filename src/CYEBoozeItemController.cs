@@ -1,13 +1,36 @@
 using UnityEngine;
 
 /// <summary>
-/// Booze given to an own squad. Marks the item's kind for CYEItem and the inventory slot's placing rules.
+/// Booze given to an own squad (the item is spawned under it): the round brings PeopleToAdd more
+/// people into the squad, up to the squad cap, and the bottle is gone. Marks the item's kind for
+/// CYEItem and the inventory slot's placing rules.
 /// </summary>
 public class CYEBoozeItemController : MonoBehaviour
 {
+	public int PeopleToAdd = 3;
+
 	void Start()
 	{
-		// The item's effect on the battle.
-		throw new System.NotImplementedException();
+		CYEItem item = GetComponent<CYEItem>();
+		CYESquadController squad = GetComponentInParent<CYESquadController>();
+		if (item && squad && squad.Player == item.OwnerPlayer && squad.People.Count > 0)
+		{
+			float cap = CYEMainConfig.Get().GameplaySettings.PeopleCapPerSquad;
+			for (int i = 0; i < PeopleToAdd && squad.People.Count + squad.InactivePeople.Count < cap; i++)
+			{
+				GameObject g = squad.InstantiateNewPerson(squad.transform.position, Quaternion.identity, squad.transform);
+				CYESquadPersonController person = g.GetComponent<CYESquadPersonController>();
+				person.HPFracture = CYEMainConfig.Get().GameplaySettings.DefaultHPFracture;
+				person.IsActive = true;
+				person.IsNewPerson = true;
+				person.SetPlayer(squad.Player);
+				person.MySquad = squad;
+				// Added in front: only the last person may hold a partial fracture.
+				squad.People.AddFirst(person.LLNode);
+			}
+			squad.UpdateHPSum();
+		}
+
+		Destroy(gameObject);
 	}
 }

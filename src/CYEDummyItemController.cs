@@ -28,10 +28,74 @@ public class CYEDummyItemController : MonoBehaviour
 	[HideInInspector]
 	public float EnemyDefenseDivider;
 
+	/// <summary>
+	/// How long the dummy stands, in seconds.
+	/// </summary>
+	public float OperatingTime = 20f;
+
+	private CYEItem MyItem;
+
+	/// <summary>
+	/// The dummy's squad comes with the prefab (a child squad); it takes the owner's side and
+	/// cannot be given orders. Its people are the dummy's hit points.
+	/// </summary>
 	void Start()
 	{
-		// Creating MySquad and what the dummy does to the squads around it.
-		throw new System.NotImplementedException();
+		MyItem = GetComponent<CYEItem>();
+		MySquad = GetComponentInChildren<CYESquadController>();
+		if (!MyItem || !MySquad)
+		{
+			Debug.LogError("No squad in dummy ! " + name);
+			Destroy(gameObject);
+			return;
+		}
+
+		MySquad.Player = MyItem.OwnerPlayer;
+		MySquad.CanBeControlled = false;
+		if (MySquadNetID >= 0)
+		{
+			MySquad.NetID = MySquadNetID;
+		}
+		foreach (CYESquadPersonController person in MySquad.People)
+		{
+			person.SetPlayer(MyItem.OwnerPlayer);
+		}
+		MySquad.UpdateHPSum();
+
+		OperatingCounter = 0;
+		HPQuantity = MySquad.PeopleHPSumValue + MySquad.InactivePeopleHPSumValue;
+	}
+
+	/// <summary>
+	/// Hits on the dummy's squad are taken off its life; when its time is up it is removed.
+	/// Online the owner's side runs the dummy and tells the opponent.
+	/// </summary>
+	void Update()
+	{
+		if (!MyItem || (CYENetArmyController.Get() && CYENetArmyController.Get().Player == MyItem.OwnerPlayer))
+		{
+			return;
+		}
+
+		OperatingCounter += Time.deltaTime;
+
+		float hp = MySquad ? MySquad.PeopleHPSumValue + MySquad.InactivePeopleHPSumValue : 0f;
+		if (hp < HPQuantity)
+		{
+			if (CYENetArmyController.Get())
+			{
+				CYENetArmyController.Get().TakeLifeInDummyItem(HPQuantity - hp, MyItem.NetID);
+			}
+			TakeLife(HPQuantity - hp);
+		}
+		else if (OperatingCounter >= OperatingTime)
+		{
+			if (CYENetArmyController.Get())
+			{
+				CYENetArmyController.Get().DestroyDummyItem(MyItem.NetID);
+			}
+			DestroyItem();
+		}
 	}
 
 	/// <summary>
