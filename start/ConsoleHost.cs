@@ -463,7 +463,7 @@ public class CYEConsoleHost
 	}
 
 	/// <summary>
-	/// Tiles with their owner and what stands on them, then the squads and tribute icons.
+	/// Tiles with their owner and what stands on them, then the squads, items and tribute icons.
 	/// </summary>
 	void ShowWorld()
 	{
@@ -498,6 +498,12 @@ public class CYEConsoleHost
 				world.Append(" on ").Append(squad.SquadTile.name);
 			}
 			world.AppendLine(WorldLabel(squad.gameObject) + At(squad.gameObject));
+		}
+		foreach (CYEItem item in UnityEngine.Object.FindObjectsOfType<CYEItem>())
+		{
+			CYETileController tile = CYEWorldController.Get() ? CYEWorldController.Get().GetTileControllerAt(item.transform.position) : null;
+			world.Append("  item ").Append(item.NameID).Append(" of ").Append(Owner(item.OwnerPlayer));
+			world.Append(tile ? " on " + tile.name : string.Empty).AppendLine(At(item.gameObject));
 		}
 		foreach (CYETributeIcon icon in UnityEngine.Object.FindObjectsOfType<CYETributeIcon>())
 		{

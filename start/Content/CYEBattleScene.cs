@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// A small battle: a 4x3 grid (PLAYER1 holds the left column, PLAYER2 the right one), two squads
 /// a side, a neutral building and a food resource in the middle, the mission goals, the setup
-/// phase with two items, and the battle UI.
+/// phase with the six items (a setup slot on the board, a choice box), and the battle UI.
 /// </summary>
 public static class CYEBattleScene
 {
@@ -50,6 +50,18 @@ public static class CYEBattleScene
 		CYEMainSetupPhaseController setup = CYEContentKit.Obj("SetupPhaseController", null, typeof(CYEMainSetupPhaseController)).GetComponent<CYEMainSetupPhaseController>();
 		setup.AvailableItems.Add(Item("booze_item", typeof(CYEBoozeItemController)));
 		setup.AvailableItems.Add(Item("tent_item", typeof(CYETentItemController)));
+		CYEAvailableItemInfoData dummy = Item("dummy_item", typeof(CYEDummyItemController));
+		setup.AvailableItems.Add(dummy);
+		setup.AvailableItems.Add(Item("smokescreen_item", typeof(CYESmokescreenItemController)));
+		setup.AvailableItems.Add(Item("landmine_item", typeof(CYELandmineItemController)));
+		setup.AvailableItems.Add(Item("portal_item", typeof(CYEPortalItemController)));
+		// The dummy's own squad is a part of its prefab.
+		CYESquadController dummySquad = CYEContentKit.Squad(dummy.ItemPrefab.transform, tiles[0, 0], CYE_PLAYER.PLAYER1, "Dummy", 5);
+		dummySquad.name = "DummySquad";
+		dummySquad.transform.localPosition = Vector3.zero;
+		EngineHost.MakeAsset(dummySquad.gameObject);
+		dummySquad.transform.SetParent(dummy.ItemPrefab.transform, false);
+		CYEContentKit.Obj("SetupSlot", world.transform, typeof(CYESetupSlotController)).transform.position = tiles[0, 1].transform.position;
 		CYEContentKit.Obj("PoolManager", null, typeof(CYEPoolManager));
 
 		CYEIngameUI ui = IngameUI(setup);
@@ -83,11 +95,11 @@ public static class CYEBattleScene
 	}
 
 	/// <summary>
-	/// An item prefab for the setup phase (an asset: the item and its helper).
+	/// An item prefab for the setup phase (an asset: the item and its helper), named by its term.
 	/// </summary>
 	static CYEAvailableItemInfoData Item(string nameID, System.Type helper)
 	{
-		GameObject go = CYEContentKit.Obj(nameID, null, typeof(CYEItem), helper);
+		GameObject go = CYEContentKit.Obj("Items/" + nameID, null, typeof(CYEItem), helper);
 		CYEContentKit.Look(go, nameID);
 		CYEItem item = go.GetComponent<CYEItem>();
 		item.NameID = nameID;
@@ -201,9 +213,14 @@ public static class CYEBattleScene
 		CYEContentKit.Button("CloseGoalsButton", ui.MissionGoalsPanel.transform, "OK", ui.HideMissionSummary);
 		CYEContentKit.Button("CloseButton", ui.MultiPanel.transform, "OK", ui.OnMultiPanelClose);
 
-		// Setup phase: ready.
+		// Setup phase: ready, and the choice box of the items to put into a bar slot.
 		CYEContentKit.Button("ReadyButton", ui.SetupPhasePanel.transform, "Ready", setup.OnReadyButtonClick);
 		setup.SetupPhasePanel = ui.SetupPhasePanel;
+		setup.ChoiceBox = CYEContentKit.Panel("ChoiceBox", ui.SetupPhasePanel.transform);
+		for (int i = 0; i < 6; i++)
+		{
+			ItemSlot("ChoiceItem" + i, setup.ChoiceBox.transform);
+		}
 
 		// Closed until the battle shows them.
 		foreach (GameObject closed in new[] { ui.PausePanel, ui.PauseSkirmishPanel, ui.SuccessSplash, ui.FailureSplash, ui.PrepareSplash, ui.MissionGoalsPanel, ui.MultiPanel, ui.DialoguePanel, ui.SelectionRectangle, ui.P1PadCursor, ui.P2PadCursor })
@@ -233,19 +250,24 @@ public static class CYEBattleScene
 		items.OnRightSide = right;
 		for (int i = 0; i < items.MaxItemsInBar; i++)
 		{
-			GameObject slot = CYEContentKit.Obj("ItemSlot" + i, bar.transform, typeof(RectTransform), typeof(Image), typeof(Button), typeof(CYEInventoryItemController), typeof(CYESetupPhaseButtonsController));
-			CYEInventoryItemController inv = slot.GetComponent<CYEInventoryItemController>();
-			slot.GetComponent<Button>().onClick.AddListener(inv.OnClick);
-			foreach (string text in new[] { "ItemName", "ItemCount", "ItemAllCount" })
-			{
-				CYEContentKit.Label(text, slot.transform, string.Empty);
-			}
-			inv.ItemImageElement = CYEContentKit.Obj("ItemImage", slot.transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-			inv.UISlotCircle = CYEContentKit.Panel("SlotCircle", slot.transform);
-			inv.PadButtonImageContainer = CYEContentKit.Panel("PadButton", slot.transform, false);
-			inv.PadButtonImage = CYEContentKit.Obj("PadButtonImage", inv.PadButtonImageContainer.transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+			ItemSlot("ItemSlot" + i, bar.transform);
 		}
 		return items;
+	}
+
+	static void ItemSlot(string name, Transform parent)
+	{
+		GameObject slot = CYEContentKit.Obj(name, parent, typeof(RectTransform), typeof(Image), typeof(Button), typeof(CYEInventoryItemController), typeof(CYESetupPhaseButtonsController));
+		CYEInventoryItemController inv = slot.GetComponent<CYEInventoryItemController>();
+		slot.GetComponent<Button>().onClick.AddListener(inv.OnClick);
+		foreach (string text in new[] { "ItemName", "ItemCount", "ItemAllCount" })
+		{
+			CYEContentKit.Label(text, slot.transform, string.Empty);
+		}
+		inv.ItemImageElement = CYEContentKit.Obj("ItemImage", slot.transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+		inv.UISlotCircle = CYEContentKit.Panel("SlotCircle", slot.transform);
+		inv.PadButtonImageContainer = CYEContentKit.Panel("PadButton", slot.transform, false);
+		inv.PadButtonImage = CYEContentKit.Obj("PadButtonImage", inv.PadButtonImageContainer.transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
 	}
 
 	static GameObject RespectPrefab()
