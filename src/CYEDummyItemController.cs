@@ -56,6 +56,15 @@ public class CYEDummyItemController : MonoBehaviour
 		{
 			MySquad.NetID = MySquadNetID;
 		}
+		// A copied squad keeps its people as children only; they are listed again.
+		if (MySquad.People.Count + MySquad.InactivePeople.Count == 0)
+		{
+			foreach (CYESquadPersonController person in MySquad.GetComponentsInChildren<CYESquadPersonController>())
+			{
+				person.MySquad = MySquad;
+				MySquad.People.AddLast(person.LLNode);
+			}
+		}
 		foreach (CYESquadPersonController person in MySquad.People)
 		{
 			person.SetPlayer(MyItem.OwnerPlayer);
