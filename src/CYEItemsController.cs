@@ -93,7 +93,16 @@ public class CYEItemsController : MonoBehaviour
 			return;
 		}
 
-		foreach (CYEInputController controller in CYEWorldController.Get().AllInputControllers)
+		// A pad controller's own OnEnable hides the one that lists it, so the owner's human army
+		// input controller is taken too.
+		List<CYEInputController> controllers = new List<CYEInputController>(CYEWorldController.Get().AllInputControllers);
+		CYEHumanArmyController army = CYEWorldController.Get().GetHumanArmyController(OwnerPlayer);
+		if (army && army.InputController && !controllers.Contains(army.InputController))
+		{
+			controllers.Add(army.InputController);
+		}
+
+		foreach (CYEInputController controller in controllers)
 		{
 			// Only switches between game and item mode, so setup or a finished game keep theirs.
 			if (controller && controller.OwningPlayer == OwnerPlayer &&
@@ -296,7 +305,8 @@ public class CYEItemsController : MonoBehaviour
 		{
 			foreach (CYESquadController squad in squads)
 			{
-				if (squad && squad.Player == player)
+				// A squad the item brings along (the dummy's) is not one to go under.
+				if (squad && squad.Player == player && !squad.transform.IsChildOf(itemObject.transform))
 				{
 					parent = squad.transform;
 					break;

@@ -182,7 +182,19 @@ public class CYEMainSetupPhaseController : MonoBehaviour
 	/// </summary>
 	private void SetModeForAll(CYEINPUTMODE mode)
 	{
-		foreach (CYEInputController controller in CYEWorldController.Get().AllInputControllers)
+		// A pad controller's own OnEnable hides the one that lists it, so the human armies' input
+		// controllers are taken too.
+		List<CYEInputController> controllers = new List<CYEInputController>(CYEWorldController.Get().AllInputControllers);
+		foreach (CYE_PLAYER player in new CYE_PLAYER[] { CYE_PLAYER.PLAYER1, CYE_PLAYER.PLAYER2 })
+		{
+			CYEHumanArmyController army = CYEWorldController.Get().GetHumanArmyController(player);
+			if (army && army.InputController && !controllers.Contains(army.InputController))
+			{
+				controllers.Add(army.InputController);
+			}
+		}
+
+		foreach (CYEInputController controller in controllers)
 		{
 			if (!controller)
 			{

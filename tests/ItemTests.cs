@@ -113,6 +113,22 @@ public class ItemTests : EngineTest
 	}
 
 	[Fact]
+	public void PadPicksAnItemAndPlacesItAtItsCursor()
+	{
+		CYEConsoleHost host = LocalBattle();
+		// Player 2's pad: LB is its ready, the RS Y axis its D-pad X (right picks slot 2, the dummy),
+		// A places at the cursor (it starts over Tile_2_1).
+		foreach (string command in new[] { "click ReadyButton", "wait 30", "button P1_LB", "wait 200", "axis P1_RS Y Axis 1", "wait 2", "axis P1_RS Y Axis 0", "button P1_A", "wait 2" })
+		{
+			host.Execute(command);
+		}
+
+		Assert.Equal(CYE_PLAYER.PLAYER2, CYEWorldController.Get().AllItems[0].OwnerPlayer);
+		Assert.NotNull(SquadOn("Tile_2_1", CYE_PLAYER.PLAYER2));
+		Assert.Equal(2, CYEIngameUI.Get().ItemsControllerForPlayer2.GetSlotForItem("dummy_item").AvailableCount);
+	}
+
+	[Fact]
 	public void SmokescreenStopsAnEnemyWalkingInAndClears()
 	{
 		CYEConsoleHost host = LocalBattle();
