@@ -214,12 +214,13 @@ public static class CYEBattleScene
 		CYEContentKit.Button("CloseButton", ui.MultiPanel.transform, "OK", ui.OnMultiPanelClose);
 
 		// Setup phase: ready, and the choice box of the items to put into a bar slot.
-		CYEContentKit.Button("ReadyButton", ui.SetupPhasePanel.transform, "Ready", setup.OnReadyButtonClick);
+		// Laid out (x, y from the parent's centre) so that pad navigation finds its way.
+		((RectTransform)CYEContentKit.Button("ReadyButton", ui.SetupPhasePanel.transform, "Ready", setup.OnReadyButtonClick).transform).anchoredPosition = new Vector2(0, -300);
 		setup.SetupPhasePanel = ui.SetupPhasePanel;
 		setup.ChoiceBox = CYEContentKit.Panel("ChoiceBox", ui.SetupPhasePanel.transform);
 		for (int i = 0; i < 6; i++)
 		{
-			ItemSlot("ChoiceItem" + i, setup.ChoiceBox.transform);
+			ItemSlot("ChoiceItem" + i, setup.ChoiceBox.transform, new Vector2(100 * i - 250, -150));
 		}
 
 		// Closed until the battle shows them.
@@ -248,16 +249,19 @@ public static class CYEBattleScene
 		CYEItemsController items = bar.GetComponent<CYEItemsController>();
 		items.OwnerPlayer = owner;
 		items.OnRightSide = right;
+		((RectTransform)bar.transform).anchoredPosition = new Vector2(right ? 400 : -400, -300);
 		for (int i = 0; i < items.MaxItemsInBar; i++)
 		{
-			ItemSlot("ItemSlot" + i, bar.transform);
+			ItemSlot("ItemSlot" + i, bar.transform, new Vector2(80 * i - 80, 0));
 		}
 		return items;
 	}
 
-	static void ItemSlot(string name, Transform parent)
+	static void ItemSlot(string name, Transform parent, Vector2 position)
 	{
 		GameObject slot = CYEContentKit.Obj(name, parent, typeof(RectTransform), typeof(Image), typeof(Button), typeof(CYEInventoryItemController), typeof(CYESetupPhaseButtonsController));
+		((RectTransform)slot.transform).anchoredPosition = position;
+		((RectTransform)slot.transform).sizeDelta = new Vector2(60, 60);
 		CYEInventoryItemController inv = slot.GetComponent<CYEInventoryItemController>();
 		slot.GetComponent<Button>().onClick.AddListener(inv.OnClick);
 		foreach (string text in new[] { "ItemName", "ItemCount", "ItemAllCount" })
