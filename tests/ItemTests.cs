@@ -62,6 +62,15 @@ public class ItemTests : EngineTest
 		return null;
 	}
 
+	// A PLAYER2 squad put on the tile, as if it had walked there.
+	static CYESquadController EnemyOn(string tile)
+	{
+		CYESquadController enemy = SquadOn("Tile_3_0", CYE_PLAYER.PLAYER2);
+		enemy.transform.position = GameObject.Find(tile).transform.position;
+		enemy.MyTile = GameObject.Find(tile).GetComponent<CYETileController>();
+		return enemy;
+	}
+
 	[Fact]
 	public void SetupFillsAndEmptiesBarSlotsAndReadyStartsWithThem()
 	{
@@ -90,8 +99,7 @@ public class ItemTests : EngineTest
 
 		Use(host, mine, "Tile_0_1");
 		Assert.Equal(2, mine.AvailableCount);
-		CYESquadController enemy = SquadOn("Tile_3_0", CYE_PLAYER.PLAYER2);
-		enemy.MyTile = GameObject.Find("Tile_0_1").GetComponent<CYETileController>();
+		CYESquadController enemy = EnemyOn("Tile_0_1");
 		host.Execute("wait 60");
 
 		Assert.Empty(CYEWorldController.Get().AllItems);
@@ -133,8 +141,7 @@ public class ItemTests : EngineTest
 	{
 		CYEConsoleHost host = LocalBattle();
 		Use(host, ChooseAndStart(host, "smokescreen_item"), "Tile_0_1");
-		CYESquadController enemy = SquadOn("Tile_3_0", CYE_PLAYER.PLAYER2);
-		enemy.MyTile = GameObject.Find("Tile_0_1").GetComponent<CYETileController>();
+		CYESquadController enemy = EnemyOn("Tile_0_1");
 		enemy.DuringMovement = true;
 		host.Execute("wait 2");
 
