@@ -89,14 +89,10 @@ public class ItemTests : EngineTest
 	}
 
 	[Fact(Skip = "Needs CYESquadController.KillPeople, from the battle issue")]
-	public void LandmineOffAnOwnTileIsRefusedAndAnEnemyOnItLosesPeople()
+	public void LandmineSetOffByAnEnemyKillsItsPeople()
 	{
 		CYEConsoleHost host = LocalBattle();
 		CYEInventoryItemController mine = ChooseAndStart(host, "landmine_item");
-		Use(host, mine, "Tile_1_0");
-		Assert.Equal(3, mine.AvailableCount);
-		Assert.Empty(CYEWorldController.Get().AllItems);
-
 		Use(host, mine, "Tile_0_1");
 		Assert.Equal(2, mine.AvailableCount);
 		CYESquadController enemy = EnemyOn("Tile_0_1");
@@ -107,11 +103,17 @@ public class ItemTests : EngineTest
 	}
 
 	[Fact]
-	public void DummyStandsAsAnOwnSquadUntilItsTimeIsUp()
+	public void DummyIsRefusedOnAnOwnSquadAndStandsAsOneUntilItsTimeIsUp()
 	{
 		CYEConsoleHost host = LocalBattle();
-		Use(host, ChooseAndStart(host, "dummy_item"), "Tile_1_0");
+		CYEInventoryItemController slot = ChooseAndStart(host, "dummy_item");
+		Use(host, slot, "Tile_0_0");
+		Assert.Equal(3, slot.AvailableCount);
+		Assert.Empty(CYEWorldController.Get().AllItems);
+
+		Use(host, slot, "Tile_1_0");
 		host.Execute("wait 2");
+		Assert.Equal(2, slot.AvailableCount);
 
 		CYESquadController dummy = SquadOn("Tile_1_0", CYE_PLAYER.PLAYER1);
 		Assert.Equal(5f, dummy.PeopleHPSumValue);
