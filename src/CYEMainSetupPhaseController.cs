@@ -182,7 +182,19 @@ public class CYEMainSetupPhaseController : MonoBehaviour
 	/// </summary>
 	private void SetModeForAll(CYEINPUTMODE mode)
 	{
-		foreach (CYEInputController controller in CYEWorldController.Get().AllInputControllers)
+		// A pad controller's own OnEnable hides the one that lists it, so the human armies' input
+		// controllers are taken too.
+		List<CYEInputController> controllers = new List<CYEInputController>(CYEWorldController.Get().AllInputControllers);
+		foreach (CYE_PLAYER player in new CYE_PLAYER[] { CYE_PLAYER.PLAYER1, CYE_PLAYER.PLAYER2 })
+		{
+			CYEHumanArmyController army = CYEWorldController.Get().GetHumanArmyController(player);
+			if (army && army.InputController && !controllers.Contains(army.InputController))
+			{
+				controllers.Add(army.InputController);
+			}
+		}
+
+		foreach (CYEInputController controller in controllers)
 		{
 			if (!controller)
 			{
@@ -318,12 +330,13 @@ public class CYEMainSetupPhaseController : MonoBehaviour
 				return;
 			}
 
+			// Opened before it is filled: an entry's first Awake resets its slot.
 			CurrentSelectedSlot = button;
-			FillChoiceBox(slot.MyItemsController);
 			if (ChoiceBox && !ChoiceBox.GetActive())
 			{
 				ChoiceBox.SetActive(true);
 			}
+			FillChoiceBox(slot.MyItemsController);
 		}
 		else if (CurrentSelectedSlot)
 		{
@@ -333,7 +346,8 @@ public class CYEMainSetupPhaseController : MonoBehaviour
 
 	/// <summary>
 	/// Puts the choice box entry's item into the selected bar slot. When the item already sits in
-	/// another slot of the bar, the two slots trade their items.
+	/// another slot of the bar, the two slots trade their items; choosing the item the slot holds
+	/// empties the slot.
 	/// </summary>
 	private void ChooseItem(CYEInventoryItemController entry)
 	{
@@ -357,9 +371,17 @@ public class CYEMainSetupPhaseController : MonoBehaviour
 				{
 					other.ItemPrefab = null;
 					other.SetItemSprite(null);
+					other.SetName(string.Empty);
 				}
 			}
 			target.Ini(entry.ItemPrefab, null, entry.AvailableCount);
+		}
+		else
+		{
+			target.Ini(null, null, 0);
+			target.ItemPrefab = null;
+			target.SetItemSprite(null);
+			target.SetName(string.Empty);
 		}
 
 		ClearCurrentSelection();
@@ -399,11 +421,28 @@ public class CYEMainSetupPhaseController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A click on a setup slot on the board during the setup phase.
+	/// A click on a setup slot on the board during the setup phase: one of the selected bar slot's
+	/// item is laid there, by the same placing rules and with the same cost as in the battle.
 	/// </summary>
 	public void OnSetupSlotClick(CYESetupSlotController slot)
 	{
-		throw new System.NotImplementedException();
+		if (!slot || !slot.MyTile || IsGameStarted || WasReadyAndStart || !CurrentSelectedSlot)
+		{
+			return;
+		}
+
+		CYEInventoryItemController selected = CurrentSelectedSlot.GetComponent<CYEInventoryItemController>();
+		if (selected && selected.MyItemsController && selected.MyItemsController.OwnerPlayer == CurrentPlayer)
+		{
+			CYEItemsController bar = selected.MyItemsController;
+			bar.CurrentSelectedItem = selected;
+			if (!bar.TryUseSelectedItemAt(slot.MyTile.transform.position))
+			{
+				bar.ClearSelection();
+			}
+		}
+
+		ClearCurrentSelection();
 	}
 
 	public GameObject GetItemPrefab(string nameID)

@@ -48,6 +48,9 @@ public class CYEMissionGoal : MonoBehaviour
 	public float TakeYourTimeCounter = 0;
 
 	public bool CanUseItems = true;
+	// Set once MyPlayer has used an item (one that is gone at once, like booze, too).
+	[HideInInspector]
+	public bool WasItemUsed = false;
 	public bool WithoutRecruiting = false;
 	public int RequiredMaxPeoplePerSquad = 0;
 	[HideInInspector]
@@ -231,6 +234,12 @@ public class CYEMissionGoal : MonoBehaviour
 		return string.Format(text, timeText, RequiredMaxPeoplePerSquad);
 	}
 
+	public void NotifyItemUsed(CYE_PLAYER player)
+	{
+		if(player == MyPlayer)
+			WasItemUsed = true;
+	}
+
 	/// <summary>
 	/// False once MyPlayer has broken one of the goal's options: used an item (CanUseItems off),
 	/// gained people (WithoutRecruiting; a dummy item's squad does not count) or has a squad
@@ -244,6 +253,8 @@ public class CYEMissionGoal : MonoBehaviour
 
 		if(!CanUseItems)
 		{
+			if(WasItemUsed)
+				return false;
 			foreach(CYEItem item in world.AllItems)
 			if(item && item.OwnerPlayer == MyPlayer)
 				return false;

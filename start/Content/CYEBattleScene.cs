@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// A small battle: a 4x3 grid (PLAYER1 holds the left column, PLAYER2 the right one), two squads
 /// a side, a neutral building and a food resource in the middle, the mission goals, the setup
-/// phase with two items, and the battle UI.
+/// phase with the six items (a setup slot on the board, a choice box), and the battle UI.
 /// </summary>
 public static class CYEBattleScene
 {
@@ -52,6 +52,18 @@ public static class CYEBattleScene
 		CYEMainSetupPhaseController setup = CYEContentKit.Obj("SetupPhaseController", null, typeof(CYEMainSetupPhaseController)).GetComponent<CYEMainSetupPhaseController>();
 		setup.AvailableItems.Add(Item("booze_item", typeof(CYEBoozeItemController)));
 		setup.AvailableItems.Add(Item("tent_item", typeof(CYETentItemController)));
+		CYEAvailableItemInfoData dummy = Item("dummy_item", typeof(CYEDummyItemController));
+		setup.AvailableItems.Add(dummy);
+		setup.AvailableItems.Add(Item("smokescreen_item", typeof(CYESmokescreenItemController)));
+		setup.AvailableItems.Add(Item("landmine_item", typeof(CYELandmineItemController)));
+		setup.AvailableItems.Add(Item("portal_item", typeof(CYEPortalItemController)));
+		// The dummy's own squad is a part of its prefab.
+		CYESquadController dummySquad = CYEContentKit.Squad(dummy.ItemPrefab.transform, tiles[0, 0], CYE_PLAYER.PLAYER1, "Dummy", 5);
+		dummySquad.name = "DummySquad";
+		dummySquad.transform.localPosition = Vector3.zero;
+		EngineHost.MakeAsset(dummySquad.gameObject);
+		dummySquad.transform.SetParent(dummy.ItemPrefab.transform, false);
+		CYEContentKit.Obj("SetupSlot", world.transform, typeof(CYESetupSlotController)).transform.position = tiles[0, 1].transform.position;
 		CYEContentKit.Obj("PoolManager", null, typeof(CYEPoolManager));
 		CYEContentKit.Obj("TileSubsidenceController", null, typeof(CYETileSubsidenceController));
 
@@ -134,11 +146,11 @@ public static class CYEBattleScene
 	}
 
 	/// <summary>
-	/// An item prefab for the setup phase (an asset: the item and its helper).
+	/// An item prefab for the setup phase (an asset: the item and its helper), named by its term.
 	/// </summary>
 	static CYEAvailableItemInfoData Item(string nameID, System.Type helper)
 	{
-		GameObject go = CYEContentKit.Obj(nameID, null, typeof(CYEItem), helper);
+		GameObject go = CYEContentKit.Obj("Items/" + nameID, null, typeof(CYEItem), helper);
 		CYEContentKit.Look(go, nameID);
 		CYEItem item = go.GetComponent<CYEItem>();
 		item.NameID = nameID;
@@ -257,9 +269,15 @@ public static class CYEBattleScene
 		CYEContentKit.Button("CloseGoalsButton", ui.MissionGoalsPanel.transform, "OK", ui.HideMissionSummary);
 		CYEContentKit.Button("CloseButton", ui.MultiPanel.transform, "OK", ui.OnMultiPanelClose);
 
-		// Setup phase: ready.
-		CYEContentKit.Button("ReadyButton", ui.SetupPhasePanel.transform, "Ready", setup.OnReadyButtonClick);
+		// Setup phase: ready, and the choice box of the items to put into a bar slot.
+		// Laid out (x, y from the parent's centre) so that pad navigation finds its way.
+		((RectTransform)CYEContentKit.Button("ReadyButton", ui.SetupPhasePanel.transform, "Ready", setup.OnReadyButtonClick).transform).anchoredPosition = new Vector2(0, -300);
 		setup.SetupPhasePanel = ui.SetupPhasePanel;
+		setup.ChoiceBox = CYEContentKit.Panel("ChoiceBox", ui.SetupPhasePanel.transform);
+		for (int i = 0; i < 6; i++)
+		{
+			ItemSlot("ChoiceItem" + i, setup.ChoiceBox.transform, new Vector2(100 * i - 250, -150));
+		}
 
 		Layout(ui);
 
@@ -369,21 +387,29 @@ public static class CYEBattleScene
 		CYEItemsController items = bar.GetComponent<CYEItemsController>();
 		items.OwnerPlayer = owner;
 		items.OnRightSide = right;
+		((RectTransform)bar.transform).anchoredPosition = new Vector2(right ? 400 : -400, -300);
 		for (int i = 0; i < items.MaxItemsInBar; i++)
 		{
-			GameObject slot = CYEContentKit.Obj("ItemSlot" + i, bar.transform, typeof(RectTransform), typeof(Image), typeof(Button), typeof(CYEInventoryItemController), typeof(CYESetupPhaseButtonsController));
-			CYEInventoryItemController inv = slot.GetComponent<CYEInventoryItemController>();
-			slot.GetComponent<Button>().onClick.AddListener(inv.OnClick);
-			foreach (string text in new[] { "ItemName", "ItemCount", "ItemAllCount" })
-			{
-				CYEContentKit.Label(text, slot.transform, string.Empty);
-			}
-			inv.ItemImageElement = CYEContentKit.Obj("ItemImage", slot.transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-			inv.UISlotCircle = CYEContentKit.Panel("SlotCircle", slot.transform);
-			inv.PadButtonImageContainer = CYEContentKit.Panel("PadButton", slot.transform, false);
-			inv.PadButtonImage = CYEContentKit.Obj("PadButtonImage", inv.PadButtonImageContainer.transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+			ItemSlot("ItemSlot" + i, bar.transform, new Vector2(80 * i - 80, 0));
 		}
 		return items;
+	}
+
+	static void ItemSlot(string name, Transform parent, Vector2 position)
+	{
+		GameObject slot = CYEContentKit.Obj(name, parent, typeof(RectTransform), typeof(Image), typeof(Button), typeof(CYEInventoryItemController), typeof(CYESetupPhaseButtonsController));
+		((RectTransform)slot.transform).anchoredPosition = position;
+		((RectTransform)slot.transform).sizeDelta = new Vector2(60, 60);
+		CYEInventoryItemController inv = slot.GetComponent<CYEInventoryItemController>();
+		slot.GetComponent<Button>().onClick.AddListener(inv.OnClick);
+		foreach (string text in new[] { "ItemName", "ItemCount", "ItemAllCount" })
+		{
+			CYEContentKit.Label(text, slot.transform, string.Empty);
+		}
+		inv.ItemImageElement = CYEContentKit.Obj("ItemImage", slot.transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+		inv.UISlotCircle = CYEContentKit.Panel("SlotCircle", slot.transform);
+		inv.PadButtonImageContainer = CYEContentKit.Panel("PadButton", slot.transform, false);
+		inv.PadButtonImage = CYEContentKit.Obj("PadButtonImage", inv.PadButtonImageContainer.transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
 	}
 
 	static GameObject RespectPrefab()
