@@ -493,6 +493,10 @@ public class CYEConsoleHost
 			{
 				world.Append(", fighting");
 			}
+			if (!tile.IsAchievable)
+			{
+				world.Append(", can't be reached");
+			}
 			if (tile.StoryBattleOnTile)
 			{
 				world.Append(", battle ").Append(tile.StoryBattleOnTile.name).Append(tile.StoryBattleOnTile.IsWon() ? " (won)" : string.Empty);
@@ -550,7 +554,8 @@ public class CYEConsoleHost
 		}
 		if (world.Length > 0)
 		{
-			Out.Append("World:\n").Append(world);
+			// The game's speed: 0 while it is paused.
+			Out.Append("World (speed ").Append(Time.timeScale.ToString(CultureInfo.InvariantCulture)).Append("):\n").Append(world);
 		}
 	}
 

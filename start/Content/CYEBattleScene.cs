@@ -72,8 +72,8 @@ public static class CYEBattleScene
 	}
 
 	/// <summary>
-	/// The mission goals, each with its reward. Skirmish and duel: crush the enemy (main goal),
-	/// from variant 1 on taking the middle building too. The campaign's battles hold every kind
+	/// The mission goals, each with its reward. Skirmish, local versus and duel: crush the enemy
+	/// (main goal). The campaign's battles hold every kind
 	/// of goal between them: 1) crush; without items; no squad above 8 people and no kills by
 	/// Generia. 2) crush; take the hut with Barbarians; take your time, recruit no one, Barbarians
 	/// strike last. 3) survive; protect the hut; gather food; fall with honour.
@@ -97,10 +97,6 @@ public static class CYEBattleScene
 
 		if (kind != Kind.Campaign)
 		{
-			if (variant > 0)
-			{
-				Goal<CYECaptureBuildingGoal>(go, "capture", 1, "Respect", 1).AllBuildingTileObjects.Add(hutTile);
-			}
 			return;
 		}
 

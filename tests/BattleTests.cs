@@ -1,0 +1,208 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The battle played as a mouse user plays it, in the start's local versus battle: PLAYER1 holds
+/// the left column (6 people on Tile_0_0, 4 on Tile_0_2), PLAYER2 the right one, the hut stands on
+/// Tile_1_1 and the food on Tile_2_1. A tile x, y shows at 460 + 120x, 214 + 120y.
+/// </summary>
+public class BattleTests : EngineTest
+{
+	static CYEConsoleHost LocalBattle()
+	{
+		CYEStart.Start();
+		EngineHost.Step();
+		CYEConsoleHost host = new CYEConsoleHost();
+		foreach (string command in new[] { "pads 1", "click LocalMultiplayerButton", "click BattleButton", "wait 300",
+			"click ReadyButton", "wait 5", "click ReadyButton", "wait 5", "click PrepareSplashButton", "wait 5" })
+		{
+			host.Execute(command);
+		}
+		return host;
+	}
+
+	static string Point(int x, int y)
+	{
+		return (460 + 120 * x) + " " + (214 + 120 * y);
+	}
+
+	// A drag through the tiles (x, y pairs, the squad's tile first), then the count button with
+	// that count is pressed (none: the drag only). Returns the screen after the drag.
+	static string Send(CYEConsoleHost host, int count, params int[] tiles)
+	{
+		host.Execute("press " + Point(tiles[0], tiles[1]));
+		for (int i = 2; i < tiles.Length; i += 2)
+		{
+			host.Execute("move " + Point(tiles[i], tiles[i + 1]));
+		}
+		host.Execute("wait 3");
+		host.Execute("release " + Point(tiles[tiles.Length - 2], tiles[tiles.Length - 1]));
+		host.Execute("wait 3");
+		string screen = host.Execute("show");
+		// The first count button stands at the release point; the others around it.
+		MatchCollection buttons = Regex.Matches(screen, "SquadSmoothCountButton\\(Clone\\) \\(button\\) \"(\\d+)\" at (\\d+) (\\d+)");
+		for (int i = 1; i < buttons.Count && count > 0; i++)
+		{
+			if (buttons[i].Groups[1].Value == count.ToString())
+			{
+				host.Execute("press " + buttons[i].Groups[2].Value + " " + buttons[i].Groups[3].Value);
+				host.Execute("release " + buttons[i].Groups[2].Value + " " + buttons[i].Groups[3].Value);
+				break;
+			}
+		}
+		return screen;
+	}
+
+	static CYETileController Tile(int x, int y)
+	{
+		return CYEWorldController.Get().GetTileAtIndex(x, y);
+	}
+
+	static float People(int x, int y, CYE_PLAYER player)
+	{
+		float sum = 0;
+		foreach (CYESquadController squad in Tile(x, y).SquadsList)
+		{
+			if (squad.Player == player)
+			{
+				sum += squad.PeopleHPSumValue + squad.InactivePeopleHPSumValue;
+			}
+		}
+		return sum;
+	}
+
+	[Fact]
+	public void ChosenCountWalksToTheTileAndTakesIt()
+	{
+		CYEConsoleHost host = LocalBattle();
+		Send(host, 3, 0, 0, 1, 0);
+		host.Execute("wait 5");
+
+		Assert.Equal(3, People(0, 0, CYE_PLAYER.PLAYER1));
+		Assert.Equal(3, People(1, 0, CYE_PLAYER.PLAYER1));
+		Assert.Contains("(3 walking) on Tile_1_0", host.Execute("show"));
+		host.Execute("wait 400");
+		Assert.Equal(CYE_PLAYER.PLAYER1, Tile(1, 0).Player);
+		Assert.DoesNotContain("walking", host.Execute("show"));
+	}
+
+	[Fact]
+	public void LongPathIsWalkedTileByTileAndEndsAtAnEnemy()
+	{
+		CYEConsoleHost host = LocalBattle();
+		// On from the enemy's tile is refused: the path ends there.
+		string screen = Send(host, 6, 0, 0, 1, 0, 2, 0, 3, 0, 3, 1);
+		Assert.Contains("\"6\" at " + Point(3, 0), screen);
+
+		host.Execute("wait 60");
+		Assert.Contains("on Tile_1_0 at " + Point(1, 0), host.Execute("show"));
+		// The next step waits until the tile is taken.
+		Assert.Equal(CYE_PLAYER.NONE, Tile(1, 0).Player);
+		Assert.Contains("waiting to go 2 tiles on", host.Execute("show"));
+		host.Execute("wait 300");
+		Assert.Equal(CYE_PLAYER.PLAYER1, Tile(1, 0).Player);
+		Assert.True(People(2, 0, CYE_PLAYER.PLAYER1) + People(3, 0, CYE_PLAYER.PLAYER1) > 0);
+	}
+
+	[Fact]
+	public void PressAndReleaseOnTheSameTileSendsNothing()
+	{
+		CYEConsoleHost host = LocalBattle();
+		string screen = Send(host, 0, 0, 0);
+		host.Execute("wait 60");
+
+		Assert.DoesNotContain("SquadSmoothCountButton", screen);
+		Assert.Equal(6, People(0, 0, CYE_PLAYER.PLAYER1));
+		Assert.Single(Tile(0, 0).SquadsList);
+	}
+
+	[Fact]
+	public void SquadSentOntoAFriendlyOneMergesWithIt()
+	{
+		CYEConsoleHost host = LocalBattle();
+		Send(host, 4, 0, 2, 0, 1, 0, 0);
+		host.Execute("wait 300");
+
+		Assert.Single(Tile(0, 0).SquadsList);
+		Assert.Equal(10, People(0, 0, CYE_PLAYER.PLAYER1));
+		Assert.Equal(0, People(0, 2, CYE_PLAYER.PLAYER1));
+	}
+
+	[Fact]
+	public void SquadsOfEnemiesFightUntilOneSideIsKilled()
+	{
+		CYEConsoleHost host = LocalBattle();
+		float kills = CYEGameStateController.Get().GameState.GlobalStatistics.MyKills;
+		Send(host, 6, 0, 0, 1, 0, 2, 0, 3, 0);
+		host.Execute("wait 600");
+
+		Assert.Equal(0, People(3, 0, CYE_PLAYER.PLAYER2));
+		Assert.InRange(People(3, 0, CYE_PLAYER.PLAYER1), 1, 5);
+		// A local versus counts no statistics.
+		Assert.Equal(kills, CYEGameStateController.Get().GameState.GlobalStatistics.MyKills);
+	}
+
+	[Fact]
+	public void TakenHutRecruitsForItsNewOwner()
+	{
+		CYEConsoleHost host = LocalBattle();
+		Send(host, 6, 0, 0, 1, 0, 1, 1);
+		host.Execute("wait 500");
+
+		CYEBuildingController hut = Tile(1, 1).BuildingOnTile;
+		Assert.Equal(CYE_PLAYER.PLAYER1, hut.OwnerPlayer);
+		float people = People(1, 1, CYE_PLAYER.PLAYER1);
+		host.Execute("wait " + Mathf.CeilToInt(hut.RecruitInterval * 60 + 10));
+		Assert.Equal(people + hut.RecruitCount, People(1, 1, CYE_PLAYER.PLAYER1));
+	}
+
+	[Fact]
+	public void SquadOnItsFoodTileGathersIt()
+	{
+		CYEConsoleHost host = LocalBattle();
+		Send(host, 6, 0, 0, 1, 0, 2, 0, 2, 1);
+		host.Execute("wait 700");
+
+		Assert.Equal(CYE_PLAYER.PLAYER1, Tile(2, 1).Player);
+		Assert.True(CYEMainResourcesController.Get().GetResourceQuantity(CYE_PLAYER.PLAYER1, "Food") > 0);
+		Assert.Matches("PLAYER1 holds Food [1-9]", host.Execute("show"));
+	}
+
+	[Fact]
+	public void PauseResumesRestartsAndLeaves()
+	{
+		CYEConsoleHost host = LocalBattle();
+		host.Execute("click PauseButton");
+		Assert.Contains("World (speed 0)", host.Execute("show"));
+		host.Execute("click BackToBattleButton");
+		Assert.Contains("World (speed 1)", host.Execute("show"));
+
+		Send(host, 3, 0, 0, 1, 0);
+		host.Execute("click PauseButton");
+		host.Execute("click TryAgainButton");
+		host.Execute("wait 200");
+		Assert.Contains("ReadyButton", host.Execute("show"));
+		Assert.Equal(6, People(0, 0, CYE_PLAYER.PLAYER1));
+
+		host.Execute("click PauseButton");
+		host.Execute("click MainMenuButton");
+		host.Execute("wait 200");
+		Assert.Contains("Scene: " + CYEStart.MainMenuSceneName, host.Execute("show"));
+	}
+
+	[Fact]
+	public void FasterButtonChangesTheSpeedOfACampaignBattle()
+	{
+		CYEConsoleHost host = GoalTests.StartGame();
+		GoalTests.OpenCampaignMap(host);
+		GoalTests.Fight(host, CYEStartContent.CampaignBattles[0]);
+		host.Execute("click PrepareSplashButton");
+		host.Execute("wait 5");
+
+		host.Execute("click FasterButton");
+		Assert.Contains("World (speed 2)", host.Execute("show"));
+		host.Execute("click FasterButton");
+		Assert.Contains("World (speed 1)", host.Execute("show"));
+	}
+}
