@@ -144,6 +144,18 @@ public class BattleTests : EngineTest
 	}
 
 	[Fact]
+	public void ArchersShootASquadNextToThemWithoutMelee()
+	{
+		CYEConsoleHost host = LocalBattle();
+		Send(host, 4, 0, 2, 1, 2, 2, 2);
+		host.Execute("wait 400");
+
+		Assert.False(Tile(2, 2).DuringCombat);
+		Assert.InRange(People(2, 2, CYE_PLAYER.PLAYER1), 0, 3.5f);
+		Assert.Equal(4, People(3, 2, CYE_PLAYER.PLAYER2));
+	}
+
+	[Fact]
 	public void TakenHutRecruitsForItsNewOwner()
 	{
 		CYEConsoleHost host = LocalBattle();
