@@ -18,17 +18,8 @@ public class CYEBoozeItemController : MonoBehaviour
 			float cap = CYEMainConfig.Get().GameplaySettings.PeopleCapPerSquad;
 			for (int i = 0; i < PeopleToAdd && squad.People.Count + squad.InactivePeople.Count < cap; i++)
 			{
-				GameObject g = squad.InstantiateNewPerson(squad.transform.position, Quaternion.identity, squad.transform);
-				CYESquadPersonController person = g.GetComponent<CYESquadPersonController>();
-				person.HPFracture = CYEMainConfig.Get().GameplaySettings.DefaultHPFracture;
-				person.IsActive = true;
-				person.IsNewPerson = true;
-				person.SetPlayer(squad.Player);
-				person.MySquad = squad;
-				// Added in front: only the last person may hold a partial fracture.
-				squad.People.AddFirst(person.LLNode);
+				squad.AddNewStandingPerson(squad.transform.position);
 			}
-			squad.UpdateHPSum();
 		}
 
 		Destroy(gameObject);

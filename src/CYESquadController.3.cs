@@ -959,6 +959,20 @@ public partial class CYESquadController : MonoBehaviour
 		return g;
 	}
 
+	/// <summary>
+	/// A new whole person of the squad's type stands in it at once; it goes in front, since only
+	/// the last person may hold a partial fracture.
+	/// </summary>
+	public void AddNewStandingPerson(Vector3 position)
+	{
+		CYESquadPersonController person = InstantiateNewPerson(position, Quaternion.identity, transform).GetComponent<CYESquadPersonController>();
+		person.IsActive = true;
+		person.IsNewPerson = true;
+		person.MySquad = this;
+		People.AddFirst(person.LLNode);
+		UpdateHPSum();
+	}
+
 	public void SpawnMorphEffect(Color color)
 	{
 		if(!MorphEffectPrefab)

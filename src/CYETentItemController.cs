@@ -45,16 +45,7 @@ public class CYETentItemController : MonoBehaviour
 			if (squad && squad.Player == MyItem.OwnerPlayer && squad.People.Count > 0 &&
 				squad.People.Count + squad.InactivePeople.Count < CYEMainConfig.Get().GameplaySettings.PeopleCapPerSquad)
 			{
-				GameObject g = squad.InstantiateNewPerson(transform.position, Quaternion.identity, squad.transform);
-				CYESquadPersonController person = g.GetComponent<CYESquadPersonController>();
-				person.HPFracture = CYEMainConfig.Get().GameplaySettings.DefaultHPFracture;
-				person.IsActive = true;
-				person.IsNewPerson = true;
-				person.SetPlayer(squad.Player);
-				person.MySquad = squad;
-				// Added in front: only the last person may hold a partial fracture.
-				squad.People.AddFirst(person.LLNode);
-				squad.UpdateHPSum();
+				squad.AddNewStandingPerson(transform.position);
 				break;
 			}
 		}

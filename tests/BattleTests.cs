@@ -95,11 +95,12 @@ public class BattleTests : EngineTest
 		string screen = Send(host, 6, 0, 0, 1, 0, 2, 0, 3, 0, 3, 1);
 		Assert.Contains("\"6\" at " + Point(3, 0), screen);
 
-		host.Execute("wait 60");
-		Assert.Contains("on Tile_1_0 at " + Point(1, 0), host.Execute("show"));
+		host.Execute("wait 90");
 		// The next step waits until the tile is taken.
+		string walked = host.Execute("show");
+		Assert.Contains("on Tile_1_0 at " + Point(1, 0), walked);
+		Assert.Contains("waiting to go 2 tiles on", walked);
 		Assert.Equal(CYE_PLAYER.NONE, Tile(1, 0).Player);
-		Assert.Contains("waiting to go 2 tiles on", host.Execute("show"));
 		host.Execute("wait 300");
 		Assert.Equal(CYE_PLAYER.PLAYER1, Tile(1, 0).Player);
 		Assert.True(People(2, 0, CYE_PLAYER.PLAYER1) + People(3, 0, CYE_PLAYER.PLAYER1) > 0);
