@@ -1,10 +1,12 @@
 // Stand-in for the Photon networking library (not the library itself): lets the game connect, list, create and join rooms on this machine.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Debug = UnityEngine.Debug;
 
 public enum PhotonLogLevel
 {
@@ -14,32 +16,42 @@ public enum PhotonLogLevel
 }
 
 /// <summary>
-/// The client of an in-process server. Rooms live in a process-wide registry; this process is one
-/// client (the local player). Operations answer on a later frame with callbacks sent by name to the
-/// live MonoBehaviours, like the engine's SendMessage. Connecting joins the lobby at once.
+/// The client of the relay (PhotonRelay) at the address of the setting CYE_PHOTON_SERVER; this
+/// process is one client. Answers and news from the relay are handled on the frames, with
+/// callbacks sent by name to the live MonoBehaviours, like the engine's SendMessage. Connecting
+/// joins the lobby at once.
+/// Instantiations and RPCs carry the number of scenes their sender has loaded since it entered
+/// the room: a client handles them once it has loaded as many (so what a side sends in the
+/// battle waits until the other side has loaded the battle too), and drops those of scenes it
+/// has left. An RPC waits while its view is not there yet.
 /// </summary>
 public static class PhotonNetwork
 {
 	public static PhotonLogLevel logLevel = PhotonLogLevel.ErrorsOnly;
 
-	private static readonly List<Room> Rooms = new List<Room>();
+	// How many frames an RPC may wait for its view before it is dropped.
+	const int MaxFramesWaitingForView = 600;
+
 	private static readonly PhotonPlayer LocalPlayer = new PhotonPlayer(true);
 	private static readonly List<KeyValuePair<int, Action>> Pending = new List<KeyValuePair<int, Action>>();
+	private static readonly List<PhotonMessage> Held = new List<PhotonMessage>();
+	private static readonly Stopwatch SinceWelcome = new Stopwatch();
 	private static PhotonDriver Driver;
+	private static PhotonLink Link;
+	private static RoomInfo[] Listed = new RoomInfo[0];
 	private static bool Online;
 	private static bool Connecting;
 	private static bool Offline;
 	private static bool Busy;
 	private static Room CurrentRoom;
-	private static float ConnectTime;
+	private static double ServerTimeAtWelcome;
+	private static float OfflineTime;
 	private static int LastViewNumber;
+	// Scenes loaded since the room was entered.
+	private static int Level;
+	private static int FramesWaitingForView;
 	// Changed by every disconnect: answers to older requests are dropped.
 	private static int Session;
-
-	/// <summary>
-	/// Test hook: sees every RPC that would leave this process for other clients.
-	/// </summary>
-	public static event Action<PhotonView, string, PhotonTargets, object[]> TestRpcSentToOthers;
 
 	public static bool connected
 	{
@@ -63,7 +75,7 @@ public static class PhotonNetwork
 				Disconnect();
 				Offline = true;
 				LocalPlayer.ID = 1;
-				ConnectTime = Time.realtimeSinceStartup;
+				OfflineTime = Time.realtimeSinceStartup;
 			}
 			else
 			{
@@ -78,41 +90,31 @@ public static class PhotonNetwork
 		get { return CurrentRoom; }
 	}
 
-	public static PhotonPlayer player
-	{
-		get { return LocalPlayer; }
-	}
-
 	public static bool isMasterClient
 	{
 		get { return Offline || (CurrentRoom != null && CurrentRoom.MasterClientId == LocalPlayer.ID); }
 	}
 
-	public static PhotonPlayer[] playerList
-	{
-		get
-		{
-			if (CurrentRoom != null)
-			{
-				return CurrentRoom.Players.ToArray();
-			}
-			return Offline ? new PhotonPlayer[] { LocalPlayer } : new PhotonPlayer[0];
-		}
-	}
-
-	public static PhotonPlayer[] otherPlayers
-	{
-		get { return Array.FindAll(playerList, p => p != LocalPlayer); }
-	}
-
 	/// <summary>
-	/// Seconds since the connection was made (0 while not connected): one clock for the whole process.
+	/// Seconds on the relay's clock (the same for every client), 0 while not connected; offline,
+	/// seconds since going offline.
 	/// </summary>
 	public static double time
 	{
-		get { return connected ? (double)(Time.realtimeSinceStartup - ConnectTime) : 0d; }
+		get
+		{
+			if (Offline)
+			{
+				return Time.realtimeSinceStartup - OfflineTime;
+			}
+			return Online ? ServerTimeAtWelcome + SinceWelcome.Elapsed.TotalSeconds : 0d;
+		}
 	}
 
+	/// <summary>
+	/// Connects to the relay; answers OnConnectedToPhoton, OnJoinedLobby and the room list, or
+	/// OnFailedToConnectToPhoton when no relay answers.
+	/// </summary>
 	public static bool ConnectUsingSettings(string gameVersion)
 	{
 		if (Offline || Online || Connecting)
@@ -120,16 +122,18 @@ public static class PhotonNetwork
 			Debug.LogError("ConnectUsingSettings: already connected or connecting.");
 			return false;
 		}
-		Connecting = true;
-		Later(() =>
+		EnsureDriver();
+		string address = PhotonRelay.ConfiguredAddress();
+		try
 		{
-			Connecting = false;
-			Online = true;
-			ConnectTime = Time.realtimeSinceStartup;
-			Send("OnConnectedToPhoton");
-			Send("OnJoinedLobby");
-			Send("OnReceivedRoomListUpdate");
-		});
+			Link = new PhotonLink(address);
+			Connecting = true;
+		}
+		catch (Exception e)
+		{
+			Debug.LogWarning("No Photon relay at " + address + ": " + e.Message);
+			Later(() => Send("OnFailedToConnectToPhoton"));
+		}
 		return true;
 	}
 
@@ -143,14 +147,12 @@ public static class PhotonNetwork
 			offlineMode = false;
 			return;
 		}
-		if (!Online && !Connecting)
+		if (Link == null)
 		{
 			return;
 		}
 		bool wasInRoom = CurrentRoom != null;
-		LeaveCurrentRoom();
-		Online = Connecting = Busy = false;
-		Session++;
+		Forget();
 		Later(() =>
 		{
 			if (wasInRoom)
@@ -162,7 +164,7 @@ public static class PhotonNetwork
 	}
 
 	/// <summary>
-	/// The rooms listed in the lobby (visible ones), while connected and in no room.
+	/// The rooms the lobby lists (visible ones), while connected and in no room.
 	/// </summary>
 	public static RoomInfo[] GetRoomList()
 	{
@@ -170,7 +172,7 @@ public static class PhotonNetwork
 		{
 			return new RoomInfo[0];
 		}
-		return Rooms.FindAll(r => r.visible).ConvertAll(r => new RoomInfo(r)).ToArray();
+		return (RoomInfo[])Listed.Clone();
 	}
 
 	/// <summary>
@@ -183,22 +185,8 @@ public static class PhotonNetwork
 			return false;
 		}
 		RoomOptions options = roomOptions ?? new RoomOptions();
-		Later(() =>
-		{
-			Busy = false;
-			string name = string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName;
-			if (Rooms.Exists(r => r.name == name))
-			{
-				Debug.Log("CreateRoom failed: a room named " + name + " exists.");
-				Send("OnPhotonCreateRoomFailed");
-				return;
-			}
-			Room created = new Room(name, options);
-			Rooms.Add(created);
-			EnterRoom(created);
-			Send("OnCreatedRoom");
-			Send("OnJoinedRoom");
-		});
+		Link.Send(new PhotonMessage(PhotonMessage.Code.CreateRoom, roomName, options.maxPlayers, options.isOpen, options.isVisible,
+			options.customRoomProperties ?? new ExitGames.Client.Photon.Hashtable(), options.customRoomPropertiesForLobby ?? new string[0]));
 		return true;
 	}
 
@@ -212,24 +200,12 @@ public static class PhotonNetwork
 		{
 			return false;
 		}
-		Later(() =>
-		{
-			Busy = false;
-			Room found = Rooms.Find(r => r.name == roomName);
-			if (found == null || !found.open || found.IsFull)
-			{
-				Debug.Log("JoinRoom failed: " + roomName + " is missing, closed or full.");
-				Send("OnPhotonJoinRoomFailed");
-				return;
-			}
-			EnterRoom(found);
-			Send("OnJoinedRoom");
-		});
+		Link.Send(new PhotonMessage(PhotonMessage.Code.JoinRoom, roomName ?? string.Empty));
 		return true;
 	}
 
 	/// <summary>
-	/// Joins the first listed, open room with a free place, or answers OnPhotonRandomJoinFailed.
+	/// Joins a listed, open room with a free place, or answers OnPhotonRandomJoinFailed.
 	/// </summary>
 	public static bool JoinRandomRoom()
 	{
@@ -237,25 +213,13 @@ public static class PhotonNetwork
 		{
 			return false;
 		}
-		Later(() =>
-		{
-			Busy = false;
-			Room found = Rooms.Find(r => r.visible && r.open && !r.IsFull);
-			if (found == null)
-			{
-				Debug.Log("JoinRandomRoom failed: no open room.");
-				Send("OnPhotonRandomJoinFailed");
-				return;
-			}
-			EnterRoom(found);
-			Send("OnJoinedRoom");
-		});
+		Link.Send(new PhotonMessage(PhotonMessage.Code.JoinRandomRoom));
 		return true;
 	}
 
 	/// <summary>
-	/// Copies a prefab from Resources with new view ids owned by the local player. Other clients
-	/// would get their copy too: there are none in this process.
+	/// Copies a prefab from Resources with new view ids owned by the local player; the other
+	/// clients of the room make their copy with the same ids (and players who join later too).
 	/// </summary>
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group)
 	{
@@ -271,10 +235,15 @@ public static class PhotonNetwork
 			return null;
 		}
 		GameObject copy = UnityEngine.Object.Instantiate(prefab, position, rotation);
-		foreach (PhotonView view in copy.GetComponentsInChildren<PhotonView>(true))
+		PhotonView[] views = copy.GetComponentsInChildren<PhotonView>(true);
+		int[] viewIds = new int[views.Length];
+		for (int i = 0; i < views.Length; i++)
 		{
-			view.viewID = LocalPlayer.ID * 1000 + ++LastViewNumber;
-			view.OwnerId = LocalPlayer.ID;
+			viewIds[i] = views[i].viewID = LocalPlayer.ID * 1000 + ++LastViewNumber;
+		}
+		if (CurrentRoom != null)
+		{
+			Link.Send(new PhotonMessage(PhotonMessage.Code.Instantiate, Level, prefabName, position, rotation, viewIds));
 		}
 		return copy;
 	}
@@ -289,98 +258,42 @@ public static class PhotonNetwork
 		SceneManager.LoadScene(levelNumber);
 	}
 
-	internal static PhotonPlayer FindPlayer(int id)
-	{
-		PhotonPlayer[] players = playerList;
-		if (id == 0)
-		{
-			return Array.Find(players, p => CurrentRoom == null || p.ID == CurrentRoom.MasterClientId);
-		}
-		return Array.Find(players, p => p.ID == id);
-	}
-
+	/// <summary>
+	/// Sends the RPC to the other clients of the room; a buffered one also reaches players who
+	/// join later.
+	/// </summary>
 	internal static void SendRpc(PhotonView view, string methodName, PhotonTargets target, object[] parameters)
 	{
-		if (!Offline && CurrentRoom == null)
+		if (CurrentRoom == null)
 		{
-			Debug.LogError("RPC " + methodName + " not sent: not in a room.");
+			if (!Offline)
+			{
+				Debug.LogError("RPC " + methodName + " not sent: not in a room.");
+			}
 			return;
 		}
-		if (!Offline && TestRpcSentToOthers != null)
-		{
-			TestRpcSentToOthers(view, methodName, target, parameters);
-		}
-		int viewId = view.viewID;
-		PhotonMessageInfo info = new PhotonMessageInfo(LocalPlayer, time, view);
-		switch (target)
-		{
-			case PhotonTargets.All:
-			case PhotonTargets.AllBuffered:
-				ExecuteRpc(viewId, methodName, parameters ?? new object[0], info);
-				break;
-			case PhotonTargets.AllViaServer:
-				Later(() => ExecuteRpc(viewId, methodName, parameters ?? new object[0], info));
-				break;
-		}
+		Link.Send(new PhotonMessage(PhotonMessage.Code.Rpc, Level, view.viewID, methodName, target == PhotonTargets.OthersBuffered, parameters ?? new object[0]));
 	}
 
-	// Test hooks: the registry as other clients would change it.
-
 	/// <summary>
-	/// Test hook: a room made by a remote player, who is its master.
+	/// A change of the room's open or visible flag made here goes to the relay.
 	/// </summary>
-	public static Room TestAddRoom(string roomName, RoomOptions roomOptions)
+	internal static void RoomSettingsChanged(Room changed)
 	{
-		Room added = new Room(roomName, roomOptions ?? new RoomOptions());
-		Rooms.Add(added);
-		TestAddRemotePlayer(added);
-		return added;
+		if (changed == CurrentRoom && Link != null)
+		{
+			Link.Send(new PhotonMessage(PhotonMessage.Code.SetRoom, changed.open, changed.visible));
+		}
 	}
 
 	/// <summary>
-	/// Test hook: a remote player enters the room (the local client gets OnPhotonPlayerConnected).
-	/// </summary>
-	public static PhotonPlayer TestAddRemotePlayer(Room target)
-	{
-		PhotonPlayer remote = new PhotonPlayer(false);
-		AddPlayer(target, remote);
-		if (target == CurrentRoom)
-		{
-			Later(() => Send("OnPhotonPlayerConnected", remote));
-		}
-		ListChanged();
-		return remote;
-	}
-
-	/// <summary>
-	/// Test hook: a remote player leaves its room (the local client gets OnPhotonPlayerDisconnected).
-	/// </summary>
-	public static void TestRemoveRemotePlayer(PhotonPlayer remote)
-	{
-		Room left = Rooms.Find(r => r.Players.Contains(remote));
-		if (left == null)
-		{
-			return;
-		}
-		RemovePlayer(left, remote);
-		if (left == CurrentRoom)
-		{
-			Later(() => Send("OnPhotonPlayerDisconnected", remote));
-		}
-		ListChanged();
-	}
-
-	/// <summary>
-	/// Test hook: forgets every room, request and connection without callbacks.
+	/// Test hook: ends any connection and forgets every request, without callbacks.
 	/// </summary>
 	public static void TestReset()
 	{
-		Rooms.Clear();
+		Forget();
 		Pending.Clear();
-		CurrentRoom = null;
-		Online = Connecting = Offline = Busy = false;
-		LocalPlayer.ID = -1;
-		Session++;
+		Offline = false;
 	}
 
 	private static bool CanEnterRoom(string operation)
@@ -394,54 +307,19 @@ public static class PhotonNetwork
 		return true;
 	}
 
-	private static void EnterRoom(Room entered)
+	private static void Forget()
 	{
-		AddPlayer(entered, LocalPlayer);
-		CurrentRoom = entered;
-	}
-
-	private static void LeaveCurrentRoom()
-	{
-		if (CurrentRoom != null)
+		if (Link != null)
 		{
-			RemovePlayer(CurrentRoom, LocalPlayer);
-			CurrentRoom = null;
+			Link.Close();
+			Link = null;
 		}
-	}
-
-	private static void AddPlayer(Room target, PhotonPlayer added)
-	{
-		added.ID = target.NextActorId++;
-		target.Players.Add(added);
-		if (target.Players.Count == 1)
-		{
-			target.MasterClientId = added.ID;
-		}
-	}
-
-	/// <summary>
-	/// An empty room is closed down; when the master leaves, the player who came first takes over.
-	/// </summary>
-	private static void RemovePlayer(Room target, PhotonPlayer removed)
-	{
-		target.Players.Remove(removed);
-		removed.ID = -1;
-		if (target.Players.Count == 0)
-		{
-			Rooms.Remove(target);
-		}
-		else if (!target.Players.Exists(p => p.ID == target.MasterClientId))
-		{
-			target.MasterClientId = target.Players[0].ID;
-		}
-	}
-
-	private static void ListChanged()
-	{
-		if (Online && CurrentRoom == null)
-		{
-			Later(() => Send("OnReceivedRoomListUpdate"));
-		}
+		Online = Connecting = Busy = false;
+		CurrentRoom = null;
+		Listed = new RoomInfo[0];
+		Held.Clear();
+		LocalPlayer.ID = -1;
+		Session++;
 	}
 
 	/// <summary>
@@ -449,12 +327,7 @@ public static class PhotonNetwork
 	/// </summary>
 	private static void Later(Action action)
 	{
-		if (Driver == null)
-		{
-			GameObject driverObject = new GameObject("PhotonDriver");
-			UnityEngine.Object.DontDestroyOnLoad(driverObject);
-			Driver = driverObject.AddComponent<PhotonDriver>();
-		}
+		EnsureDriver();
 		int session = Session;
 		Pending.Add(new KeyValuePair<int, Action>(Time.frameCount, () =>
 		{
@@ -465,6 +338,19 @@ public static class PhotonNetwork
 		}));
 	}
 
+	private static void EnsureDriver()
+	{
+		if (Driver == null)
+		{
+			GameObject driverObject = new GameObject("PhotonDriver");
+			UnityEngine.Object.DontDestroyOnLoad(driverObject);
+			Driver = driverObject.AddComponent<PhotonDriver>();
+		}
+	}
+
+	/// <summary>
+	/// Each frame: the answers due, then what the relay sent, then the held messages that are due.
+	/// </summary>
 	internal static void RunPending()
 	{
 		while (Pending.Count > 0 && Pending[0].Key < Time.frameCount)
@@ -473,6 +359,201 @@ public static class PhotonNetwork
 			Pending.RemoveAt(0);
 			action();
 		}
+		PhotonMessage message;
+		while (Link != null && Link.Inbox.TryDequeue(out message))
+		{
+			Receive(message);
+		}
+		DeliverHeld(false);
+	}
+
+	/// <summary>
+	/// A scene was loaded: in a room, the instantiations sent in that scene are made before its
+	/// scripts start.
+	/// </summary>
+	internal static void LevelLoaded()
+	{
+		if (CurrentRoom != null)
+		{
+			Level++;
+			FramesWaitingForView = 0;
+			DeliverHeld(true);
+		}
+	}
+
+	private static void Receive(PhotonMessage message)
+	{
+		if (message == null)
+		{
+			LinkLost();
+			return;
+		}
+		switch (message.Op)
+		{
+			case PhotonMessage.Code.Welcome:
+				ServerTimeAtWelcome = (double)message[0];
+				SinceWelcome.Restart();
+				Connecting = false;
+				Online = true;
+				Send("OnConnectedToPhoton");
+				Send("OnJoinedLobby");
+				break;
+			case PhotonMessage.Code.RoomList:
+				Listed = Array.ConvertAll((object[])message[0], entry => new RoomInfo((object[])entry));
+				if (CurrentRoom == null)
+				{
+					Send("OnReceivedRoomListUpdate");
+				}
+				break;
+			case PhotonMessage.Code.Joined:
+				Busy = false;
+				Level = 0;
+				LastViewNumber = 0;
+				FramesWaitingForView = 0;
+				Held.Clear();
+				CurrentRoom = new Room();
+				CurrentRoom.Apply((object[])message[1], LocalPlayer);
+				if ((bool)message[0])
+				{
+					Send("OnCreatedRoom");
+				}
+				Send("OnJoinedRoom");
+				break;
+			case PhotonMessage.Code.Failed:
+				Busy = false;
+				switch ((PhotonMessage.Code)(int)message[0])
+				{
+					case PhotonMessage.Code.CreateRoom:
+						Debug.Log("CreateRoom failed: a room of that name exists.");
+						Send("OnPhotonCreateRoomFailed");
+						break;
+					case PhotonMessage.Code.JoinRoom:
+						Debug.Log("JoinRoom failed: the room is missing, closed or full.");
+						Send("OnPhotonJoinRoomFailed");
+						break;
+					default:
+						Debug.Log("JoinRandomRoom failed: no open room.");
+						Send("OnPhotonRandomJoinFailed");
+						break;
+				}
+				break;
+			case PhotonMessage.Code.RoomState:
+				if (CurrentRoom != null)
+				{
+					CurrentRoom.Apply(message.Values, LocalPlayer);
+				}
+				break;
+			case PhotonMessage.Code.PlayerEntered:
+				if (CurrentRoom != null)
+				{
+					Send("OnPhotonPlayerConnected", CurrentRoom.Player((int)message[0]));
+				}
+				break;
+			case PhotonMessage.Code.PlayerLeft:
+				if (CurrentRoom != null)
+				{
+					Send("OnPhotonPlayerDisconnected", new PhotonPlayer(false) { ID = (int)message[0] });
+				}
+				break;
+			default:
+				Held.Add(message);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The relay went away: like a dropped connection, OnConnectionFail and OnDisconnectedFromPhoton
+	/// (or OnFailedToConnectToPhoton while connecting).
+	/// </summary>
+	private static void LinkLost()
+	{
+		bool wasConnecting = Connecting;
+		Forget();
+		Debug.LogWarning("The connection to the Photon relay was lost.");
+		if (wasConnecting)
+		{
+			Send("OnFailedToConnectToPhoton");
+			return;
+		}
+		Send("OnConnectionFail");
+		Send("OnDisconnectedFromPhoton");
+	}
+
+	/// <summary>
+	/// Handles the held instantiations and RPCs in their order, as far as they are due.
+	/// Instantiate: sender, level, prefab, position, rotation, view ids. Rpc: sender, level,
+	/// view id, method, buffered, arguments.
+	/// </summary>
+	private static void DeliverHeld(bool instantiationsOnly)
+	{
+		while (Held.Count > 0 && CurrentRoom != null)
+		{
+			PhotonMessage message = Held[0];
+			int level = (int)message[1];
+			if (level > Level)
+			{
+				return;
+			}
+			if (level < Level)
+			{
+				Held.RemoveAt(0);
+				Debug.Log("Photon: dropped a message of a scene left before (" + message.Op + ").");
+				continue;
+			}
+			if (message.Op == PhotonMessage.Code.Instantiate)
+			{
+				Held.RemoveAt(0);
+				InstantiateRemote((string)message[2], (Vector3)message[3], (Quaternion)message[4], (int[])message[5]);
+				continue;
+			}
+			if (instantiationsOnly)
+			{
+				return;
+			}
+			PhotonView view = FindView((int)message[2]);
+			if (!view)
+			{
+				if (++FramesWaitingForView > MaxFramesWaitingForView)
+				{
+					Held.RemoveAt(0);
+					FramesWaitingForView = 0;
+					Debug.LogError("RPC " + message[3] + ": no view " + message[2] + " came; dropped.");
+					continue;
+				}
+				return;
+			}
+			Held.RemoveAt(0);
+			FramesWaitingForView = 0;
+			ExecuteRpc(view, (string)message[3], (object[])message[5]);
+		}
+	}
+
+	private static void InstantiateRemote(string prefabName, Vector3 position, Quaternion rotation, int[] viewIds)
+	{
+		GameObject prefab = Resources.Load(prefabName) as GameObject;
+		if (prefab == null)
+		{
+			Debug.LogError("Photon: no prefab " + prefabName + " in Resources for a remote instantiation.");
+			return;
+		}
+		GameObject copy = UnityEngine.Object.Instantiate(prefab, position, rotation);
+		PhotonView[] views = copy.GetComponentsInChildren<PhotonView>(true);
+		for (int i = 0; i < views.Length && i < viewIds.Length; i++)
+		{
+			views[i].viewID = viewIds[i];
+		}
+	}
+
+	private static PhotonView FindView(int viewId)
+	{
+		foreach (PhotonView view in UnityEngine.Object.FindObjectsOfType<PhotonView>())
+		{
+			if (view && view.viewID == viewId)
+			{
+				return view;
+			}
+		}
+		return null;
 	}
 
 	/// <summary>
@@ -490,31 +571,25 @@ public static class PhotonNetwork
 		}
 	}
 
-	private static void ExecuteRpc(int viewId, string methodName, object[] args, PhotonMessageInfo info)
+	private static void ExecuteRpc(PhotonView view, string methodName, object[] args)
 	{
 		bool called = false;
-		foreach (PhotonView view in UnityEngine.Object.FindObjectsOfType<PhotonView>())
+		foreach (UnityEngine.MonoBehaviour behaviour in view.GetComponents<UnityEngine.MonoBehaviour>())
 		{
-			if (view && view.viewID == viewId)
-			{
-				foreach (UnityEngine.MonoBehaviour behaviour in view.GetComponents<UnityEngine.MonoBehaviour>())
-				{
-					called |= Call(behaviour, methodName, args, true, info);
-				}
-			}
+			called |= Call(behaviour, methodName, args, true);
 		}
 		if (!called)
 		{
-			Debug.LogError("RPC " + methodName + ": no [PunRPC] method for view " + viewId + ".");
+			Debug.LogError("RPC " + methodName + ": no [PunRPC] method for view " + view.viewID + ".");
 		}
 	}
 
 	/// <summary>
-	/// Finds the most derived method of that name taking these arguments (an RPC may also take the
-	/// message info last, other messages may take none) and calls it. Arguments are converted as
-	/// the wire would (enum and number to each other).
+	/// Finds the most derived method of that name taking these arguments (other messages than
+	/// RPCs may take none) and calls it. Arguments are converted as the wire would (enum and number
+	/// to each other).
 	/// </summary>
-	private static bool Call(UnityEngine.MonoBehaviour target, string methodName, object[] args, bool rpc, PhotonMessageInfo info = default(PhotonMessageInfo))
+	private static bool Call(UnityEngine.MonoBehaviour target, string methodName, object[] args, bool rpc)
 	{
 		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		for (Type type = target.GetType(); type != null && type != typeof(UnityEngine.MonoBehaviour); type = type.BaseType)
@@ -530,15 +605,6 @@ public static class PhotonNetwork
 				if (parameters.Length == args.Length)
 				{
 					values = Convert(parameters, args);
-				}
-				else if (rpc && parameters.Length == args.Length + 1 && parameters[args.Length].ParameterType == typeof(PhotonMessageInfo))
-				{
-					values = Convert(parameters, args);
-					if (values != null)
-					{
-						Array.Resize(ref values, args.Length + 1);
-						values[args.Length] = info;
-					}
 				}
 				else if (!rpc && parameters.Length == 0)
 				{
@@ -591,12 +657,18 @@ public static class PhotonNetwork
 }
 
 /// <summary>
-/// Lives on a hidden GameObject kept across scenes and answers the pending requests each frame.
+/// Lives on a hidden GameObject kept across scenes: handles the pending answers and the relay's
+/// messages each frame, and counts the scenes loaded.
 /// </summary>
 internal sealed class PhotonDriver : UnityEngine.MonoBehaviour
 {
 	private void Update()
 	{
 		PhotonNetwork.RunPending();
+	}
+
+	private void OnLevelWasLoaded(int level)
+	{
+		PhotonNetwork.LevelLoaded();
 	}
 }

@@ -2,16 +2,12 @@
 using System;
 
 /// <summary>
-/// Who an RPC reaches. All* run on this client too; Others only reach other clients, and there are
-/// none in this process.
+/// Who an RPC reaches: the other clients of the room; a buffered one also those who join later.
 /// </summary>
 public enum PhotonTargets
 {
-	All,
 	Others,
-	AllBuffered,
 	OthersBuffered,
-	AllViaServer,
 }
 
 /// <summary>
@@ -23,43 +19,16 @@ public class PunRPC : Attribute
 }
 
 /// <summary>
-/// Handed as the last argument to an RPC method that declares it.
-/// </summary>
-public struct PhotonMessageInfo
-{
-	public readonly PhotonPlayer sender;
-	public readonly double timestamp;
-	public readonly PhotonView photonView;
-
-	public PhotonMessageInfo(PhotonPlayer sender, double timestamp, PhotonView photonView)
-	{
-		this.sender = sender;
-		this.timestamp = timestamp;
-		this.photonView = photonView;
-	}
-}
-
-/// <summary>
-/// Identifies a networked GameObject by viewID. Views placed in a scene have owner id 0 and belong
-/// to the master client; PhotonNetwork.Instantiate gives the copies the local player as owner.
+/// Identifies a networked GameObject by viewID: PhotonNetwork.Instantiate gives the copies on
+/// every client of the room the same ids.
 /// </summary>
 public class PhotonView : UnityEngine.MonoBehaviour
 {
 	public int viewID;
-	internal int OwnerId;
-
-	public PhotonPlayer owner
-	{
-		get { return PhotonNetwork.FindPlayer(OwnerId); }
-	}
-
-	public bool isMine
-	{
-		get { return OwnerId == 0 ? PhotonNetwork.isMasterClient : OwnerId == PhotonNetwork.player.ID; }
-	}
 
 	/// <summary>
-	/// Calls the [PunRPC] method methodName on the components of every view with this viewID.
+	/// Calls the [PunRPC] method methodName on the components of the view with this viewID on the
+	/// other clients.
 	/// </summary>
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{

@@ -1,10 +1,10 @@
-// Stand-in for the Photon networking library (not the library itself): the rooms of the in-process server.
+// Stand-in for the Photon networking library (not the library itself): the rooms of the relay as a client sees them.
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 
 /// <summary>
-/// A room as the lobby lists it: a copy taken when the list was asked for, with only the custom
-/// properties the room exposes to the lobby.
+/// A room as the lobby lists it: a copy taken when the relay sent the list, with only the custom
+/// properties the room shows in the lobby.
 /// </summary>
 public class RoomInfo
 {
@@ -25,44 +25,47 @@ public class RoomInfo
 	{
 	}
 
-	internal RoomInfo(Room room)
+	/// <summary>
+	/// An entry of the relay's list: name, max players, open, player count, lobby properties.
+	/// </summary>
+	internal RoomInfo(object[] entry)
 	{
-		name = room.name;
-		maxPlayers = room.maxPlayers;
-		open = room.open;
-		visible = room.visible;
-		ListedPlayerCount = room.playerCount;
-		customProperties = new Hashtable();
-		foreach (string key in room.PropertiesListedInLobby)
-		{
-			if (room.customProperties.ContainsKey(key))
-			{
-				customProperties[key] = room.customProperties[key];
-			}
-		}
+		name = (string)entry[0];
+		maxPlayers = (int)entry[1];
+		open = (bool)entry[2];
+		visible = true;
+		ListedPlayerCount = (int)entry[3];
+		customProperties = (Hashtable)entry[4];
 	}
 }
 
 /// <summary>
-/// A live room of the process-wide registry; every client in this process sees the same object.
+/// The room this client is in, kept as the relay last sent it. Setting open or visible here
+/// changes the room on the relay.
 /// </summary>
 public class Room : RoomInfo
 {
 	internal readonly List<PhotonPlayer> Players = new List<PhotonPlayer>();
-	internal readonly string[] PropertiesListedInLobby;
 	internal int MasterClientId;
-	internal int NextActorId = 1;
 
 	public new bool open
 	{
 		get { return base.open; }
-		set { base.open = value; }
+		set
+		{
+			base.open = value;
+			PhotonNetwork.RoomSettingsChanged(this);
+		}
 	}
 
 	public new bool visible
 	{
 		get { return base.visible; }
-		set { base.visible = value; }
+		set
+		{
+			base.visible = value;
+			PhotonNetwork.RoomSettingsChanged(this);
+		}
 	}
 
 	public override int playerCount
@@ -70,44 +73,39 @@ public class Room : RoomInfo
 		get { return Players.Count; }
 	}
 
-	internal Room(string roomName, RoomOptions options)
+	internal Room()
 	{
-		name = roomName;
-		maxPlayers = options.maxPlayers;
-		open = options.isOpen;
-		visible = options.isVisible;
-		customProperties = new Hashtable();
-		if (options.customRoomProperties != null)
-		{
-			foreach (KeyValuePair<object, object> pair in options.customRoomProperties)
-			{
-				customProperties[pair.Key] = pair.Value;
-			}
-		}
-		PropertiesListedInLobby = options.customRoomPropertiesForLobby ?? new string[0];
-	}
-
-	internal bool IsFull
-	{
-		get { return maxPlayers > 0 && Players.Count >= maxPlayers; }
 	}
 
 	/// <summary>
-	/// Merges the given properties into the room's; a null value removes the key.
+	/// The relay's state of the room: name, max players, open, visible, properties, lobby keys,
+	/// master id, member ids and the id of the local player.
 	/// </summary>
-	public void SetCustomProperties(Hashtable propertiesToSet)
+	internal void Apply(object[] state, PhotonPlayer local)
 	{
-		foreach (KeyValuePair<object, object> pair in propertiesToSet)
+		name = (string)state[0];
+		maxPlayers = (int)state[1];
+		base.open = (bool)state[2];
+		base.visible = (bool)state[3];
+		customProperties = (Hashtable)state[4];
+		MasterClientId = (int)state[6];
+		local.ID = (int)state[8];
+		List<PhotonPlayer> players = new List<PhotonPlayer>();
+		foreach (int id in (int[])state[7])
 		{
-			if (pair.Value == null)
-			{
-				customProperties.Remove(pair.Key);
-			}
-			else
-			{
-				customProperties[pair.Key] = pair.Value;
-			}
+			players.Add(id == local.ID ? local : Player(id));
 		}
+		Players.Clear();
+		Players.AddRange(players);
+	}
+
+	/// <summary>
+	/// The player of that id in the room (a new one when it is not known yet).
+	/// </summary>
+	internal PhotonPlayer Player(int id)
+	{
+		PhotonPlayer found = Players.Find(p => p.ID == id);
+		return found ?? new PhotonPlayer(false) { ID = id };
 	}
 }
 
