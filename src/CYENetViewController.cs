@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -64,10 +65,13 @@ public class CYENetViewController : MonoBehaviour
 		TimeOfGameStart = timeOfGameStart;
 	}
 
+	/// <summary>
+	/// The opponent's chat line is shown in a message box.
+	/// </summary>
 	[PunRPC]
 	public void OnNetChatButton(string text)
 	{
-		throw new System.NotImplementedException();
+		CYEGenericMessageBox.Show(string.Empty, text, CYEGenericMessageBox.ButtonsConfigEnum.CUSTOM, I2.Loc.ScriptLocalization.Get("GUI/ok"));
 	}
 
 	[PunRPC]
@@ -129,16 +133,36 @@ public class CYENetViewController : MonoBehaviour
 
 	// Squads, tiles, resources and items (CYENetArmyController)
 
+	/// <summary>
+	/// The sender sent amount people of the squad towards to, and the part that went off is a new
+	/// squad it named destNetID: the same move is made here and the squad split off gets that ID.
+	/// </summary>
 	[PunRPC]
 	public void MoveSquad(int sourceNetID, int destNetID, Vector3 to, float amount)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(sourceNetID);
+		if (squad)
+		{
+			CYESquadController moved = squad.StartMovement(to, amount);
+			if (moved != squad)
+			{
+				moved.NetID = destNetID;
+			}
+		}
 	}
 
+	/// <summary>
+	/// The sender sent the squad towards to without naming a new squad: the same move is tried
+	/// here (a squad that may not move stays).
+	/// </summary>
 	[PunRPC]
 	public void TryMoveSquad(int sourceNetID, Vector3 to, float amount)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(sourceNetID);
+		if (squad)
+		{
+			squad.StartMovement(to, amount);
+		}
 	}
 
 	[PunRPC]
@@ -196,30 +220,59 @@ public class CYENetViewController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Waits for the building's own morphing of a squad (a member of CYEBuildingController that the
+	/// battle's part adds), which the sender's building did.
+	/// </summary>
 	[PunRPC]
 	public void MorphSquad(int squadNetID, int x, int y)
 	{
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Waits for the building's own recruiting of people into a squad (a member of
+	/// CYEBuildingController that the battle's part adds), which the sender's building did.
+	/// </summary>
 	[PunRPC]
 	public void SpawnPeople(int squadNetID, int x, int y, float peopleCount)
 	{
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// The squad finished the building on tile (x, y): it works now, for the squad's side.
+	/// </summary>
 	[PunRPC]
 	public void FinishBuilding(int squadNetID, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(squadNetID);
+		CYEBuildingController building = FindBuilding(x, y);
+		if (squad && building)
+		{
+			building.Incomplete = false;
+			building.OwnerPlayer = squad.Player;
+		}
 	}
 
+	/// <summary>
+	/// The source squad's people went over to the destination squad and the source squad is gone.
+	/// </summary>
 	[PunRPC]
 	public void JoinSquad(int sourceSquadNetID, int destSquadNetID)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController source = FindSquad(sourceSquadNetID);
+		CYESquadController dest = FindSquad(destSquadNetID);
+		if (source && dest)
+		{
+			source.JoinToSquad(dest);
+		}
 	}
 
+	/// <summary>
+	/// The ranged attacks below wait for the attack state of CYESquadDistantAttacks (its target and
+	/// the bounce), which the battle's part adds.
+	/// </summary>
 	[PunRPC]
 	public void OnDistantAttackStart(int attackerSquadNetID, int targetSquadNetID)
 	{
@@ -247,31 +300,62 @@ public class CYENetViewController : MonoBehaviour
 	[PunRPC]
 	public void StartBuilding(int squadNetID)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(squadNetID);
+		if (squad)
+		{
+			squad.IsDuringBuilding = true;
+		}
 	}
 
 	[PunRPC]
 	public void StopBuilding(int squadNetID)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(squadNetID);
+		if (squad)
+		{
+			squad.IsDuringBuilding = false;
+		}
 	}
 
+	/// <summary>
+	/// The squad's HP was rounded up on the sender; its inactive people are rounded too when it
+	/// has some. A squad with nobody left has nothing to round.
+	/// </summary>
 	[PunRPC]
 	public void RoundSquadHP(int squadNetID)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(squadNetID);
+		if (squad && squad.People.Count + squad.InactivePeople.Count > 0)
+		{
+			squad.RoundHP(squad.InactivePeople.Count > 0);
+		}
 	}
 
+	/// <summary>
+	/// quantity of the resource on tile (x, y) was gathered: the tile's owner holds that much more
+	/// of its type.
+	/// </summary>
 	[PunRPC]
 	public void ExtractResource(int x, int y, float quantity)
 	{
-		throw new System.NotImplementedException();
+		CYEResourcesInfoData held = FindHeldResource(x, y);
+		if (held != null)
+		{
+			held.Quantity += quantity;
+		}
 	}
 
+	/// <summary>
+	/// The sender's figure of what the owner of tile (x, y) holds of its resource's type.
+	/// </summary>
 	[PunRPC]
 	public void UpdateResourceQuantity(int x, int y, float quantity)
 	{
-		throw new System.NotImplementedException();
+		CYEResourcesInfoData held = FindHeldResource(x, y);
+		if (held != null)
+		{
+			held.Quantity = quantity;
+		}
 	}
 
 	[PunRPC]
@@ -355,16 +439,32 @@ public class CYENetViewController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The boss went over to destPlayer; its flag shows the new side.
+	/// </summary>
 	[PunRPC]
 	public void TakeOverBoss(int bossNetID, int destPlayer)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController boss = FindSquad(bossNetID);
+		if (boss)
+		{
+			boss.Player = (CYE_PLAYER)destPlayer;
+			boss.UpdateFlagGraphics();
+		}
 	}
 
+	/// <summary>
+	/// The boss is exhausted (or rested again); with StopMovementDuringRegeneration it may not be
+	/// sent meanwhile.
+	/// </summary>
 	[PunRPC]
 	public void SetBossExhausted(int bossNetID, bool exhausted, bool withSFX)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController boss = FindSquad(bossNetID);
+		if (boss && boss.ThisIsDragon)
+		{
+			boss.ThisDragon.IsExhausted = exhausted;
+		}
 	}
 
 	/// <summary>
@@ -389,6 +489,45 @@ public class CYENetViewController : MonoBehaviour
 		}
 		Debug.LogWarning("No squad with net ID " + netID);
 		return null;
+	}
+
+	/// <summary>
+	/// The building on tile (x, y), or null (logged) when there is none.
+	/// </summary>
+	CYEBuildingController FindBuilding(int x, int y)
+	{
+		CYETileController tile = CYEWorldController.Get().GetTileAtIndex(x, y);
+		if (tile && tile.BuildingOnTile)
+		{
+			return tile.BuildingOnTile;
+		}
+		Debug.LogWarning("No building on tile " + x + ", " + y);
+		return null;
+	}
+
+	/// <summary>
+	/// What the owner of tile (x, y) holds of the type of the resource on it (a new entry when it
+	/// holds none yet), or null (logged) when the tile has no resource or no side owns it.
+	/// </summary>
+	CYEResourcesInfoData FindHeldResource(int x, int y)
+	{
+		CYETileController tile = CYEWorldController.Get().GetTileAtIndex(x, y);
+		CYEMainResourcesController main = CYEMainResourcesController.Get();
+		if (!tile || !tile.ResourceOnTile || !main || (tile.Player != CYE_PLAYER.PLAYER1 && tile.Player != CYE_PLAYER.PLAYER2))
+		{
+			Debug.LogWarning("No resource of a side on tile " + x + ", " + y);
+			return null;
+		}
+		List<CYEResourcesInfoData> list = tile.Player == CYE_PLAYER.PLAYER1 ? main.ResourcesQuantityForPlayer1 : main.ResourcesQuantityForPlayer2;
+		string type = tile.ResourceOnTile.Type;
+		CYEResourcesInfoData held = list.Find(data => data != null && data.Type == type);
+		if (held == null)
+		{
+			held = new CYEResourcesInfoData();
+			held.Type = type;
+			list.Add(held);
+		}
+		return held;
 	}
 
 	/// <summary>
