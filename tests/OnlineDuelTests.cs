@@ -1,0 +1,125 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// The online duel between two start programs: this process is one, a child start program the
+/// other, both on a relay of this test's own (a free port on this machine).
+/// </summary>
+public class OnlineDuelTests : EngineTest, IDisposable
+{
+	const int TimeoutSeconds = 60;
+
+	readonly PhotonRelay Relay = new PhotonRelay("localhost:0");
+	readonly string OldAddress = Environment.GetEnvironmentVariable(PhotonRelay.AddressSetting);
+	readonly StringBuilder OtherOutput = new StringBuilder();
+	readonly StringBuilder OtherLog = new StringBuilder();
+	Process Other;
+
+	public OnlineDuelTests()
+	{
+		Environment.SetEnvironmentVariable(PhotonRelay.AddressSetting, "localhost:" + Relay.Port);
+	}
+
+	[Fact]
+	public void BuildingFinishedOnOneProgramIsShownOnTheOther()
+	{
+		CYEStart.Start();
+		EngineHost.Step();
+		CYEConsoleHost host = new CYEConsoleHost();
+		host.Execute("click BarbaricDuelButton");
+		host.Execute("click QuickMatchButton");
+		StartOther();
+		Tell("click BarbaricDuelButton");
+		Tell("click QuickMatchButton");
+
+		// This side made the room, so it is the master and plays PLAYER1.
+		Until(() => SceneManager.GetActiveScene().name == CYEStartContent.DuelBattle && CYENetArmyController.Get() && CYENetArmyController.Get().GetNetControllerPhotonView(), "wait 10");
+		CYETileController hutTile = CYEWorldController.Get().GetTileAtIndex(1, 1);
+		CYESquadController squad = CYEWorldController.Get().GetTileAtIndex(0, 0).AllSquadsList[0];
+		Assert.Equal(CYE_PLAYER.PLAYER1, squad.Player);
+		CYENetArmyController.Get().FinishBuilding(hutTile.BuildingOnTile, squad);
+
+		Until(() => OtherSays("building Building_hut_Tile_1_1 of PLAYER1"), "wait 1", "show");
+	}
+
+	void StartOther()
+	{
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "CYE.Start.dll") + "\"")
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false,
+		};
+		start.Environment[PhotonRelay.AddressSetting] = "localhost:" + Relay.Port;
+		start.Environment["CYE_DATA_PATH"] = Path.Combine(DataPath, "other");
+		Other = Process.Start(start);
+		Other.OutputDataReceived += (sender, e) => { lock (OtherOutput) { OtherOutput.AppendLine(e.Data); } };
+		Other.ErrorDataReceived += (sender, e) => { lock (OtherLog) { OtherLog.AppendLine(e.Data); } };
+		Other.BeginOutputReadLine();
+		Other.BeginErrorReadLine();
+	}
+
+	void Tell(string command)
+	{
+		Other.StandardInput.WriteLine(command);
+		Other.StandardInput.Flush();
+	}
+
+	bool OtherSays(string text)
+	{
+		lock (OtherOutput)
+		{
+			return OtherOutput.ToString().Contains(text);
+		}
+	}
+
+	/// <summary>
+	/// Lets frames pass on both sides (the other side by its commands) until the condition holds.
+	/// </summary>
+	void Until(Func<bool> condition, params string[] otherCommands)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!condition())
+		{
+			if (clock.Elapsed.TotalSeconds > TimeoutSeconds || Other.HasExited)
+			{
+				lock (OtherOutput)
+				{
+					Assert.Fail("Here: " + SceneManager.GetActiveScene().name + "; the other program printed:\n" + OtherOutput + "\nand logged:\n" + OtherLog);
+				}
+			}
+			EngineHost.RunFrames(10);
+			foreach (string command in otherCommands)
+			{
+				Tell(command);
+			}
+			System.Threading.Thread.Sleep(20);
+		}
+	}
+
+	public new void Dispose()
+	{
+		if (Other != null)
+		{
+			if (!Other.HasExited)
+			{
+				Tell("quit");
+				if (!Other.WaitForExit(5000))
+				{
+					Other.Kill(true);
+				}
+			}
+			Other.Dispose();
+		}
+		PhotonNetwork.TestReset();
+		Relay.Dispose();
+		Environment.SetEnvironmentVariable(PhotonRelay.AddressSetting, OldAddress);
+		base.Dispose();
+	}
+}
