@@ -2,13 +2,14 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The online duel between two start programs: this process is one, a child start program the
-/// other, both on a relay of this test's own (a free port on this machine).
+/// The online duel on a relay of this test's own (a free port on this machine): this process is
+/// one start program, a child start program the other where a test needs two.
 /// </summary>
 public class OnlineDuelTests : EngineTest, IDisposable
 {
@@ -45,6 +46,24 @@ public class OnlineDuelTests : EngineTest, IDisposable
 		CYENetArmyController.Get().FinishBuilding(hutTile.BuildingOnTile, squad);
 
 		Until(() => OtherSays("building Building_hut_Tile_1_1 of PLAYER1"), "wait 1", "show");
+	}
+
+	[Fact]
+	public void JoiningAFriendsRoomThatNobodyMadeIsRefused()
+	{
+		// Friends' rooms are for premium accounts.
+		Soomla.Store.SoomlaStore.TestSetBalance(Soomla.Store.CYEStore.PREMIUM_ITEM_ID, 1);
+		CYEStart.Start();
+		EngineHost.Step();
+		CYEConsoleHost host = new CYEConsoleHost();
+		host.Execute("click BarbaricDuelButton");
+		host.Execute("click CrushAFriendButton");
+		host.Execute("click JoinAFriendButton");
+		host.Execute("type JoinPrivateGameInputField nobody-made-this");
+		host.Execute("click JoinPrivateGameButton");
+
+		Until(() => host.Execute("show").Contains("ContentText: Could not find a game."));
+		Assert.Null(PhotonNetwork.room);
 	}
 
 	void StartOther()
@@ -87,7 +106,7 @@ public class OnlineDuelTests : EngineTest, IDisposable
 		Stopwatch clock = Stopwatch.StartNew();
 		while (!condition())
 		{
-			if (clock.Elapsed.TotalSeconds > TimeoutSeconds || Other.HasExited)
+			if (clock.Elapsed.TotalSeconds > TimeoutSeconds || (Other != null && Other.HasExited))
 			{
 				lock (OtherOutput)
 				{
@@ -99,7 +118,7 @@ public class OnlineDuelTests : EngineTest, IDisposable
 			{
 				Tell(command);
 			}
-			System.Threading.Thread.Sleep(20);
+			Thread.Sleep(20);
 		}
 	}
 
@@ -117,6 +136,7 @@ public class OnlineDuelTests : EngineTest, IDisposable
 			}
 			Other.Dispose();
 		}
+		Soomla.Store.SoomlaStore.TestSetBalance(Soomla.Store.CYEStore.PREMIUM_ITEM_ID, 0);
 		PhotonNetwork.TestReset();
 		Relay.Dispose();
 		Environment.SetEnvironmentVariable(PhotonRelay.AddressSetting, OldAddress);
