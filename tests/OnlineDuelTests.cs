@@ -29,17 +29,48 @@ public class OnlineDuelTests : EngineTest, IDisposable
 	[Fact]
 	public void BuildingFinishedOnOneProgramIsShownOnTheOther()
 	{
-		CYEStart.Start();
-		EngineHost.Step();
-		CYEConsoleHost host = new CYEConsoleHost();
-		host.Execute("click BarbaricDuelButton");
-		host.Execute("click QuickMatchButton");
-		StartOther();
-		Tell("click BarbaricDuelButton");
-		Tell("click QuickMatchButton");
+		EnterDuel(null);
+		FinishHutAndSeeItOnTheOther();
+	}
 
-		// This side made the room, so it is the master and plays PLAYER1.
-		Until(() => SceneManager.GetActiveScene().name == CYEStartContent.DuelBattle && CYENetArmyController.Get() && CYENetArmyController.Get().GetNetControllerPhotonView(), "wait 10");
+	[Fact]
+	public void RematchStartsANewDuelOnBoth()
+	{
+		CYENetArmyController first = EnterDuel(null);
+		// As this side's accept button does; the other side loads the duel on the RPC.
+		first.OnAcceptRematch(false, CYEStartContent.DuelBattle);
+
+		EnterDuel(first);
+		FinishHutAndSeeItOnTheOther();
+	}
+
+	/// <summary>
+	/// This side quick matches first and makes the room, so it is the master and plays PLAYER1;
+	/// the other program joins. Returns this side's army once its duel (another than the given
+	/// one) has started.
+	/// </summary>
+	CYENetArmyController EnterDuel(CYENetArmyController before)
+	{
+		if (before == null)
+		{
+			CYEStart.Start();
+			EngineHost.Step();
+			CYEConsoleHost host = new CYEConsoleHost();
+			host.Execute("click BarbaricDuelButton");
+			host.Execute("click QuickMatchButton");
+			StartOther();
+			Tell("click BarbaricDuelButton");
+			Tell("click QuickMatchButton");
+		}
+		Until(() => SceneManager.GetActiveScene().name == CYEStartContent.DuelBattle && CYENetArmyController.Get() && CYENetArmyController.Get() != before && CYENetArmyController.Get().GetNetControllerPhotonView(), "wait 10");
+		return CYENetArmyController.Get();
+	}
+
+	/// <summary>
+	/// The battle's own call when a PLAYER1 squad finished the middle building.
+	/// </summary>
+	void FinishHutAndSeeItOnTheOther()
+	{
 		CYETileController hutTile = CYEWorldController.Get().GetTileAtIndex(1, 1);
 		CYESquadController squad = CYEWorldController.Get().GetTileAtIndex(0, 0).AllSquadsList[0];
 		Assert.Equal(CYE_PLAYER.PLAYER1, squad.Player);
