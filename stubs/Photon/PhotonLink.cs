@@ -32,6 +32,7 @@ internal sealed class PhotonLink
 		{
 			if (!Tcp.ConnectAsync(endPoint.Address, endPoint.Port).Wait(ConnectTimeoutMs))
 			{
+				Tcp.Close();
 				throw new IOException("No answer from " + address + ".");
 			}
 		}
