@@ -158,7 +158,8 @@ public class CYEBuildingController : MonoBehaviour
 		go.transform.parent = squad.transform.parent;
 		CYESquadController morphed = go.GetComponent<CYESquadController>();
 		morphed.Player = squad.Player;
-		morphed.NetID = CYENetArmyController.Get() ? CYENetArmyController.Get().GetNextSquadNetId(squad.Player) : 0;
+		// The morphed squad keeps the squad's ID, so both sides of a duel name it alike.
+		morphed.NetID = squad.NetID;
 		morphed.MyTile = Tile;
 		squad.JoinToSquad(morphed);
 	}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -64,10 +65,13 @@ public class CYENetViewController : MonoBehaviour
 		TimeOfGameStart = timeOfGameStart;
 	}
 
+	/// <summary>
+	/// The opponent's chat line is shown in a message box.
+	/// </summary>
 	[PunRPC]
 	public void OnNetChatButton(string text)
 	{
-		throw new System.NotImplementedException();
+		CYEGenericMessageBox.Show(string.Empty, text, CYEGenericMessageBox.ButtonsConfigEnum.CUSTOM, I2.Loc.ScriptLocalization.Get("GUI/ok"));
 	}
 
 	[PunRPC]
@@ -129,16 +133,40 @@ public class CYENetViewController : MonoBehaviour
 
 	// Squads, tiles, resources and items (CYENetArmyController)
 
+	/// <summary>
+	/// The sender's squad took a step to the tile at to with amount people (the whole squad when
+	/// it names no new squad): the same step is made here, and a part that went off gets the ID
+	/// the sender gave it.
+	/// </summary>
 	[PunRPC]
 	public void MoveSquad(int sourceNetID, int destNetID, Vector3 to, float amount)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(sourceNetID);
+		if (squad)
+		{
+			squad.MovementPath.Clear();
+			squad.MovementPath.Add(to);
+			squad.PeopleToSend = destNetID == sourceNetID ? squad.PeopleHPSumValue + squad.InactivePeopleHPSumValue : amount;
+			CYESquadController moved = squad.MoveAlongPath();
+			if (moved && moved != squad)
+			{
+				moved.NetID = destNetID;
+			}
+		}
 	}
 
+	/// <summary>
+	/// The sender sent the squad towards to without naming a new squad: the same move is tried
+	/// here (a squad that may not move stays).
+	/// </summary>
 	[PunRPC]
 	public void TryMoveSquad(int sourceNetID, Vector3 to, float amount)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(sourceNetID);
+		if (squad)
+		{
+			squad.StartMovement(to, amount);
+		}
 	}
 
 	[PunRPC]
@@ -196,82 +224,177 @@ public class CYENetViewController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The sender's building on tile (x, y) morphed the squad into its kind.
+	/// </summary>
 	[PunRPC]
 	public void MorphSquad(int squadNetID, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(squadNetID);
+		CYEBuildingController building = FindBuilding(x, y);
+		if (squad && building && building.MorphSquadPrefab)
+		{
+			building.MorphSquad(squad);
+		}
 	}
 
+	/// <summary>
+	/// The sender's building on tile (x, y) recruited people into its squad there; a squad it
+	/// made for them is made here too, with the sender's ID.
+	/// </summary>
 	[PunRPC]
 	public void SpawnPeople(int squadNetID, int x, int y, float peopleCount)
 	{
-		throw new System.NotImplementedException();
+		CYEBuildingController building = FindBuilding(x, y);
+		if (!building)
+		{
+			return;
+		}
+		CYESquadController squad = FindSquad(squadNetID);
+		if (!squad)
+		{
+			foreach (CYESquadController model in CYEWorldController.Get().AllSquads)
+			{
+				if (model && model.Player == building.OwnerPlayer && !model.IsKilled)
+				{
+					squad = model.NewSquadAt(building.Tile);
+					squad.NetID = squadNetID;
+					break;
+				}
+			}
+		}
+		if (squad)
+		{
+			building.SpawnPeople(squad, peopleCount);
+		}
 	}
 
+	/// <summary>
+	/// The squad finished the building of its side on tile (x, y): it works now.
+	/// </summary>
 	[PunRPC]
 	public void FinishBuilding(int squadNetID, int x, int y)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(squadNetID);
+		CYEBuildingController building = FindBuilding(x, y);
+		if (squad && building)
+		{
+			building.FinishBuilding(squad);
+		}
 	}
 
+	/// <summary>
+	/// The source squad's people went over to the destination squad and the source squad is gone.
+	/// </summary>
 	[PunRPC]
 	public void JoinSquad(int sourceSquadNetID, int destSquadNetID)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController source = FindSquad(sourceSquadNetID);
+		CYESquadController dest = FindSquad(destSquadNetID);
+		if (source && dest)
+		{
+			source.JoinToSquad(dest);
+		}
 	}
 
+	/// <summary>
+	/// The sender's archers started shooting at the target (stop: ended).
+	/// </summary>
 	[PunRPC]
 	public void OnDistantAttackStart(int attackerSquadNetID, int targetSquadNetID)
 	{
-		throw new System.NotImplementedException();
+		SetDistantAttackTarget(attackerSquadNetID, FindSquad(targetSquadNetID));
 	}
 
 	[PunRPC]
 	public void OnDistantAttackStop(int attackerSquadNetID)
 	{
-		throw new System.NotImplementedException();
+		SetDistantAttackTarget(attackerSquadNetID, null);
 	}
 
+	/// <summary>
+	/// A shot of the shooting squad bounced off the source squad on to the target.
+	/// </summary>
 	[PunRPC]
 	public void OnDistantAttackBounceStart(int shootingSquadNetID, int sourceSquadNetID, int targetSquadNetID)
 	{
-		throw new System.NotImplementedException();
+		SetDistantAttackTarget(shootingSquadNetID, FindSquad(targetSquadNetID));
 	}
 
 	[PunRPC]
 	public void OnDistantAttackBounceStop(int attackerSquadNetID)
 	{
-		throw new System.NotImplementedException();
+		SetDistantAttackTarget(attackerSquadNetID, null);
+	}
+
+	void SetDistantAttackTarget(int attackerSquadNetID, CYESquadController target)
+	{
+		CYESquadController attacker = FindSquad(attackerSquadNetID);
+		if (attacker && attacker.HelperDistantAttacks)
+		{
+			attacker.HelperDistantAttacks.CurrentTarget = target;
+		}
 	}
 
 	[PunRPC]
 	public void StartBuilding(int squadNetID)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(squadNetID);
+		if (squad)
+		{
+			squad.IsDuringBuilding = true;
+		}
 	}
 
 	[PunRPC]
 	public void StopBuilding(int squadNetID)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(squadNetID);
+		if (squad)
+		{
+			squad.IsDuringBuilding = false;
+		}
 	}
 
+	/// <summary>
+	/// The squad's HP was rounded up on the sender; its inactive people are rounded too when it
+	/// has some. A squad with nobody left has nothing to round.
+	/// </summary>
 	[PunRPC]
 	public void RoundSquadHP(int squadNetID)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController squad = FindSquad(squadNetID);
+		if (squad && squad.People.Count + squad.InactivePeople.Count > 0)
+		{
+			squad.RoundHP(squad.InactivePeople.Count > 0);
+		}
 	}
 
+	/// <summary>
+	/// quantity of the resource on tile (x, y) was gathered: it leaves the resource and the tile's
+	/// owner holds that much more of its type.
+	/// </summary>
 	[PunRPC]
 	public void ExtractResource(int x, int y, float quantity)
 	{
-		throw new System.NotImplementedException();
+		CYETileController tile = CYEWorldController.Get().GetTileAtIndex(x, y);
+		if (tile && tile.ResourceOnTile)
+		{
+			tile.ResourceOnTile.TakeQuantity(tile.Player, quantity);
+		}
 	}
 
+	/// <summary>
+	/// The sender's figure of what is left of the resource on tile (x, y).
+	/// </summary>
 	[PunRPC]
 	public void UpdateResourceQuantity(int x, int y, float quantity)
 	{
-		throw new System.NotImplementedException();
+		CYETileController tile = CYEWorldController.Get().GetTileAtIndex(x, y);
+		if (tile && tile.ResourceOnTile)
+		{
+			tile.ResourceOnTile.Quantity = quantity;
+		}
 	}
 
 	[PunRPC]
@@ -355,16 +478,32 @@ public class CYENetViewController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The boss went over to destPlayer; its flag shows the new side.
+	/// </summary>
 	[PunRPC]
 	public void TakeOverBoss(int bossNetID, int destPlayer)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController boss = FindSquad(bossNetID);
+		if (boss)
+		{
+			boss.Player = (CYE_PLAYER)destPlayer;
+			boss.UpdateFlagGraphics();
+		}
 	}
 
+	/// <summary>
+	/// The boss is exhausted (or rested again); with StopMovementDuringRegeneration it may not be
+	/// sent meanwhile.
+	/// </summary>
 	[PunRPC]
 	public void SetBossExhausted(int bossNetID, bool exhausted, bool withSFX)
 	{
-		throw new System.NotImplementedException();
+		CYESquadController boss = FindSquad(bossNetID);
+		if (boss && boss.ThisIsDragon)
+		{
+			boss.ThisDragon.IsExhausted = exhausted;
+		}
 	}
 
 	/// <summary>
@@ -388,6 +527,20 @@ public class CYENetViewController : MonoBehaviour
 			}
 		}
 		Debug.LogWarning("No squad with net ID " + netID);
+		return null;
+	}
+
+	/// <summary>
+	/// The building on tile (x, y), or null (logged) when there is none.
+	/// </summary>
+	CYEBuildingController FindBuilding(int x, int y)
+	{
+		CYETileController tile = CYEWorldController.Get().GetTileAtIndex(x, y);
+		if (tile && tile.BuildingOnTile)
+		{
+			return tile.BuildingOnTile;
+		}
+		Debug.LogWarning("No building on tile " + x + ", " + y);
 		return null;
 	}
 
