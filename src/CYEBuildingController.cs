@@ -104,8 +104,11 @@ public class CYEBuildingController : MonoBehaviour
 			// A side with no squad left recruits nobody.
 			CYESquadController model = null;
 			foreach(CYESquadController other in CYEWorldController.Get().AllSquads)
-				if(other && other.Player == OwnerPlayer && !other.IsKilled && other.People.Count > 0)
+				if(other && other.Player == OwnerPlayer && !other.IsKilled)
+				{
 					model = other;
+					break;
+				}
 			if(!model)
 				return;
 			squad = model.NewSquadAt(Tile);
