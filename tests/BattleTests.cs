@@ -218,4 +218,38 @@ public class BattleTests : EngineTest
 		host.Execute("click FasterButton");
 		Assert.Contains("World (speed 1)", host.Execute("show"));
 	}
+
+	[Fact]
+	public void BlowsSpareWalkingPeopleUnlessTheyReachThemAndKillTheLastStanding()
+	{
+		CYEConsoleHost host = LocalBattle();
+		Send(host, 3, 0, 0, 1, 0);
+		CYESquadController walking = Tile(1, 0).SquadsList[0];
+		walking.KillPeople(2, 1, true);
+		Assert.Equal(3, walking.InactivePeopleHPSumValue);
+
+		walking.KillPeople(1.5f, 1, false, true);
+		Assert.Equal(1.5f, walking.InactivePeopleHPSumValue);
+		Assert.Equal(2, walking.InactivePeople.Count);
+
+		CYESquadController standing = Tile(0, 0).SquadsList[0];
+		standing.KillPeople(10, 1, true);
+		Assert.True(standing.IsKilled);
+		host.Execute("wait 1");
+		Assert.Empty(Tile(0, 0).SquadsList);
+	}
+
+	[Fact]
+	public void OnlyASquadOfTheSameTypeSharesATileWithItsSide()
+	{
+		LocalBattle();
+		CYESquadController squad = Tile(0, 0).SquadsList[0];
+		CYESquadController other = Tile(0, 2).SquadsList[0];
+		CYESquadController enemy = Tile(3, 0).SquadsList[0];
+
+		Assert.True(squad.CanStandWithOtherSquad(other));
+		Assert.True(squad.CanStandWithOtherSquad(enemy));
+		other.SquadType = "Archer";
+		Assert.False(squad.CanStandWithOtherSquad(other));
+	}
 }
