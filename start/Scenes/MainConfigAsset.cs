@@ -122,14 +122,25 @@ public static class CYEMainConfigAsset
 		gameplay.BeerTributeIconPrefab.AddComponent<CircleCollider2D>().radius = 0.3f;
 		gameplay.BeerTributeIconPrefab.AddComponent<CYEParabolicMove>();
 
-		// The skirmish difficulties: the computer army of each is a prefab of its own.
-		foreach (string level in new[] { "easy", "normal", "hard" })
+		// The skirmish difficulties: the computer army of each is a prefab of its own. A harder
+		// one gives its orders more often, sends more of a squad's people and attacks with a
+		// smaller advantage.
+		string[] levels = { "easy", "normal", "hard" };
+		float[] thinkIntervals = { 2.5f, 1.5f, 0.75f };
+		float[] sendParts = { 0.5f, 0.75f, 1f };
+		float[] attackAdvantages = { 1.6f, 1.35f, 1.15f };
+		for (int i = 0; i < levels.Length; i++)
 		{
+			string level = levels[i];
 			CYEGameplaySettings.AIArmyControllerByDifficultSet set = new CYEGameplaySettings.AIArmyControllerByDifficultSet();
 			set.DifficultLevelName = level;
 			set.LocalizedName = "GUI/difficulty_" + level;
 			GameObject ai = new GameObject("AIArmyController_" + level);
-			ai.AddComponent<CYEAIArmyController>().Player = CYE_PLAYER.PLAYER2;
+			CYEAIArmyController army = ai.AddComponent<CYEAIArmyController>();
+			army.Player = CYE_PLAYER.PLAYER2;
+			army.ThinkInterval = thinkIntervals[i];
+			army.SendPart = sendParts[i];
+			army.AttackAdvantage = attackAdvantages[i];
 			set.DefaultController = Asset(ai);
 			gameplay.AIArmyControllerByDifficultSets.Add(set);
 		}
