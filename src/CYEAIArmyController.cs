@@ -102,8 +102,8 @@ public class CYEAIArmyController : CYEArmyController
 	}
 
 	/// <summary>
-	/// A squad that stands on a tile of its side, not fighting and not held, alone of the sides
-	/// there, can be given an order; of the people walking to it only new recruits may still be
+	/// A squad that stands on a tile of its side (or a neutral one), not fighting and not held,
+	/// alone of the sides there, can be given an order; of the people walking to it only new recruits may still be
 	/// on their way. A squad on a tile it is taking stays.
 	/// </summary>
 	private bool IsFree(CYESquadController squad)
@@ -115,7 +115,7 @@ public class CYEAIArmyController : CYEArmyController
 				return false;
 		if(squad.IsDuringMovement || squad.Path.Count > 0 || squad.IsDuringCombat || squad.IsUnderBlocking())
 			return false;
-		if(squad.MyTile.Player != Player || squad.MyTile.DuringCombat)
+		if(squad.MyTile.Player != Player && squad.MyTile.Player != CYE_PLAYER.NEUTRAL || squad.MyTile.DuringCombat)
 			return false;
 
 		foreach(CYESquadController other in squad.MyTile.SquadsList)
