@@ -204,8 +204,7 @@ public class CYEAIArmyController : CYEArmyController
 		List<Vector3> positions = new List<Vector3>();
 		foreach(CYEPathVertex vertex in bestPath)
 			positions.Add(vertex.Vertex.Position);
-		squad.CurrentTask = bestTask;
-		squad.StartMovement(positions, Mathf.Min(bestAmount, squad.PeopleHPSumValue));
+		squad.StartMovement(positions, Mathf.Min(bestAmount, squad.PeopleHPSumValue), true, bestTask);
 	}
 
 	/// <summary>

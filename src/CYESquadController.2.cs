@@ -311,7 +311,7 @@ public partial class CYESquadController : MonoBehaviour
             // method returns null.
             if (IsUnderBlocking() || MyTile.Player != Player)
             {
-                splittedSquad = MoveAlongPath(overrideTask);
+                splittedSquad = MoveAlongPath(overrideTask, newTask);
             }
         }
         else
@@ -352,7 +352,7 @@ public partial class CYESquadController : MonoBehaviour
             PeopleToSend = peopleToSend;
             DuringMovement = true;
 
-            splittedSquad = MoveAlongPath(overrideTask);
+            splittedSquad = MoveAlongPath(overrideTask, newTask);
         }
 
         RefreshDestinationTile();
