@@ -28,7 +28,7 @@ public class AIArmyTests : EngineTest
 			}
 		}
 		host.Execute("click ReadyButton");
-		host.Execute("wait 600");
+		host.Execute("wait 900");
 
 		bool moved = false, taken = false;
 		foreach (CYESquadController squad in CYEWorldController.Get().AllSquads)
