@@ -19,10 +19,13 @@ public class CYEConsoleHost
 		"  key KEY            press and release a key (Escape, Return, UpArrow...)\n" +
 		"  keydown KEY        hold a key down;  keyup KEY  let it go\n" +
 		"  button NAME        press and release an input button (Submit, Cancel, P1_A...)\n" +
+		"  buttondown NAME    hold an input button down;  buttonup NAME  let it go\n" +
 		"  axis NAME VALUE    set an input axis (Horizontal, Vertical, P1_LS X Axis...)\n" +
-		"  pads N             connect N gamepads (0 unplugs them)\n" +
+		"  pads N [MODEL]     connect N gamepads, named \"Gamepad 1\"... or MODEL 1... (0 unplugs them)\n" +
 		"  move X Y           move the mouse to a screen point\n" +
 		"  press X Y          press the left mouse button at a screen point;  release X Y  let it go\n" +
+		"  touch X Y [F]      put finger F (0) on the screen at a point, or move it there\n" +
+		"  lift X Y [F]       lift finger F (0) there\n" +
 		"  slider NAME VALUE  set a slider\n" +
 		"  dropdown NAME N    choose option N (or the option's text) of a dropdown\n" +
 		"  toggle NAME        switch a toggle\n" +
@@ -93,6 +96,12 @@ public class CYEConsoleHost
 				Frames(1);
 				Input.SetButton(rest, false);
 				break;
+			case "buttondown":
+				Input.SetButton(rest, true);
+				break;
+			case "buttonup":
+				Input.SetButton(rest, false);
+				break;
 			case "axis":
 			{
 				int space = rest.LastIndexOf(' ');
@@ -105,10 +114,11 @@ public class CYEConsoleHost
 			}
 			case "pads":
 			{
-				string[] names = new string[Int(rest)];
+				string[] count = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+				string[] names = new string[Int(count.Length > 0 ? count[0] : rest)];
 				for (int i = 0; i < names.Length; i++)
 				{
-					names[i] = "Gamepad " + (i + 1);
+					names[i] = (count.Length > 1 ? count[1].Trim() : "Gamepad") + " " + (i + 1);
 				}
 				Input.SetJoystickNames(names);
 				break;
@@ -121,6 +131,18 @@ public class CYEConsoleHost
 				Input.SetMousePosition(Point(rest));
 				Input.SetMouseButton(0, command == "press");
 				break;
+			case "touch":
+			case "lift":
+			{
+				string[] xyf = rest.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+				if (xyf.Length < 2 || xyf.Length > 3)
+				{
+					throw new FormatException(command + " X Y [FINGER]");
+				}
+				int finger = xyf.Length > 2 ? Int(xyf[2]) : 0;
+				Input.SetTouch(finger, new Vector2(Number(xyf[0]), Number(xyf[1])), command == "touch");
+				break;
+			}
 			case "slider":
 			case "dropdown":
 			case "type":
@@ -428,6 +450,14 @@ public class CYEConsoleHost
 		if (selected)
 		{
 			Out.AppendLine("Selected: " + selected.name);
+		}
+		// The pads' cursors, where the pads point.
+		foreach (CYEPadController pad in UnityEngine.Object.FindObjectsOfType<CYEPadController>())
+		{
+			if (pad.PadCursor && pad.PadCursor.activeInHierarchy)
+			{
+				Out.AppendLine("Pad " + (pad.PadID + 1) + " cursor of " + pad.OwningPlayer + At(pad.PadCursor));
+			}
 		}
 		ShowWorld();
 	}

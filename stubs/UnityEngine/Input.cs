@@ -5,7 +5,9 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	// Input whose state the host or a test sets (Set* methods); Down/Up are true for exactly the
-	// one frame after the state changed. Every button/axis name counts as set up.
+	// one frame after the state changed. Every button/axis name counts as set up. Touches follow
+	// the fingers the host holds on the screen: Began on the first frame, then Moved or
+	// Stationary, Ended on the frame after the finger is lifted, then gone.
 	public static class Input
 	{
 		// Held states of one kind of control, with the frame's down/up sets.
@@ -36,6 +38,9 @@ namespace UnityEngine
 		static States<int> s_Mouse = new States<int>();
 		static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 		static Touch[] s_Touches = new Touch[0];
+		// The fingers on the screen (by finger id) and where they are, as the host set them.
+		static readonly Dictionary<int, Vector2> s_Fingers = new Dictionary<int, Vector2>();
+		static readonly HashSet<int> s_Lifted = new HashSet<int>();
 		static string[] s_Joysticks = new string[0];
 
 		public static Vector3 mousePosition { get; private set; }
@@ -88,7 +93,17 @@ namespace UnityEngine
 		public static void SetAxis(string name, float value) { s_Axes[name] = value; }
 		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
 		public static void SetMouseButton(int button, bool held) { s_Mouse.Set(button, held); }
-		public static void SetTouches(params Touch[] touches) { s_Touches = touches == null ? new Touch[0] : (Touch[])touches.Clone(); }
+		// A finger put on the screen or moved there (held), or lifted there (not held).
+		public static void SetTouch(int fingerId, Vector2 position, bool held)
+		{
+			if (!held && !s_Fingers.ContainsKey(fingerId))
+				return;
+			s_Fingers[fingerId] = position;
+			if (!held)
+				s_Lifted.Add(fingerId);
+			else
+				s_Lifted.Remove(fingerId);
+		}
 		public static void SetJoystickNames(params string[] names) { s_Joysticks = names == null ? new string[0] : (string[])names.Clone(); }
 
 		internal static void Advance()
@@ -96,6 +111,46 @@ namespace UnityEngine
 			s_Keys.Advance();
 			s_Buttons.Advance();
 			s_Mouse.Advance();
+			AdvanceTouches();
+		}
+
+		// This frame's touches: the last frame's fingers go on (Ended once lifted), new ones begin.
+		static void AdvanceTouches()
+		{
+			List<Touch> touches = new List<Touch>();
+			foreach (Touch last in s_Touches)
+			{
+				if (last.phase == TouchPhase.Ended || last.phase == TouchPhase.Canceled)
+					continue;
+				Vector2 position;
+				if (!s_Fingers.TryGetValue(last.fingerId, out position))
+					continue;
+				Touch touch = last;
+				touch.deltaPosition = position - last.position;
+				touch.position = position;
+				touch.deltaTime = Time.unscaledDeltaTime;
+				touch.phase = s_Lifted.Contains(last.fingerId) ? TouchPhase.Ended : touch.deltaPosition != Vector2.zero ? TouchPhase.Moved : TouchPhase.Stationary;
+				touches.Add(touch);
+			}
+			foreach (KeyValuePair<int, Vector2> finger in s_Fingers)
+			{
+				if (touches.Exists(t => t.fingerId == finger.Key))
+					continue;
+				Touch touch = new Touch();
+				touch.fingerId = finger.Key;
+				touch.position = touch.rawPosition = finger.Value;
+				touch.tapCount = 1;
+				touch.phase = TouchPhase.Began;
+				touches.Add(touch);
+			}
+			foreach (Touch touch in touches)
+			{
+				if (touch.phase != TouchPhase.Ended)
+					continue;
+				s_Fingers.Remove(touch.fingerId);
+				s_Lifted.Remove(touch.fingerId);
+			}
+			s_Touches = touches.ToArray();
 		}
 
 		internal static void ResetState()
@@ -105,6 +160,8 @@ namespace UnityEngine
 			s_Mouse = new States<int>();
 			s_Axes.Clear();
 			s_Touches = new Touch[0];
+			s_Fingers.Clear();
+			s_Lifted.Clear();
 			s_Joysticks = new string[0];
 			mousePosition = Vector3.zero;
 			mousePresent = true;
