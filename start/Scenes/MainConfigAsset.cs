@@ -227,9 +227,9 @@ public static class CYEMainConfigAsset
 	/// A count button of the menu at the end of a drag; the smooth panel's buttons also have a
 	/// collider for the hover test.
 	/// </summary>
-	static GameObject CountButton(string name, bool withCollider)
+	static GameObject CountButton(string name, bool withCollider, Transform parent = null)
 	{
-		Button button = CYEStartUI.Button(null, name, "0", 0, 0, 60, 60);
+		Button button = CYEStartUI.Button(parent, name, "0", 0, 0, 60, 60);
 		CYESquadCountButtonController count = button.gameObject.AddComponent<CYESquadCountButtonController>();
 		button.onClick.AddPersistentListener(count.OnClick);
 		if (withCollider)
@@ -240,8 +240,10 @@ public static class CYEMainConfigAsset
 	}
 
 	/// <summary>
-	/// The panel for choosing the count to send: its buttons are made along an arc from the count
-	/// button prefab; the needle with the count display follows the pointer.
+	/// The panel for choosing the count to send: the full count on the drag's last tile and three
+	/// smaller counts on an arc around it (its predefined buttons, which a pad picks with A, Y and
+	/// X or the sticks), placed by the ribbon of the side the panel opens to; the needle with the
+	/// count display follows the pointer.
 	/// </summary>
 	static GameObject CountPanel(string name, GameObject buttonPrefab)
 	{
@@ -250,6 +252,8 @@ public static class CYEMainConfigAsset
 		panel.SmoothCountButtonPrefab = buttonPrefab;
 		panel.ArcRadius = 90f;
 		panel.ArcSpreadAngle = 30f;
+		// The pad's scrubbed point runs on the arc of the smaller counts.
+		panel.FinalCountPosOffset = new Vector3(0, panel.ArcRadius, 0);
 		panel.FlagImageObject = CYEStartUI.Picture(go.transform, "Flag", 0, 0, 200, 200).gameObject;
 		panel.FlagImageObject.AddComponent<PolygonCollider2D>();
 		panel.SliderObject = CYEStartUI.Node(go.transform, "Slider", 0, 0, 200, 20);
@@ -258,6 +262,49 @@ public static class CYEMainConfigAsset
 		panel.SmoothCountDisplay.AddComponent<CircleCollider2D>().radius = 25f;
 		CYEStartUI.Label(panel.SmoothCountDisplay.transform, "Text", "0", 0, 0, 50, 50);
 		panel.FingerPivot = CYEStartUI.Picture(go.transform, "FingerPivot", 0, 0).gameObject;
+
+		// Button 0 the full count, 1 to 3 the smaller ones (C, B, A on the ribbons); a pad's A
+		// takes button 0, Y button 2 and X button 3, as the hints on them say while a pad is used.
+		string[] padButtons = { "A", null, "Y", "X" };
+		for (int i = 0; i < padButtons.Length; i++)
+		{
+			GameObject button = CountButton(buttonPrefab.name, true, go.transform);
+			panel.PredefinedListOfButtons.Add(button.GetComponent<CYESquadCountButtonController>());
+			if (padButtons[i] != null)
+			{
+				GameObject hint = CYEStartUI.Node(button.transform, "PadButton", 25, 25, 24, 24);
+				hint.AddComponent<Image>().raycastTarget = false;
+				CYEStartUI.Label(hint.transform, "Text", padButtons[i], 0, 0, 24, 24);
+				hint.AddComponent<CYEGamePadInputUIObject>().OnlyForPlayer = name.EndsWith("2") ? CYE_PLAYER.PLAYER2 : CYE_PLAYER.PLAYER1;
+				panel.GamePadButtonContainers.Add(hint);
+			}
+		}
+		panel.TopRibbonImage = Ribbon(go.transform, "TopRibbon", 0f, panel.ArcRadius, panel.ArcSpreadAngle);
+		panel.BottomRibbonImage = Ribbon(go.transform, "BottomRibbon", 180f, panel.ArcRadius, panel.ArcSpreadAngle);
+		panel.TopLeftRibbonImage = Ribbon(go.transform, "TopLeftRibbon", 45f, panel.ArcRadius, panel.ArcSpreadAngle);
+		panel.TopRightRibbonImage = Ribbon(go.transform, "TopRightRibbon", -45f, panel.ArcRadius, panel.ArcSpreadAngle);
+		panel.BottomLeftRibbonImage = Ribbon(go.transform, "BottomLeftRibbon", 135f, panel.ArcRadius, panel.ArcSpreadAngle);
+		panel.BottomRightRibbonImage = Ribbon(go.transform, "BottomRightRibbon", -135f, panel.ArcRadius, panel.ArcSpreadAngle);
 		return go;
+	}
+
+	/// <summary>
+	/// The ribbon of one side (hidden until the panel opens to it): the places of the needle and
+	/// the full count at the panel's centre, and of the smaller counts on the arc turned by the
+	/// side's angle (counter-clockwise from up), the biggest (C) first.
+	/// </summary>
+	static GameObject Ribbon(Transform panel, string name, float angle, float radius, float spread)
+	{
+		GameObject ribbon = CYEStartUI.Node(panel, name, 0, 0, 200, 200, false);
+		ribbon.AddComponent<Image>().raycastTarget = false;
+		CYEStartUI.Node(ribbon.transform, "PlaceNeedle", 0, 0, 10, 10);
+		CYEStartUI.Node(ribbon.transform, "PlaceNumberBigMax", 0, 0, 10, 10);
+		string[] places = { "PlaceNumberC", "PlaceNumberB", "PlaceNumberA" };
+		for (int i = 0; i < places.Length; i++)
+		{
+			float a = (angle + (i - 1) * spread) * Mathf.Deg2Rad;
+			CYEStartUI.Node(ribbon.transform, places[i], -radius * Mathf.Sin(a), radius * Mathf.Cos(a), 10, 10);
+		}
+		return ribbon;
 	}
 }

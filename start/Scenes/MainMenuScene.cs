@@ -85,6 +85,11 @@ public static class CYEMainMenuScene
 
 		BuildPremiumSummaryMessage(ui);
 
+		// The pad's cursor (hidden until a pad is in use); it catches no clicks.
+		Image padCursor = CYEStartUI.Picture(ui, "PadCursor", 0, 0, 40, 40, false);
+		padCursor.raycastTarget = false;
+		menu.PadCursor = padCursor.gameObject;
+
 		GameObject loading = CYEStartUI.Node(ui, "LoadingScreenUI", 0, 0, 1280, 720);
 		CYELoadingScreenUI loadingScreen = loading.AddComponent<CYELoadingScreenUI>();
 		loadingScreen.BackgroundImage = CYEStartUI.Node(loading.transform, "Background", 0, 0, 1280, 720, false).AddComponent<Image>();
