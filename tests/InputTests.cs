@@ -1,0 +1,113 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Each input sends a squad the way a player does: a drag from Tile_0_0 to Tile_1_0 (for PLAYER2
+/// from Tile_3_0 to Tile_2_0), then a count from the count choice.
+/// </summary>
+public class InputTests : EngineTest
+{
+	static CYEConsoleHost Run(params string[] commands)
+	{
+		CYEStart.Start();
+		EngineHost.Step();
+		CYEConsoleHost host = new CYEConsoleHost();
+		foreach (string command in commands)
+		{
+			host.Execute(command);
+		}
+		return host;
+	}
+
+	static string At(string tile)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(GameObject.Find(tile).transform.position);
+		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
+	}
+
+	// Where the count button offering that many is shown.
+	static string CountAt(float count)
+	{
+		foreach (CYESquadCountButtonController button in Object.FindObjectsOfType<CYESquadCountButtonController>())
+		{
+			if (button.SquadCountToSent == count && button.gameObject.activeInHierarchy)
+			{
+				return Mathf.RoundToInt(button.transform.position.x) + " " + Mathf.RoundToInt(button.transform.position.y);
+			}
+		}
+		return "no count button";
+	}
+
+	// The people of the player's squad on the tile (walking ones too).
+	static float PeopleOn(string tile, CYE_PLAYER player)
+	{
+		foreach (CYESquadController squad in CYEWorldController.Get().GetSquadAt(GameObject.Find(tile).transform.position))
+		{
+			if (squad.Player == player)
+			{
+				return Mathf.Ceil(squad.PeopleHPSumValue + squad.InactivePeopleHPSumValue);
+			}
+		}
+		return 0;
+	}
+
+	static System.Type InputOf(CYE_PLAYER player)
+	{
+		return CYEWorldController.Get().GetHumanArmyController(player).InputController.GetType();
+	}
+
+	[Fact]
+	public void MouseDragAndCountSendTheSquad()
+	{
+		CYEConsoleHost host = Run("pads 1", "click LocalMultiplayerButton", "dropdown GeneriaControls 1", "click BattleButton", "wait 200",
+			"click ReadyButton", "click PrepareSplashButton", "wait 5", "click ReadyButton", "click PrepareSplashButton", "wait 100");
+		foreach (string command in new[] { "press " + At("Tile_0_0"), "move 520 214", "move " + At("Tile_1_0"), "wait 5", "release " + At("Tile_1_0"), "wait 3" })
+		{
+			host.Execute(command);
+		}
+		string three = CountAt(3);
+		host.Execute("press " + three);
+		host.Execute("release " + three);
+
+		Assert.Equal(typeof(CYEMouseKeyboardInputController), InputOf(CYE_PLAYER.PLAYER1));
+		Assert.Equal(3, PeopleOn("Tile_1_0", CYE_PLAYER.PLAYER1));
+		Assert.Equal(3, PeopleOn("Tile_0_0", CYE_PLAYER.PLAYER1));
+	}
+
+	[Fact]
+	public void TwoPadsSendTheirSquadsAtOnce()
+	{
+		// Pads named "Gamepad": Y is read from LB, X from Y.
+		Run("pads 2", "click LocalMultiplayerButton", "click BattleButton", "wait 200", "button P1_LB", "wait 30", "button P2_LB", "wait 30", "button P2_B", "wait 100",
+			// The cursors start in the middle (Tile_2_1): pad 1 to Tile_0_0, pad 2 to Tile_3_0.
+			"axis P1_LS X Axis -1", "axis P2_LS X Axis 1", "axis P1_LS X Axis 0", "axis P2_LS X Axis 0", "axis P1_LS X Axis -1", "axis P2_LS Y Axis 1",
+			"axis P1_LS X Axis 0", "axis P2_LS Y Axis 0", "axis P1_LS Y Axis 1", "axis P1_LS Y Axis 0",
+			"button P1_A", "button P2_A", "axis P1_LS X Axis 1", "axis P2_LS X Axis -1", "axis P1_LS X Axis 0", "axis P2_LS X Axis 0", "wait 3",
+			"button P1_A", "button P2_A", "wait 3", "button P1_LB", "button P2_Y", "wait 3");
+
+		Assert.Equal(typeof(CYEPadController), InputOf(CYE_PLAYER.PLAYER2));
+		Assert.Equal(3, PeopleOn("Tile_1_0", CYE_PLAYER.PLAYER1));
+		Assert.Equal(1, PeopleOn("Tile_2_0", CYE_PLAYER.PLAYER2));
+	}
+
+	[Fact]
+	public void TouchOnAPhoneSendsTheSquadInASkirmish()
+	{
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		Input.touchSupported = true;
+		Input.mousePresent = false;
+		CYEConsoleHost host = Run("click ConquerButton", "click SkirmishButton", "click BattleButton", "wait 200",
+			"touch 640 50", "lift 640 50", "wait 100", "touch 640 160", "lift 640 160", "wait 30");
+		foreach (string command in new[] { "touch " + At("Tile_0_0"), "touch 520 214", "touch " + At("Tile_1_0"), "wait 5", "lift " + At("Tile_1_0"), "wait 3" })
+		{
+			host.Execute(command);
+		}
+		string three = CountAt(3);
+		host.Execute("touch " + three);
+		host.Execute("lift " + three);
+		host.Execute("wait 3");
+
+		Assert.Equal(typeof(ELVONEXTouchInputController), InputOf(CYE_PLAYER.PLAYER1));
+		Assert.Equal(3, PeopleOn("Tile_1_0", CYE_PLAYER.PLAYER1));
+	}
+}
