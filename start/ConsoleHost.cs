@@ -473,7 +473,12 @@ public class CYEConsoleHost
 		{
 			controls.Append("  ").Append(t.name).Append(" (").Append(Kind(selectable)).Append(")").Append(Label(selectable)).Append(Value(selectable)).Append(At(t.gameObject));
 			controls.AppendLine(selectable.IsInteractable() ? string.Empty : " - can't be clicked");
-			// The texts of a control are its label.
+			// The texts of a control are its label; an open dropdown's list shows its items.
+			Transform list = selectable is Dropdown ? t.Find("Dropdown List") : null;
+			if (list)
+			{
+				Walk(list, texts, controls);
+			}
 			return;
 		}
 		Text text = t.GetComponent<Text>();

@@ -102,7 +102,8 @@ public static class CYEStartUI
 	}
 
 	/// <summary>
-	/// A dropdown with its caption ("Label").
+	/// A dropdown with its caption ("Label") and the hidden template of its open list (an "Item"
+	/// toggle with its label), which a pad opens and walks.
 	/// </summary>
 	public static Dropdown Dropdown(Transform parent, string name, float x, float y)
 	{
@@ -111,6 +112,13 @@ public static class CYEStartUI
 		Dropdown dropdown = go.AddComponent<Dropdown>();
 		dropdown.targetGraphic = image;
 		dropdown.captionText = Label(go.transform, "Label", string.Empty, 0, 0, 240, 50);
+		GameObject template = Node(go.transform, "Template", 0, -100, 240, 150, false);
+		template.AddComponent<Image>();
+		GameObject item = Node(template.transform, "Item", 0, 50, 240, 40);
+		Toggle toggle = item.AddComponent<Toggle>();
+		toggle.targetGraphic = item.AddComponent<Image>();
+		Label(item.transform, "Item Label", string.Empty, 0, 0, 240, 40);
+		dropdown.template = (RectTransform)template.transform;
 		return dropdown;
 	}
 
