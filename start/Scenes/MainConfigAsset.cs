@@ -103,8 +103,8 @@ public static class CYEMainConfigAsset
 
 		input.SquadCountButtonPrefab = Asset(CountButton("SquadCountButton", false));
 		input.SquadSmoothCountButtonPrefab = Asset(CountButton("SquadSmoothCountButton", true));
-		input.SquadSmoothCountPanelPlayer1Prefab = Asset(CountPanel("SquadSmoothCountPanelPlayer1", input.SquadSmoothCountButtonPrefab)).GetComponent<CYESquadSmoothCountController>();
-		input.SquadSmoothCountPanelPlayer2Prefab = Asset(CountPanel("SquadSmoothCountPanelPlayer2", input.SquadSmoothCountButtonPrefab)).GetComponent<CYESquadSmoothCountController>();
+		input.SquadSmoothCountPanelPlayer1Prefab = Asset(CountPanel("SquadSmoothCountPanelPlayer1", input.SquadSmoothCountButtonPrefab, CYE_PLAYER.PLAYER1)).GetComponent<CYESquadSmoothCountController>();
+		input.SquadSmoothCountPanelPlayer2Prefab = Asset(CountPanel("SquadSmoothCountPanelPlayer2", input.SquadSmoothCountButtonPrefab, CYE_PLAYER.PLAYER2)).GetComponent<CYESquadSmoothCountController>();
 
 		input.AddingPathSound = CYEStartUI.Clip("AddingPath", 0.2f);
 		input.DeletePathSound = CYEStartUI.Clip("DeletePath", 0.2f);
@@ -243,9 +243,9 @@ public static class CYEMainConfigAsset
 	/// The panel for choosing the count to send: the full count on the drag's last tile and three
 	/// smaller counts on an arc around it (its predefined buttons, which a pad picks with A, Y and
 	/// X or the sticks), placed by the ribbon of the side the panel opens to; the needle with the
-	/// count display follows the pointer.
+	/// count display follows the pointer. The pad hints are the player's.
 	/// </summary>
-	static GameObject CountPanel(string name, GameObject buttonPrefab)
+	static GameObject CountPanel(string name, GameObject buttonPrefab, CYE_PLAYER player)
 	{
 		GameObject go = CYEStartUI.Node(null, name, 0, 0, 200, 200);
 		CYESquadSmoothCountController panel = go.AddComponent<CYESquadSmoothCountController>();
@@ -275,7 +275,7 @@ public static class CYEMainConfigAsset
 				GameObject hint = CYEStartUI.Node(button.transform, "PadButton", 25, 25, 24, 24);
 				hint.AddComponent<Image>().raycastTarget = false;
 				CYEStartUI.Label(hint.transform, "Text", padButtons[i], 0, 0, 24, 24);
-				hint.AddComponent<CYEGamePadInputUIObject>().OnlyForPlayer = name.EndsWith("2") ? CYE_PLAYER.PLAYER2 : CYE_PLAYER.PLAYER1;
+				hint.AddComponent<CYEGamePadInputUIObject>().OnlyForPlayer = player;
 				panel.GamePadButtonContainers.Add(hint);
 			}
 		}
