@@ -104,8 +104,11 @@ public class CYEBuildingController : MonoBehaviour
 			// A side with no squad left recruits nobody.
 			CYESquadController model = null;
 			foreach(CYESquadController other in CYEWorldController.Get().AllSquads)
-				if(other && other.Player == OwnerPlayer && !other.IsKilled && other.People.Count > 0)
+				if(other && other.Player == OwnerPlayer && !other.IsKilled)
+				{
 					model = other;
+					break;
+				}
 			if(!model)
 				return;
 			squad = model.NewSquadAt(Tile);
@@ -158,7 +161,8 @@ public class CYEBuildingController : MonoBehaviour
 		go.transform.parent = squad.transform.parent;
 		CYESquadController morphed = go.GetComponent<CYESquadController>();
 		morphed.Player = squad.Player;
-		morphed.NetID = CYENetArmyController.Get() ? CYENetArmyController.Get().GetNextSquadNetId(squad.Player) : 0;
+		// The morphed squad keeps the squad's ID, so both sides of a duel name it alike.
+		morphed.NetID = squad.NetID;
 		morphed.MyTile = Tile;
 		squad.JoinToSquad(morphed);
 	}

@@ -539,7 +539,9 @@ public partial class CYESquadController : MonoBehaviour
 	/// </summary>
 	public CYESquadController MoveAlongPath(bool overrideTask = false, TASK newTask = default(TASK))
 	{
-		if(WasDestroyed || Killed || IsBlockedByDistantAttack)
+		// A squad of the other side online steps as its owner's message says.
+		bool remote = IsRemoteSquad();
+		if(WasDestroyed || Killed || IsBlockedByDistantAttack && !remote)
 			return null;
 
 		while(Path.Count > 0 && CYEWorldController.Get().GetTileControllerAt(Path[0]) == MyTile)
@@ -558,7 +560,7 @@ public partial class CYESquadController : MonoBehaviour
 			return null;
 		}
 
-		if(MustTakeTileBefore(nextTile))
+		if(!remote && MustTakeTileBefore(nextTile))
 		{
 			WaitForTileSeizure = true;
 			DuringMovement = true;
@@ -580,7 +582,7 @@ public partial class CYESquadController : MonoBehaviour
 
 		if(wholeSquad && !target)
 		{
-			if(CYENetArmyController.Get() && !IsRemoteSquad())
+			if(CYENetArmyController.Get() && !remote)
 				CYENetArmyController.Get().MoveSquad(NetID, NetID, nextTile.transform.position, amount);
 			StepWholeSquad(nextTile, overrideTask ? newTask : CurrentTask);
 			return null;
@@ -604,7 +606,7 @@ public partial class CYESquadController : MonoBehaviour
 		target.CurrentTask = overrideTask ? newTask : CurrentTask;
 		target.PeopleToSend = amount;
 
-		if(CYENetArmyController.Get() && !IsRemoteSquad())
+		if(CYENetArmyController.Get() && !remote)
 			CYENetArmyController.Get().MoveSquad(NetID, target.NetID, nextTile.transform.position, amount);
 
 		target.AddPeople(movingPeople, this, false, MovementSoundObject);
@@ -957,6 +959,20 @@ public partial class CYESquadController : MonoBehaviour
 		newPerson.IsOffsetFromManualSpacing = false;
 		newPerson.SetPlayer(Player);
 		return g;
+	}
+
+	/// <summary>
+	/// A new whole person of the squad's type stands in it at once; it goes in front, since only
+	/// the last person may hold a partial fracture.
+	/// </summary>
+	public void AddNewStandingPerson(Vector3 position)
+	{
+		CYESquadPersonController person = InstantiateNewPerson(position, Quaternion.identity, transform).GetComponent<CYESquadPersonController>();
+		person.IsActive = true;
+		person.IsNewPerson = true;
+		person.MySquad = this;
+		People.AddFirst(person.LLNode);
+		UpdateHPSum();
 	}
 
 	public void SpawnMorphEffect(Color color)
