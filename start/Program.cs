@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The start program: opens the main menu and runs the frames at the stand-in's fixed step while
 /// it reads the user's commands (one a line) from standard input, until the game quits or the
-/// input ends. The game's log goes to standard error.
+/// input ends. The game's log goes to standard error. Started with --mobile, the engine stand-in
+/// reports a mobile platform (a phone: touch, no mouse).
 /// Started with the argument "relay" it is instead the online duel's server stand-in (the Photon
 /// relay) at the address of CYE_PHOTON_SERVER, until its input ends or says quit.
 /// </summary>
@@ -15,6 +16,20 @@ public static class Program
 		if (args.Length > 0 && args[0] == "relay")
 		{
 			return Relay();
+		}
+		foreach (string arg in args)
+		{
+			if (arg == "--mobile")
+			{
+				Application.platform = RuntimePlatform.IPhonePlayer;
+				Input.touchSupported = true;
+				Input.mousePresent = false;
+			}
+			else
+			{
+				Console.Error.WriteLine("Unknown option '" + arg + "'; the options are relay and --mobile.");
+				return 2;
+			}
 		}
 		CYEStart.Start();
 		EngineHost.Step();

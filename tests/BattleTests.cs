@@ -41,7 +41,7 @@ public class BattleTests : EngineTest
 		host.Execute("wait 3");
 		string screen = host.Execute("show");
 		// The first count button stands at the release point; the others around it.
-		MatchCollection buttons = Regex.Matches(screen, "SquadSmoothCountButton\\(Clone\\) \\(button\\) \"(\\d+)\" at (\\d+) (\\d+)");
+		MatchCollection buttons = Regex.Matches(screen, "SquadSmoothCountButton \\(button\\) \"(\\d+)\" at (\\d+) (\\d+)");
 		for (int i = 1; i < buttons.Count && count > 0; i++)
 		{
 			if (buttons[i].Groups[1].Value == count.ToString())
