@@ -486,13 +486,11 @@ public class CYEGameStateController : MonoBehaviour
 		return !HaveToDetectGamepad();
 	}
 
+	/// <summary>
+	/// An Android device without a touch screen is a TV (played with a pad).
+	/// </summary>
 	public static bool CheckIsAndroidTV()
 	{
-		if (Application.platform != RuntimePlatform.Android)
-		{
-			return false;
-		}
-		// Telling a TV from a phone needs the device's UI mode, which is not known here yet.
-		throw new System.NotImplementedException();
+		return Application.platform == RuntimePlatform.Android && !Input.touchSupported;
 	}
 }

@@ -39,14 +39,19 @@ public class CampaignMapTests : EngineTest
 	{
 		CYEConsoleHost host = OpenMap();
 		host.Execute("click TutorialOKButton");
-		// The squad's walk is not written yet: a copy of the army squad stands on the village.
-		CYEStoryMapController map = Object.FindObjectOfType<CYEStoryMapController>();
-		GameObject squad = (GameObject)Object.Instantiate(map.CurrentSquad.gameObject, Village("battle_village1").transform.position, Quaternion.identity);
-		Object.Destroy(map.CurrentSquad.gameObject);
-		map.CurrentSquad = squad.GetComponent<CYESquadController>();
-		host.Execute("wait 2");
+		// The second village is not linked to the army's tile: the army can't march there.
+		host.Execute("press 990 230");
+		host.Execute("release 990 230");
+		host.Execute("wait 30");
+		Assert.Contains("ContentText: Your army can't march there.", host.Execute("show"));
+		host.Execute("click CustomButton");
+		host.Execute("press 450 230");
+		host.Execute("release 450 230");
+		host.Execute("wait 300");
 
-		Assert.Contains("BP_BattleNameText: The First Village", host.Execute("show"));
+		string panel = host.Execute("show");
+		Assert.Contains("on Tile_2_0", panel);
+		Assert.Contains("BP_BattleNameText: The First Village", panel);
 		host.Execute("click BP_LetsFightButton");
 		host.Execute("wait 300");
 
