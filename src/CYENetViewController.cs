@@ -134,24 +134,28 @@ public class CYENetViewController : MonoBehaviour
 	// Squads, tiles, resources and items (CYENetArmyController)
 
 	/// <summary>
-	/// The sender's squad took a step to the tile at to with amount people (the whole squad when
-	/// it names no new squad): the same step is made here, and a part that went off gets the ID
-	/// the sender gave it.
+	/// The sender's squad took a step to the tile at to: as a whole when it names no other squad,
+	/// else amount people into the squad it names (made here when new): the same step is made
+	/// here.
 	/// </summary>
 	[PunRPC]
 	public void MoveSquad(int sourceNetID, int destNetID, Vector3 to, float amount)
 	{
 		CYESquadController squad = FindSquad(sourceNetID);
-		if (squad)
+		CYETileController tile = CYEWorldController.Get().GetTileControllerAt(to);
+		if (!squad || !tile)
 		{
-			squad.MovementPath.Clear();
-			squad.MovementPath.Add(to);
-			squad.PeopleToSend = destNetID == sourceNetID ? squad.PeopleHPSumValue + squad.InactivePeopleHPSumValue : amount;
-			CYESquadController moved = squad.MoveAlongPath();
-			if (moved && moved != squad)
-			{
-				moved.NetID = destNetID;
-			}
+			return;
+		}
+		if (destNetID == sourceNetID)
+		{
+			squad.TakeStep(tile, squad.PeopleHPSumValue + squad.InactivePeopleHPSumValue, null, squad.CurrentTask);
+			return;
+		}
+		CYESquadController moved = squad.TakeStep(tile, amount, FindSquad(destNetID), squad.CurrentTask);
+		if (moved)
+		{
+			moved.NetID = destNetID;
 		}
 	}
 

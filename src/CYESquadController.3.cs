@@ -571,20 +571,32 @@ public partial class CYESquadController : MonoBehaviour
 		float amount = Mathf.Min(PeopleToSend, PeopleHPSum + InactivePeopleHPSum);
 		if(amount <= 0)
 			return null;
-		bool wholeSquad = amount >= PeopleHPSum + InactivePeopleHPSum - 0.0001f;
 
-		// The last step onto a friendly squad of the same type brings the people into it.
+		// The last step onto a friendly squad of the same type brings the people into it. (The
+		// other side of a duel is told which squad that was.)
 		CYESquadController target = null;
-		if(Path.Count == 1)
+		if(Path.Count == 1 && !remote)
 			foreach(CYESquadController squad in nextTile.SquadsList)
 				if(squad != this && squad.Player == Player && squad.SquadType == SquadType && !squad.Killed && !squad.WasDestroyed && !squad.IsDuringMovement)
 					target = squad;
 
+		return TakeStep(nextTile, amount, target, overrideTask ? newTask : CurrentTask);
+	}
+
+	/// <summary>
+	/// amount people step onto the next tile: the whole squad as itself, else a part into the
+	/// target squad, or as a new squad with the rest of the path. Returns the squad a part went
+	/// to; online the other side is told, and makes the same step.
+	/// </summary>
+	public CYESquadController TakeStep(CYETileController nextTile, float amount, CYESquadController target, TASK task)
+	{
+		bool remote = IsRemoteSquad();
+		bool wholeSquad = amount >= PeopleHPSum + InactivePeopleHPSum - 0.0001f;
 		if(wholeSquad && !target)
 		{
 			if(CYENetArmyController.Get() && !remote)
 				CYENetArmyController.Get().MoveSquad(NetID, NetID, nextTile.transform.position, amount);
-			StepWholeSquad(nextTile, overrideTask ? newTask : CurrentTask);
+			StepWholeSquad(nextTile, task);
 			return null;
 		}
 
@@ -603,7 +615,7 @@ public partial class CYESquadController : MonoBehaviour
 				if(CYEWorldController.Get().GetTileControllerAt(vertex.Position) != MyTile)
 					target.DrawPath.Add(vertex);
 		}
-		target.CurrentTask = overrideTask ? newTask : CurrentTask;
+		target.CurrentTask = task;
 		target.PeopleToSend = amount;
 
 		if(CYENetArmyController.Get() && !remote)
@@ -646,7 +658,8 @@ public partial class CYESquadController : MonoBehaviour
 			child.position -= shift;
 
 		MyTile = nextTile;
-		Path.RemoveAt(0);
+		if(Path.Count > 0)
+			Path.RemoveAt(0);
 		for(int i = DrawPath.Count - 1; i >= 0; i--)
 			if(CYEWorldController.Get().GetTileControllerAt(((CYELineDrawer.PathVertex)DrawPath[i]).Position) == fromTile)
 				DrawPath.RemoveAt(i);

@@ -274,15 +274,15 @@ public class CYETileController : MonoBehaviour
 					CYEWorldController.Get().UpdateKillStatistics(killer.Player, killer.SquadType, killed, this);
 
 				// Online every side kills only its own people (and the master the neutral ones),
-				// and tells the other.
-				if(CYENetArmyController.Get())
-				{
-					bool mine = target.Player == CYEWorldController.Get().GetLeadingPlayer() || target.Player == CYE_PLAYER.NONE && PhotonNetwork.isMasterClient;
-					if(!mine)
-						continue;
-					CYENetArmyController.Get().KillPeople(target.NetID, killed, power[i], true);
-				}
-				target.KillPeople(killed, power[i], true, false, killer.transform.position.x - target.transform.position.x, killer.transform.position.y - target.transform.position.y);
+				// and tells the other how much life they lost, walking or not.
+				bool net = CYENetArmyController.Get();
+				if(net && target.Player != CYEWorldController.Get().GetLeadingPlayer() && !(target.Player == CYE_PLAYER.NONE && PhotonNetwork.isMasterClient))
+					continue;
+				float before = target.PeopleHPSumValue + target.InactivePeopleHPSumValue;
+				float sideX = killer.transform.position.x - target.transform.position.x, sideY = killer.transform.position.y - target.transform.position.y;
+				target.KillPeople(killed, power[i], true, false, sideX, sideY);
+				if(net)
+					CYENetArmyController.Get().KillPeopleComplex(target.NetID, before - target.PeopleHPSumValue - target.InactivePeopleHPSumValue, power[i], true, true, sideX, sideY, false);
 			}
 		}
 	}
