@@ -107,6 +107,19 @@ public class BattleTests : EngineTest
 	}
 
 	[Fact]
+	public void SendOverAForbiddenTileIsCancelled()
+	{
+		CYEConsoleHost host = LocalBattle();
+		CYEInterruptActionConditionSet conditions = new GameObject("Conditions").AddComponent<CYEInterruptActionConditionSet>();
+		conditions.ForbiddenTiles.Add(Tile(1, 0));
+		Send(host, 6, 0, 0, 1, 0, 2, 0);
+		host.Execute("wait 60");
+
+		Assert.Equal(6, People(0, 0, CYE_PLAYER.PLAYER1));
+		Assert.Equal(0, People(1, 0, CYE_PLAYER.PLAYER1));
+	}
+
+	[Fact]
 	public void PressAndReleaseOnTheSameTileSendsNothing()
 	{
 		CYEConsoleHost host = LocalBattle();
