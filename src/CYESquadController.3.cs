@@ -346,7 +346,8 @@ public partial class CYESquadController : MonoBehaviour
 		if(ClickableMesh && People.Count + InactivePeople.Count > 0)
 			ClickableMesh.transform.position = AvargePeoplePosition;
 
-		if(TakeOverNeutralSquads() || MergeWithStandingSquad())
+		TakeOverNeutralSquads();
+		if(MergeWithStandingSquad())
 			return;
 
 		// Nobody left: the squad is gone.
@@ -396,10 +397,10 @@ public partial class CYESquadController : MonoBehaviour
 	/// <summary>
 	/// The standing people of a neutral squad (not a dragon) on this squad's tile join it.
 	/// </summary>
-	private bool TakeOverNeutralSquads()
+	private void TakeOverNeutralSquads()
 	{
 		if(Player != CYE_PLAYER.PLAYER1 && Player != CYE_PLAYER.PLAYER2 || People.Count <= 0 || IsRemoteSquad())
-			return false;
+			return;
 
 		foreach(CYESquadController squad in MyTile.SquadsList.ToArray())
 		{
@@ -412,7 +413,6 @@ public partial class CYESquadController : MonoBehaviour
 				CYENetArmyController.Get().JoinSquad(squad, this);
 			squad.JoinToSquad(this);
 		}
-		return false;
 	}
 
 	/// <summary>

@@ -144,6 +144,22 @@ public class BattleTests : EngineTest
 	}
 
 	[Fact]
+	public void NeutralPeopleJoinTheSquadThatComesToThem()
+	{
+		CYEConsoleHost host = LocalBattle();
+		CYESquadController neutral = Tile(3, 0).SquadsList[0].NewSquadAt(Tile(1, 0));
+		neutral.Player = CYE_PLAYER.NONE;
+		Tile(1, 1).BuildingOnTile.SpawnPeople(neutral, 2);
+		Send(host, 6, 0, 0, 1, 0);
+		host.Execute("wait 200");
+
+		Assert.Equal(0, People(1, 0, CYE_PLAYER.NONE));
+		Assert.Equal(8, People(1, 0, CYE_PLAYER.PLAYER1));
+		Assert.Single(Tile(1, 0).SquadsList);
+		Assert.Equal(CYEBattleScene.Player1SquadType, Tile(1, 0).SquadsList[0].SquadType);
+	}
+
+	[Fact]
 	public void SquadsOfEnemiesFightUntilOneSideIsKilled()
 	{
 		CYEConsoleHost host = LocalBattle();
