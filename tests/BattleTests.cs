@@ -200,6 +200,31 @@ public class BattleTests : EngineTest
 	}
 
 	[Fact]
+	public void HutThatMorphsTurnsItsSquadIntoArchers()
+	{
+		CYEConsoleHost host = LocalBattle();
+		GameObject archers;
+		using (EngineHost.Loading())
+		{
+			archers = new GameObject("Archers", typeof(CYESquadController), typeof(CYESquadDistantAttacks));
+			archers.GetComponent<CYESquadController>().SquadType = "Archer";
+			archers.GetComponent<CYESquadController>().PersonPrefab = new GameObject("Archer", typeof(CYESquadPersonController));
+			EngineHost.MakeAsset(archers.GetComponent<CYESquadController>().PersonPrefab);
+			EngineHost.MakeAsset(archers);
+		}
+		Tile(1, 1).BuildingOnTile.MorphSquadPrefab = archers.GetComponent<CYESquadController>();
+		Send(host, 6, 0, 0, 1, 0, 1, 1);
+		host.Execute("wait 500");
+
+		CYESquadController squad = Tile(1, 1).SquadsList[0];
+		Assert.Single(Tile(1, 1).SquadsList);
+		Assert.Equal("Archer", squad.SquadType);
+		Assert.Equal(CYE_PLAYER.PLAYER1, squad.Player);
+		Assert.True(squad.HelperDistantAttacks);
+		Assert.True(squad.PeopleHPSumValue + squad.InactivePeopleHPSumValue >= 6);
+	}
+
+	[Fact]
 	public void SquadOnItsFoodTileGathersIt()
 	{
 		CYEConsoleHost host = LocalBattle();
