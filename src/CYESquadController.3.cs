@@ -383,9 +383,9 @@ public partial class CYESquadController : MonoBehaviour
 		UpdateFlagText(false);
 	}
 
-	// Online, the opponent's squads and the neutral ones of a client are moved by the messages of
-	// their owner only.
-	private bool IsRemoteSquad()
+	// Online, the opponent's squads and the neutral ones of a client are moved and killed by the
+	// messages of their owner only.
+	public bool IsRemoteSquad()
 	{
 		if(!CYENetArmyController.Get() || !CYEWorldController.Get())
 			return false;
@@ -1037,6 +1037,10 @@ public partial class CYESquadController : MonoBehaviour
 			SquadFlag.transform.parent = transform;
 			SquadFlag.BroadcastMessage("SetPlayer", Player, SendMessageOptions.DontRequireReceiver);
 			FlagLifeTime = 0;
+
+			Transform symbol = FindChildRecursive(SquadFlag.transform, "Symbol");
+			if(symbol && symbol.GetComponent<SpriteRenderer>())
+				symbol.GetComponent<SpriteRenderer>().sprite = SquadSymbol;
 		}
 
 		Vector3 position = (People.Count + InactivePeople.Count > 0 ? AvargePeoplePosition : transform.position);
@@ -1049,10 +1053,6 @@ public partial class CYESquadController : MonoBehaviour
 			flag.TileUnder = MyTile;
 			flag.SetOpacity(Mathf.Clamp01(FlagLifeTime), false);
 		}
-
-		Transform symbol = FindChildRecursive(SquadFlag.transform, "Symbol");
-		if(symbol && symbol.GetComponent<SpriteRenderer>())
-			symbol.GetComponent<SpriteRenderer>().sprite = SquadSymbol;
 	}
 
 	static Transform FindChildRecursive(Transform parent, string name)

@@ -275,13 +275,12 @@ public class CYETileController : MonoBehaviour
 
 				// Online every side kills only its own people (and the master the neutral ones),
 				// and tells the other how much life they lost, walking or not.
-				bool net = CYENetArmyController.Get();
-				if(net && target.Player != CYEWorldController.Get().GetLeadingPlayer() && !(target.Player == CYE_PLAYER.NONE && PhotonNetwork.isMasterClient))
+				if(target.IsRemoteSquad())
 					continue;
 				float before = target.PeopleHPSumValue + target.InactivePeopleHPSumValue;
 				float sideX = killer.transform.position.x - target.transform.position.x, sideY = killer.transform.position.y - target.transform.position.y;
 				target.KillPeople(killed, power[i], true, false, sideX, sideY);
-				if(net)
+				if(CYENetArmyController.Get())
 					CYENetArmyController.Get().KillPeopleComplex(target.NetID, before - target.PeopleHPSumValue - target.InactivePeopleHPSumValue, power[i], true, true, sideX, sideY, false);
 			}
 		}
