@@ -65,6 +65,10 @@ public class GoalTests : EngineTest
 		Assert.Contains("AdditionalGoalText1: Without items", goals);
 		Assert.Contains("AdditionalGoalText2: No squad above 8", goals);
 		host.Execute("click CloseGoalsButton");
+		// The overview opens again as often as it is asked for.
+		host.Execute("click GoalsButton");
+		Assert.Contains("Header: Mission Summary", host.Execute("show"));
+		host.Execute("click CloseGoalsButton");
 
 		// An item of the player on the board breaks "Without items", a kill by a Generia squad
 		// of the player the third goal.

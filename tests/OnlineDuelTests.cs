@@ -80,6 +80,19 @@ public class OnlineDuelTests : EngineTest, IDisposable
 	}
 
 	[Fact]
+	public void OKOnTheOpponentLeftMessageGoesToTheMainMenu()
+	{
+		EnterDuel(null);
+		Tell("click ExitButton");
+		Tell("click YesButton");
+		CYEConsoleHost host = new CYEConsoleHost();
+		Until(() => host.Execute("show").Contains("ContentText: Your opponent has left the game."), "wait 10");
+
+		host.Execute("click CustomButton");
+		Until(() => SceneManager.GetActiveScene().name == CYEStart.MainMenuSceneName);
+	}
+
+	[Fact]
 	public void JoiningAFriendsRoomThatNobodyMadeIsRefused()
 	{
 		// Friends' rooms are for premium accounts.

@@ -69,6 +69,7 @@ public static class CYEBattleScene
 
 		CYEIngameUI ui = IngameUI(setup);
 		CYEContentKit.DialogueUI(ui.DialoguePanel);
+		CYEStartUI.LoadingScreen(ui.transform);
 	}
 
 	/// <summary>
@@ -262,7 +263,8 @@ public static class CYEBattleScene
 		CYEContentKit.Wire(ui, "PrepareSplashButton", ui.OnPrepareSlpashClick);
 		CYEContentKit.Wire(ui, "FasterButton", ui.FasterButtonOnClick);
 		CYEContentKit.Button("GoalsButton", ui.GamePanel.transform, "Goals", ui.ShowMissionSummary);
-		CYEContentKit.Button("CloseGoalsButton", ui.MissionGoalsPanel.transform, "OK", ui.HideMissionSummary);
+		// OK closes the summary too, so that Goals can open it again.
+		CYEContentKit.Button("CloseGoalsButton", ui.MissionGoalsPanel.transform, "OK", ui.HideMissionSummary).onClick.AddListener(() => summary.SetActive(false));
 		CYEContentKit.Button("CloseButton", ui.MultiPanel.transform, "OK", ui.OnMultiPanelClose);
 
 		// Setup phase: ready, and the choice box of the items to put into a bar slot.
@@ -275,6 +277,8 @@ public static class CYEBattleScene
 			ItemSlot("ChoiceItem" + i, setup.ChoiceBox.transform, new Vector2(100 * i - 250, -150));
 		}
 
+		// The setup phase lies under the pause panel and the other panels that stop the game.
+		ui.SetupPhasePanel.transform.SetSiblingIndex(ui.PausePanel.transform.GetSiblingIndex());
 		Layout(ui);
 
 		// Closed until the battle shows them.

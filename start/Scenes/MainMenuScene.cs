@@ -90,12 +90,7 @@ public static class CYEMainMenuScene
 		padCursor.raycastTarget = false;
 		menu.PadCursor = padCursor.gameObject;
 
-		GameObject loading = CYEStartUI.Node(ui, "LoadingScreenUI", 0, 0, 1280, 720);
-		CYELoadingScreenUI loadingScreen = loading.AddComponent<CYELoadingScreenUI>();
-		loadingScreen.BackgroundImage = CYEStartUI.Node(loading.transform, "Background", 0, 0, 1280, 720, false).AddComponent<Image>();
-		loadingScreen.BackgroundImage.color = new Color(0, 0, 0, 0);
-		loadingScreen.LoadingTextParent = CYEStartUI.Node(loading.transform, "LoadingText", 0, 0, 400, 60, false);
-		CYEStartUI.Label(loadingScreen.LoadingTextParent.transform, "Text", "Loading...", 0, 0, 400, 60);
+		CYEStartUI.LoadingScreen(ui);
 	}
 
 	static GameObject Button(Transform parent, string name, string label, float x, float y, UnityEngine.Events.UnityAction onClick)

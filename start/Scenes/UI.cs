@@ -49,6 +49,19 @@ public static class CYEStartUI
 		return go;
 	}
 
+	/// <summary>
+	/// The loading screen that fades out the scene before the next one loads (over the rest).
+	/// </summary>
+	public static void LoadingScreen(Transform parent)
+	{
+		GameObject loading = Node(parent, "LoadingScreenUI", 0, 0, 1280, 720);
+		CYELoadingScreenUI loadingScreen = loading.AddComponent<CYELoadingScreenUI>();
+		loadingScreen.BackgroundImage = Node(loading.transform, "Background", 0, 0, 1280, 720, false).AddComponent<Image>();
+		loadingScreen.BackgroundImage.color = new Color(0, 0, 0, 0);
+		loadingScreen.LoadingTextParent = Node(loading.transform, "LoadingText", 0, 0, 400, 60, false);
+		Label(loadingScreen.LoadingTextParent.transform, "Text", "Loading...", 0, 0, 400, 60);
+	}
+
 	public static Image Picture(Transform parent, string name, float x = 0, float y = 0, float w = 40, float h = 40, bool active = true)
 	{
 		Image image = Node(parent, name, x, y, w, h, active).AddComponent<Image>();
