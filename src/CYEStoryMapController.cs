@@ -70,6 +70,14 @@ public class CYEStoryMapController : MonoBehaviour
 			}
 		}
 
+		// The army stands where it stood when the map was left (z 666: not set, the first tile).
+		Vector3 lastPos = CYEGameStateController.Get().CurrentCampaign.LastWorldMapPlayerPos;
+		if (CurrentSquad && lastPos.z != 666 && world.GetTileControllerAt(lastPos))
+		{
+			CurrentSquad.transform.position = lastPos;
+			CurrentSquad.MyTile = world.GetTileControllerAt(lastPos);
+		}
+
 		world.MakeNewBeerTributes();
 		foreach (CYEStoryMapVillage village in FindObjectsOfType<CYEStoryMapVillage>())
 		{
@@ -174,8 +182,8 @@ public class CYEStoryMapController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// When the army squad comes to rest on a battle, the battle panel opens for it (once per
-	/// arrival).
+	/// Where the army squad rests is kept in the campaign's state. When it comes to rest on a
+	/// battle, the battle panel opens for it (once per arrival).
 	/// </summary>
 	private void UpdateBattleUnderSquad()
 	{
@@ -183,6 +191,7 @@ public class CYEStoryMapController : MonoBehaviour
 		{
 			return;
 		}
+		CYEGameStateController.Get().CurrentCampaign.LastWorldMapPlayerPos = CurrentSquad.transform.position;
 
 		CYEStoryMapBattleController battle = CurrentSquad.SquadTile ? CurrentSquad.SquadTile.StoryBattleOnTile : null;
 		if (battle && !battle.isActiveAndEnabled)

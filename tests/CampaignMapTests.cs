@@ -64,6 +64,26 @@ public class CampaignMapTests : EngineTest
 	}
 
 	[Fact]
+	public void ArmyStandsOnItsVillageAfterTheBattleAndAfterAStartAgain()
+	{
+		CYEConsoleHost host = OpenMap();
+		host.Execute("click TutorialOKButton");
+		host.Execute("press 450 230");
+		host.Execute("release 450 230");
+		host.Execute("wait 300");
+		host.Execute("click BP_LetsFightButton");
+		host.Execute("wait 300");
+		host.Execute("click SkipButton");
+		host.Execute("click PauseButton");
+		host.Execute("click CampaignMapButton");
+		host.Execute("wait 300");
+		Assert.Contains("on Tile_2_0", host.Execute("show"));
+
+		EngineHost.Reset();
+		Assert.Contains("on Tile_2_0", OpenMap().Execute("show"));
+	}
+
+	[Fact]
 	public void WonVillagePaysItsTributeAndTheBeerIsSaved()
 	{
 		CYEConsoleHost host = OpenMap();
