@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -88,6 +89,35 @@ public class InputTests : EngineTest
 		Assert.Equal(typeof(CYEPadController), InputOf(CYE_PLAYER.PLAYER2));
 		Assert.Equal(3, PeopleOn("Tile_1_0", CYE_PLAYER.PLAYER1));
 		Assert.Equal(1, PeopleOn("Tile_2_0", CYE_PLAYER.PLAYER2));
+	}
+
+	[Fact]
+	public void PadRightStickScrubsTheCountAlongTheArcOneWayAndBack()
+	{
+		CYEConsoleHost host = Run("pads 2", "click LocalMultiplayerButton", "click BattleButton", "wait 200", "button P1_LB", "wait 30", "button P2_LB", "wait 30", "button P2_B", "wait 100",
+			"axis P1_LS X Axis -1", "axis P1_LS X Axis 0", "axis P1_LS X Axis -1", "axis P1_LS X Axis 0", "axis P1_LS Y Axis 1", "axis P1_LS Y Axis 0",
+			"button P1_A", "axis P1_LS X Axis 1", "axis P1_LS X Axis 0", "button P1_A", "axis P1_Triggers -1");
+		Text shown = CYEWorldController.Get().SquadSmoothCountControllerForPlayer1.SmoothCountDisplay.GetComponentInChildren<Text>();
+		Transform cursor = ((CYEPadController)CYEWorldController.Get().GetHumanArmyController(CYE_PLAYER.PLAYER1).InputController).PadCursor.transform;
+		float last = 6;
+		for (int i = 0; i < 6; i++)
+		{
+			host.Execute("wait 10");
+			// Along the arc of the smaller counts below the tile (y 124 to 136), the count only falls.
+			Assert.InRange(cursor.position.y, 115f, 140f);
+			Assert.True(float.Parse(shown.text) <= last, shown.text + " after " + last);
+			last = float.Parse(shown.text);
+		}
+		Assert.Equal(1, last);
+		host.Execute("axis P1_Triggers 1");
+		host.Execute("wait 20");
+		host.Execute("axis P1_Triggers 0");
+		float back = float.Parse(shown.text);
+		Assert.InRange(back, 2, 5);
+		host.Execute("button P1_A");
+		host.Execute("wait 3");
+
+		Assert.Equal(back, PeopleOn("Tile_1_0", CYE_PLAYER.PLAYER1));
 	}
 
 	[Fact]

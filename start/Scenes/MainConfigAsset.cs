@@ -291,18 +291,19 @@ public static class CYEMainConfigAsset
 			}
 		}
 		panel.TopRibbonImage = Ribbon(go.transform, "TopRibbon", 0f, panel.ArcRadius, panel.ArcSpreadAngle);
-		panel.BottomRibbonImage = Ribbon(go.transform, "BottomRibbon", 180f, panel.ArcRadius, panel.ArcSpreadAngle);
+		panel.BottomRibbonImage = Ribbon(go.transform, "BottomRibbon", 180f, panel.ArcRadius, -panel.ArcSpreadAngle);
 		panel.TopLeftRibbonImage = Ribbon(go.transform, "TopLeftRibbon", 45f, panel.ArcRadius, panel.ArcSpreadAngle);
 		panel.TopRightRibbonImage = Ribbon(go.transform, "TopRightRibbon", -45f, panel.ArcRadius, panel.ArcSpreadAngle);
-		panel.BottomLeftRibbonImage = Ribbon(go.transform, "BottomLeftRibbon", 135f, panel.ArcRadius, panel.ArcSpreadAngle);
-		panel.BottomRightRibbonImage = Ribbon(go.transform, "BottomRightRibbon", -135f, panel.ArcRadius, panel.ArcSpreadAngle);
+		panel.BottomLeftRibbonImage = Ribbon(go.transform, "BottomLeftRibbon", 135f, panel.ArcRadius, -panel.ArcSpreadAngle);
+		panel.BottomRightRibbonImage = Ribbon(go.transform, "BottomRightRibbon", -135f, panel.ArcRadius, -panel.ArcSpreadAngle);
 		return go;
 	}
 
 	/// <summary>
 	/// The ribbon of one side (hidden until the panel opens to it): the places of the needle and
 	/// the full count at the panel's centre, and of the smaller counts on the arc turned by the
-	/// side's angle (counter-clockwise from up), the biggest (C) first.
+	/// side's angle (counter-clockwise from up), the biggest (C) first; the bottom ribbons are the
+	/// top ones mirrored (a negative spread), as the game's pad scrub and needle read them.
 	/// </summary>
 	static GameObject Ribbon(Transform panel, string name, float angle, float radius, float spread)
 	{

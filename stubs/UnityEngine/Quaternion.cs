@@ -46,10 +46,10 @@ namespace UnityEngine
 			}
 		}
 
-		// Old form: Euler angles in radians, each in (-PI, PI] (x in [-PI/2, PI/2]).
+		// Old form: Euler angles in radians, each in [0, 2*PI) as the engine gives them.
 		public Vector3 ToEuler()
 		{
-			return ToEulerRad(this);
+			return eulerAngles * Mathf.Deg2Rad;
 		}
 
 		public static Quaternion Euler(float x, float y, float z)
