@@ -136,11 +136,15 @@ namespace UnityEngine.UI
 			return true;
 		}
 
-		// The nearest navigable selectable whose centre lies in the direction (world space).
+		// The nearest navigable selectable whose centre lies in the direction (world space), seen
+		// from the point of this one's edge on that side.
 		public Selectable FindSelectable(Vector3 dir)
 		{
 			dir = dir.normalized;
-			Vector3 from = CenterOf(this);
+			RectTransform own = transform as RectTransform;
+			Vector2 edge = Quaternion.Inverse(transform.rotation) * dir;
+			edge /= Mathf.Max(Mathf.Abs(edge.x), Mathf.Abs(edge.y));
+			Vector3 from = own != null ? own.TransformPoint(own.rect.center + Vector2.Scale(own.rect.size, edge * 0.5f)) : transform.position;
 			Selectable best = null;
 			float bestScore = float.NegativeInfinity;
 			foreach (Selectable sel in s_List)
