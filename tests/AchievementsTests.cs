@@ -35,7 +35,7 @@ public class AchievementsTests : EngineTest
 			WinFirstBattleAndGoToMenu(host);
 			WinFirstBattleAndGoToMenu(host);
 
-			Assert.Contains("ConquerButton (button) \"Conquer\" at 240 170\n", host.Execute("show"));
+			Assert.Contains("ConquerButton (button) \"Conquer\" at 240 250\n", host.Execute("show"));
 			ATAchievements.Achievement respect = AchieveThat.Get().Achievements.GetAchievementSavedState(CYEGameStateController.TotalRespectAchievementID);
 			Assert.Equal(ATAchievements.Achievement.STATE.UNLOCKED, respect.State);
 
@@ -51,7 +51,7 @@ public class AchievementsTests : EngineTest
 
 			// Signed out, the leaderboard asks to sign in and opens nothing.
 			host.Execute("click LeaderboardButton");
-			Assert.Contains("ConquerButton (button) \"Conquer\" at 240 170\n", host.Execute("show"));
+			Assert.Contains("ConquerButton (button) \"Conquer\" at 240 250\n", host.Execute("show"));
 
 			host.Execute("click CreditsButton");
 			Assert.Contains("CreditsText:", host.Execute("show"));

@@ -50,9 +50,9 @@ public static class CYEMainMenuScene
 		// The bottom bar: the three modes and the row of smaller buttons.
 		menu.LowerPanel = CYEStartUI.Node(ui, "LowerPanel", 0, -230, 1280, 200);
 		Transform lower = menu.LowerPanel.transform;
-		menu.ConquerButton = Button(lower, "ConquerButton", "Conquer", -400, 40, menu.OnConquerButtonClick);
-		menu.BarbaricDuelButton = Button(lower, "BarbaricDuelButton", "Online duel", 0, 40, menu.OnBarbaricDuelClick);
-		menu.LocalMultiplayerButton = Button(lower, "LocalMultiplayerButton", "Local versus", 400, 40, menu.OnLocalMultiplayerClick);
+		menu.ConquerButton = Button(lower, "ConquerButton", "Conquer", -400, 120, menu.OnConquerButtonClick);
+		menu.BarbaricDuelButton = Button(lower, "BarbaricDuelButton", "Online duel", 0, 120, menu.OnBarbaricDuelClick);
+		menu.LocalMultiplayerButton = Button(lower, "LocalMultiplayerButton", "Local versus", 400, 120, menu.OnLocalMultiplayerClick);
 		menu.MainMenuButtonsPanel = CYEStartUI.Node(lower, "MainMenuButtonsPanel", 0, -50, 1280, 60);
 		Transform buttons = menu.MainMenuButtonsPanel.transform;
 		Button(buttons, "SettingsButton", "Settings", -525, 0, menu.OnSettingsButtonClick);
