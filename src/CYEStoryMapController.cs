@@ -72,10 +72,11 @@ public class CYEStoryMapController : MonoBehaviour
 
 		// The army stands where it stood when the map was left (z 666: not set, the first tile).
 		Vector3 lastPos = CYEGameStateController.Get().CurrentCampaign.LastWorldMapPlayerPos;
-		if (CurrentSquad && lastPos.z != 666 && world.GetTileControllerAt(lastPos))
+		CYETileController lastTile = lastPos.z != 666 ? world.GetTileControllerAt(lastPos) : null;
+		if (CurrentSquad && lastTile)
 		{
 			CurrentSquad.transform.position = lastPos;
-			CurrentSquad.MyTile = world.GetTileControllerAt(lastPos);
+			CurrentSquad.MyTile = lastTile;
 		}
 
 		world.MakeNewBeerTributes();
