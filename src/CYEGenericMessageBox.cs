@@ -365,9 +365,9 @@ public class CYEGenericMessageBox : MonoBehaviour {
 			}
 		}
 		// Hidden panels are forced off every frame, since other code may switch them back on while
-		// the box is open.
+		// the box is open; once they were restored, the box's hide animation leaves them on.
 		foreach ( GameObject go in ListOfUIObjectsToToggle ) {
-			if ( go && go.GetActive() ) {
+			if ( go && go.GetActive() && !WasUpdateBeforeDestroy ) {
 				go.SetActive( false );
 			}
 		}
