@@ -40,9 +40,10 @@ public class CYEMainConfig : MonoBehaviour {
 
 			if (g) {
 				Instance = g.GetComponent<CYEMainConfig>();
-				// If the object was found in the scene and not spawned here, Prefab is still null
-				// on the first call and this line throws; it relies on Prefab having been loaded
-				// before.
+				// An object found in the scene takes its prefab from Resources too.
+				if (!Prefab) {
+					Prefab = Resources.Load("CYEMAINCONFIG") as GameObject;
+				}
 				Instance.PrefabMainConfig = Prefab.GetComponent<CYEMainConfig>();
 			}
 		}
@@ -168,9 +169,9 @@ public class CYEMainConfig : MonoBehaviour {
 	int CursosHoldingTick = 0;
 
 	/// <summary>
-	/// The last state of the screen multiply. It's used for selecting the highres or lowres versions of cursor's textures
+	/// The last state of the screen multiply. It's used for selecting the highres or lowres versions of cursor's textures; 0 until the first frame fills them
 	/// </summary>
-	float LastScreenMultiply = 1;
+	float LastScreenMultiply = 0;
 
 	/// <summary>
 	/// The cursor textures.
