@@ -682,13 +682,15 @@ public class CYEMainMenuUI : MonoBehaviour
 		}
 
 		// While the visible secret-word field is empty, the create button is disabled and the
-		// battle button's state and sprite are left as they are this frame.
+		// battle button's state and sprite are left as they are this frame; else it is enabled.
 		if (CreatePrivateGameInputField.gameObject.GetActive() && CreatePrivateGameInputField.text.Length <= 0)
 		{
 			CreatePrivateGameButton.interactable = false;
 		}
 		else
 		{
+			CreatePrivateGameButton.interactable = true;
+
 			if (CYEGameStateController.LocalMultiplayerState == CYEGameStateController.LocalMultiplayerStates.VersusHuman)
 			{
 				// In versus-human mode the battle button follows the Generia dropdown, which is
@@ -2624,7 +2626,7 @@ public class CYEMainMenuUI : MonoBehaviour
 					{
 						string resourceStr = CurrentSellectedBattle.AvailableResourceTypesInBattle[0];
 
-						if (resourceStr == string.Empty)
+						if (resourceStr != tmpIconSet.ResourceType)
 						{
 							continue;
 						}
