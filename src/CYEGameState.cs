@@ -295,8 +295,8 @@ public class CYEGameState
                         }
                     }
                 }
+                this.OnlyMultiGlobalStatistics.WasInitialized = true;
             }
-            this.OnlyMultiGlobalStatistics.WasInitialized = true;
         }
     }
 }
