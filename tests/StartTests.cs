@@ -1,10 +1,12 @@
 using I2.Loc;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
 /// The start program: the main menu opens the way the program opens it, settings outlast a quit,
-/// and Exit asks first.
+/// Exit asks first, the config and the cursor, the battle choice's icons.
 /// </summary>
 public class StartTests : EngineTest
 {
@@ -62,5 +64,44 @@ public class StartTests : EngineTest
 		Assert.False(EngineHost.QuitRequested);
 		host.Execute("click YesButton");
 		Assert.True(EngineHost.QuitRequested);
+	}
+
+	[Fact]
+	public void ConfigPlacedInTheSceneTakesItsPrefabFromResources()
+	{
+		CYEStart.Setup();
+		GameObject prefab = (GameObject)Resources.Load(CYEMainConfigAsset.ResourceName);
+		EngineHost.RegisterScene("MenuWithConfig", () => { Object.Instantiate(prefab).name = CYEMainConfigAsset.ResourceName; CYEMainMenuScene.Build(); });
+		SceneManager.LoadScene("MenuWithConfig");
+		EngineHost.Step();
+
+		Assert.Same(prefab.GetComponent<CYEMainConfig>(), CYEMainConfig.Get().PrefabMainConfig);
+	}
+
+	[Fact]
+	public void MainMenuShowsTheAnimatedCursor()
+	{
+		StartGame().Execute("wait 2");
+
+		Assert.Same(CYEMainConfig.Get().InputSettings.CursorTextures32[0].CursorTexture, Cursor.currentTexture);
+	}
+
+	[Fact]
+	public void BattleChoiceShowsTheIconOfTheBattlesResourceType()
+	{
+		CYEConsoleHost host = StartGame();
+		CYEMainMenuUI menu = CYEMainMenuUI.Get();
+		Transform container = CYEStartUI.Node(menu.MultiChooseBattlePanel.transform, "ResourceIcons").transform;
+		menu.MCBP_AvailableResourcesTypeIcon = CYEStartUI.Node(container, "ResourceIcon");
+		CYEStartUI.Picture(menu.MCBP_AvailableResourcesTypeIcon.transform, "Icon");
+		foreach (string type in new[] { "Gold", "Food" })
+		{
+			menu.MCBP_ResourceTypeIcons.Add(new CYEMainMenuUI.ResourceTypeIconSet { ResourceType = type, _Sprite = CYEStartUI.Sprite(type) });
+		}
+		host.Execute("click ConquerButton");
+		host.Execute("click SkirmishButton");
+
+		Image shown = container.GetChild(container.childCount - 1).GetComponentInChildren<Image>();
+		Assert.Equal("Food", shown.sprite.name);
 	}
 }
