@@ -980,7 +980,7 @@ public class CYEPadController : CYEInputController
       UIIsActive = false;
     }
     // Cleared every frame, so it only stops the same selectable from being invoked twice within
-    // one frame across the submit blocks below.
+    // one frame across the submit blocks below (and the Android block from reusing a used press).
     LastInvokedSelectable = null;
     // The pad cursor is hidden while time is stopped, after the game has finished, and when a
     // visible mouse is in use outside local versus play.
@@ -1583,7 +1583,8 @@ public class CYEPadController : CYEInputController
         }
       }
     }
-    if (UIIsActive && Application.platform == RuntimePlatform.Android && GetButtonDown(PAD_BUTTON.A))
+    // Only a press that no block above has already used to click a selectable this frame.
+    if (UIIsActive && Application.platform == RuntimePlatform.Android && GetButtonDown(PAD_BUTTON.A) && LastInvokedSelectable == null)
     {
       GameObject goToInvokeClickOn = EventSystem.current.currentSelectedGameObject;
       Button B = null;
@@ -1595,6 +1596,7 @@ public class CYEPadController : CYEInputController
         if (bu && bu.enabled && bu.interactable)
         {
           B.onClick.Invoke();
+          LastInvokedSelectable = B;
         }
       }
     }

@@ -121,6 +121,17 @@ public class InputTests : EngineTest
 	}
 
 	[Fact]
+	public void PadAOnAndroidClicksTheSelectedMenuButtonOnce()
+	{
+		// Pad 1 takes over on a held Y, walks from Conquer down to Statistics and left to Settings.
+		Application.platform = RuntimePlatform.Android;
+		Run("pads 1", "buttondown P1_Y", "wait 40", "buttonup P1_Y", "axis P1_LS Y Axis 1", "axis P1_LS Y Axis 0", "axis P1_LS X Axis -1", "axis P1_LS X Axis 0",
+			"button P1_A", "wait 2");
+
+		Assert.Same(CYEMainMenuUI.Get().SettingsPanel, CYEMainMenuUI.Get().CurrentPanel);
+	}
+
+	[Fact]
 	public void TouchOnAPhoneSendsTheSquadInASkirmish()
 	{
 		Application.platform = RuntimePlatform.IPhonePlayer;
