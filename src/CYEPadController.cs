@@ -1618,7 +1618,7 @@ public class CYEPadController : CYEInputController
       }
       //-----------------------
       bool UseNavigationAnyWay = (CYEWorldController.Get() == null || CYEMainSetupPhaseController.Get() == null || !CYEMainSetupPhaseController.Get().SetupPhasePanel.GetActive()
-        || (CYEMainMenuUI.Get() == null || !CYEMainMenuUI.Get().IsCreditsPanelActive()));
+        && (CYEMainMenuUI.Get() == null || !CYEMainMenuUI.Get().IsCreditsPanelActive()));
       if (EventSystem.current)
       {
         if (UseNavigationAnyWay)
