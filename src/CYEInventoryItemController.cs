@@ -545,6 +545,7 @@ public class CYEInventoryItemController : MonoBehaviour
         CanBePlacedOnExist = true;
         CanBePlacedOnTile = true;
         OnlyOnMyTiles = false;
+        OnlyOnMyTilesOrSquad = false;
         OnlyOnMySquad = false;
         CanBePlacedOnResources = true;
         CanBePlacedOnBuilding = true;

@@ -139,6 +139,21 @@ public class ItemTests : EngineTest
 	}
 
 	[Fact]
+	public void LandmineChosenOverASmokescreenIsRefusedOnAnOwnSquadOffOwnTiles()
+	{
+		CYEConsoleHost host = LocalBattle();
+		host.Execute("click ItemSlot2");
+		host.Execute("click ChoiceItem" + CYEMainSetupPhaseController.Get().AvailableItems.FindIndex(a => a.ItemPrefab.GetComponent<CYEItem>().NameID == "smokescreen_item"));
+		CYEInventoryItemController mine = ChooseAndStart(host, "landmine_item");
+		CYESquadController squad = SquadOn("Tile_0_0", CYE_PLAYER.PLAYER1);
+		squad.transform.position = GameObject.Find("Tile_1_0").transform.position;
+		squad.MyTile = GameObject.Find("Tile_1_0").GetComponent<CYETileController>();
+		Use(host, mine, "Tile_1_0");
+
+		Assert.Equal(3, mine.AvailableCount);
+	}
+
+	[Fact]
 	public void SmokescreenStopsAnEnemyWalkingInAndClears()
 	{
 		CYEConsoleHost host = LocalBattle();
