@@ -160,11 +160,11 @@ public class CYEInventoryItemController : MonoBehaviour
     }
 
     /// <summary>
-    /// Throws if no items controller was assigned; only call this for slots that belong to a bar.
+    /// A slot without an items controller is never selected.
     /// </summary>
     public bool IsSelected()
     {
-        return (MyItemsController.CurrentSelectedItem == this);
+        return (MyItemsController && MyItemsController.CurrentSelectedItem == this);
     }
 
     void Start()
