@@ -132,7 +132,7 @@ public class ELVONEXComplexSpriteAnimator : MonoBehaviour
 
             // The group's list is cleared and rebuilt only when the controller has at least one
             // clip. Otherwise the existing list is kept.
-            if (SourceAnimator && SourceAnimator.runtimeAnimatorController.animationClips.Length > 0)
+            if (SourceAnimator && SourceAnimator.runtimeAnimatorController && SourceAnimator.runtimeAnimatorController.animationClips.Length > 0)
             {
                 CurrentAnimationsGroup.Animations.Clear();
 
@@ -235,6 +235,10 @@ public class ELVONEXComplexSpriteAnimator : MonoBehaviour
         CurrentFrame = 0;
 
         StopAnimation();
+        // The default animation that StopAnimation may have restarted is stopped too, so enabling
+        // starts it afresh.
+        StopCurrentAnimation();
+        DuringPlaying = false;
 
         if(IsInManager)
         {
@@ -621,6 +625,14 @@ public class ELVONEXComplexSpriteAnimator : MonoBehaviour
     {
         if (groupID != string.Empty)
         {
+            // Switching groups stops what the old group plays, so nothing is left playing without
+            // a set.
+            if (CurrentAnimationsGroup != null && groupID != CurrentAnimationsGroup.GroupID)
+            {
+                StopCurrentAnimation();
+                DuringPlaying = false;
+            }
+
             CurrentAnimationsGroupID = groupID;
             CurrentAnimationsGroup = null;
 
