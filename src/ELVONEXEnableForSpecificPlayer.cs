@@ -21,7 +21,7 @@ public class ELVONEXEnableForSpecificPlayer : MonoBehaviour
     void Start()
     {
         // The tile is found in this order: the sorter's tile, the tile at this position, then the
-        // tile under the parent of the nearest ancestor named "Visual".
+        // tile under the parent of the nearest ancestor named "Visual" (or that ancestor as a root).
         CYETileController tileController = null;
         if (!tileController && MySorter)
             tileController = MySorter.TileUnder;
@@ -38,7 +38,7 @@ public class ELVONEXEnableForSpecificPlayer : MonoBehaviour
             {
                 if (test.name.Contains("Visual"))
                 {
-                    pos = test.parent.transform.position;
+                    pos = (test.parent ? test.parent : test).position;
                     break;
                 }
                 test = test.parent;
