@@ -160,11 +160,11 @@ public class CYEInventoryItemController : MonoBehaviour
     }
 
     /// <summary>
-    /// Throws if no items controller was assigned; only call this for slots that belong to a bar.
+    /// A slot without an items controller is never selected.
     /// </summary>
     public bool IsSelected()
     {
-        return (MyItemsController.CurrentSelectedItem == this);
+        return (MyItemsController && MyItemsController.CurrentSelectedItem == this);
     }
 
     void Start()
@@ -545,6 +545,7 @@ public class CYEInventoryItemController : MonoBehaviour
         CanBePlacedOnExist = true;
         CanBePlacedOnTile = true;
         OnlyOnMyTiles = false;
+        OnlyOnMyTilesOrSquad = false;
         OnlyOnMySquad = false;
         CanBePlacedOnResources = true;
         CanBePlacedOnBuilding = true;
