@@ -31,6 +31,7 @@ public partial class CYESquadController : MonoBehaviour
         }
         float PeopleToMove = Mathf.Min(amount, PeopleHPSum);
 
+        PeopleToSend = PeopleToMove;
         IsDuringControll = false;
 
         Path.Clear();
@@ -211,9 +212,9 @@ public partial class CYESquadController : MonoBehaviour
 
             if (vec.x != 0 && vec.y != 0)
             {
-                // A diagonal offset is divided by √2 so that its length matches a straight step.
-                // For example, (0.75, 0.75) becomes about (0.53, 0.53).
-                vec = vec / Mathf.Sqrt(2);
+                // A diagonal offset is cut to the length of a straight step, for every person
+                // alike. For example, (0.75, 0.75) becomes about (0.53, 0.53).
+                vec = vec.normalized * 0.75f;
             }
 
             if (vec.x != 0)

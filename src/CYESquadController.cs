@@ -80,13 +80,13 @@ public partial class CYESquadController : MonoBehaviour {
       }
     }
     // Je©li zaokr?gla zero legionist?w nieaktywnych, wystarczy ostatniego aktywnego
-    else
+    else if ( People.Count > 0 )
     {
       CYESquadPersonController first = People.Last.Value;
 
       // Rounds only the last active soldier up to a whole fracture, capped at DefaultHPFracture;
-      // e.g. 2.3 becomes 3 unless the cap is lower. Throws if People is empty, since People.Last
-      // is then null.
+      // e.g. 2.3 becomes 3 unless the cap is lower. A squad with no active soldier is left as it
+      // is.
       float roundHPFrac = Mathf.Clamp( Mathf.CeilToInt(first.HPFracture), 0, CYEMainConfig.Get().GameplaySettings.DefaultHPFracture);
       if ( first.HPFracture != roundHPFrac )
       {
@@ -389,8 +389,8 @@ public partial class CYESquadController : MonoBehaviour {
             // Their series outweighs our cooldown: switch to firing a series
             if ( theirPart >= myPart )
             {
-              // Difference of their cooldown length and counter
-              float theirFront = theirAttackStorage.TickCountForDistantAttackCooldown - theirAttackStorage.TickCounterForDistantAttackCooldown;
+              // Difference of our cooldown length and counter
+              float theirFront = ourAttackStorage.TickCountForDistantAttackCooldown - ourAttackStorage.TickCounterForDistantAttackCooldown;
               // weighted by our HP
               float theirLength = oldSum * theirFront;
               // Their series counter weighted by their HP

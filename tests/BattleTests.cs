@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -120,6 +121,16 @@ public class BattleTests : EngineTest
 	}
 
 	[Fact]
+	public void PathFoundMoveSendsTheAskedCount()
+	{
+		CYEConsoleHost host = LocalBattle();
+		Tile(0, 0).SquadsList[0].MoveWithPathFinding(new[] { new Vector2(0, 0), new Vector2(1, 0) }, 3);
+		host.Execute("wait 5");
+
+		Assert.Equal(3, People(1, 0, CYE_PLAYER.PLAYER1));
+	}
+
+	[Fact]
 	public void PressAndReleaseOnTheSameTileSendsNothing()
 	{
 		CYEConsoleHost host = LocalBattle();
@@ -141,6 +152,43 @@ public class BattleTests : EngineTest
 		Assert.Single(Tile(0, 0).SquadsList);
 		Assert.Equal(10, People(0, 0, CYE_PLAYER.PLAYER1));
 		Assert.Equal(0, People(0, 2, CYE_PLAYER.PLAYER1));
+	}
+
+	[Fact]
+	public void ArchersThatJoinDuringTheirSeriesCountTheCooldownOfTheSquadTheyJoin()
+	{
+		LocalBattle();
+		CYESquadController archers = Tile(3, 2).SquadsList[0];
+		CYESquadController joining = archers.NewSquadAt(Tile(3, 1));
+		Tile(1, 1).BuildingOnTile.SpawnPeople(joining, 2);
+		joining.GetComponent<CYESquadDistantAttacks>().TickCountForDistantAttackSeries = 10;
+		archers.GetComponent<CYESquadDistantAttacks>().TickCounterForDistantAttackCooldown = 3;
+		joining.JoinToSquad(archers);
+
+		// 4 people with 1 of 4 cooldown ticks left, 2 at the start of their series.
+		Assert.Equal(1, archers.GetComponent<CYESquadDistantAttacks>().TickCounterForDistantAttackSeries);
+	}
+
+	[Fact]
+	public void PeopleSpreadTowardADiagonalTileStandAlikeFarOff()
+	{
+		LocalBattle();
+		CYESquadController squad = Tile(0, 0).SquadsList[0];
+		Tile(1, 0).DuringCombat = true;
+		Tile(0, 1).DuringCombat = true;
+		squad.RunAfterSpawnOrTypeChange(new List<CYESquadPersonController>(squad.People));
+
+		foreach (CYESquadPersonController person in squad.People)
+		{
+			Assert.Equal(0.53, Mathf.Abs(person.Destination.y - squad.transform.position.y), 2);
+		}
+	}
+
+	[Fact]
+	public void RoundingASquadWithNobodyStandingChangesNothing()
+	{
+		LocalBattle();
+		Assert.False(Tile(0, 0).SquadsList[0].NewSquadAt(Tile(1, 0)).RoundHP());
 	}
 
 	[Fact]
