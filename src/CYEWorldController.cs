@@ -1055,6 +1055,7 @@ public class CYEWorldController : MonoBehaviour
 	               }else
 	               {
 	                 bool TempExistsCrushYourEnemiesGoal = false;
+	                 if (CYEMissionController.Get())
 	                 foreach (CYEMissionGoal MyGoal in CYEMissionController.Get().Goals)
 	                 if (MyGoal && MyGoal.TypeHash == CYECrushYourEnemiesGoal.GetMyHashType() && ((CYECrushYourEnemiesGoal)MyGoal).WasStart && MyGoal.isActiveAndEnabled && !MyGoal.IsCompleted && MyGoal.CanBeAchieved && MyGoal.PermanentlyCanBeAchieved)
 	                 {
@@ -1064,7 +1065,7 @@ public class CYEWorldController : MonoBehaviour
 
 	                 // Once one side is gone, a mission with goals but no active crush goal counts
 	                 // as a loss for player 1.
-	                 if (CYEMissionController.Get().Goals.Count > 0 && !TempExistsCrushYourEnemiesGoal)
+	                 if (CYEMissionController.Get() && CYEMissionController.Get().Goals.Count > 0 && !TempExistsCrushYourEnemiesGoal)
 	                 {
 	                    SetFinishedGame(CYE_GAMERESULTTYPE.PLAYER2WINS);
 	                 }
@@ -1141,7 +1142,7 @@ public class CYEWorldController : MonoBehaviour
 			       }
 			  }
 
-			  if(!IsMultiplayer() && FinishedGame)
+			  if(!IsMultiplayer() && FinishedGame && CYEMissionController.Get())
 			  {
 				  CYEMissionController.Get().UpdateMissionGoalsState();
 
@@ -1829,16 +1830,16 @@ public class CYEWorldController : MonoBehaviour
           // A direction counts as diagonal only when its minor axis is at least half of its major
           // axis; otherwise it snaps to the major axis. For example, a drag of (4, 1) becomes (4,
           // 0), and a drag of (4, 3) becomes (4, 4).
-          if (Entered2Directions.y < 0.5f * Entered2Directions.x || !GlobalBounds.Contains(startPos + new Vector3(0, 0, Entered2Directions.x * (RelativeToStartPosition.y < 0 ? -1 : 1))))
+          if (Entered2Directions.y < 0.5f * Entered2Directions.x || !GlobalBounds.Contains(startPos + new Vector3(0, Entered2Directions.x * (RelativeToStartPosition.y < 0 ? -1 : 1), 0)))
             Entered2Directions.y = 0;
           else
             Entered2Directions.y = Entered2Directions.x;
       }else
       {
-          if (Entered2Directions.y < 0.5f * Entered2Directions.y || !GlobalBounds.Contains(startPos + new Vector3(Entered2Directions.y * (RelativeToStartPosition.x < 0 ? -1 : 1), 0, 0)))
-            Entered2Directions.y = 0;
+          if (Entered2Directions.x < 0.5f * Entered2Directions.y || !GlobalBounds.Contains(startPos + new Vector3(Entered2Directions.y * (RelativeToStartPosition.x < 0 ? -1 : 1), 0, 0)))
+            Entered2Directions.x = 0;
           else
-            Entered2Directions.y = Entered2Directions.x;
+            Entered2Directions.x = Entered2Directions.y;
       }
 
 	  if(RelativeToStartPosition.x<0)

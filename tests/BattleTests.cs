@@ -131,6 +131,16 @@ public class BattleTests : EngineTest
 	}
 
 	[Fact]
+	public void DragSnapsToItsMainDirectionOrADiagonalInsideTheMap()
+	{
+		LocalBattle();
+		CYEWorldController world = CYEWorldController.Get();
+		Assert.Equal(Tile(0, 2).transform.position, world.SnapToTile(Tile(0, 0).transform.position, Tile(0, 2).transform.position));
+		// The diagonal from Tile_0_1 over (2, 1) would end above the map.
+		Assert.Equal(Tile(2, 1).transform.position, world.SnapToTile(Tile(0, 1).transform.position, Tile(2, 2).transform.position));
+	}
+
+	[Fact]
 	public void PressAndReleaseOnTheSameTileSendsNothing()
 	{
 		CYEConsoleHost host = LocalBattle();

@@ -114,6 +114,27 @@ public class GoalTests : EngineTest
 	}
 
 	[Fact]
+	public void BattleWithoutMissionIsWonWhenTheEnemyIsGone()
+	{
+		CYEConsoleHost host = StartGame();
+		host.Execute("click ConquerButton");
+		host.Execute("click SkirmishButton");
+		host.Execute("click BattleButton");
+		host.Execute("wait 150");
+		host.Execute("click ReadyButton");
+		host.Execute("wait 10");
+		Object.Destroy(CYEMissionController.Get().gameObject);
+		host.Execute("wait 1");
+		RemoveSquads(CYE_PLAYER.PLAYER2);
+		host.Execute("wait 300");
+
+		Assert.True(CYEWorldController.Get().FinishedGame);
+		Assert.Equal(CYE_GAMERESULTTYPE.PLAYER1WINS, CYEWorldController.Get().GameResult);
+		// The slow lead-in to the victory screen has begun.
+		Assert.Contains("World (speed 0.25)", host.Execute("show"));
+	}
+
+	[Fact]
 	public void TakeYourTimeGoalFailsWhenReachedTooEarly()
 	{
 		GameObject go = new GameObject("Goal");
