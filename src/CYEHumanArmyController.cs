@@ -380,9 +380,10 @@ public class CYEHumanArmyController : CYEArmyController {
                     }
                 }
 
-                if (InputController != null) {
+                if (InputController != null && Player == CYE_PLAYER.PLAYER1) {
 
-                    // Saved on the game state so the next scene can start on the same pad.
+                    // PLAYER1's controller is saved on the game state so the next scene can start
+                    // on the same pad.
                     CYEGameStateController.Get().WasGamePadOn = InputController.GetType() == typeof(CYEPadController);
                     if (CYEGameStateController.Get().WasGamePadOn) {
                         CYEGameStateController.Get().LastFirstGamePadID = (InputController as CYEPadController).PadID;
