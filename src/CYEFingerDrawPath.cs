@@ -313,7 +313,7 @@ public class CYEFingerDrawPath : MonoBehaviour
 				FingerSpriteRender.color = new Color(DefaultColor.r, DefaultColor.g, DefaultColor.b, DefaultColor.a * Mathf.Clamp(Mathf.Clamp(CurrentAnimTime + WaitBeforeStartTimer, 0, 0.25f) / 0.25f, 0, 1));
 			
 			//Subside target
-			if(CurrentTileID == TilesList.Count - 1 && WaitAfterEndTimer < 0.25f)
+			if(CurrentTileID == TilesList.Count - 1 && TilesList.Count > 1 && WaitAfterEndTimer < 0.25f)
 				TilesList[TilesList.Count - 2].SubsidenceBySquadPersons = true;
 			else if(CurrentTileID > 0 && TilesList.Count > 0 && CurrentTileID + 1 <= TilesList.Count - 1)
 				TilesList[CurrentTileID - 1].SubsidenceBySquadPersons = true;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -291,6 +292,36 @@ public class BattleTests : EngineTest
 		Assert.True(standing.IsKilled);
 		host.Execute("wait 1");
 		Assert.Empty(Tile(0, 0).SquadsList);
+	}
+
+	[Fact]
+	public void HintFingerFromASquadOnTheLastTileOfItsPathRunsWithoutErrors()
+	{
+		CYEConsoleHost host = LocalBattle();
+		List<string> errors = new List<string>();
+		Application.LogCallback listener = (message, trace, type) => { if (type == LogType.Exception) errors.Add(message); };
+		Application.logMessageReceived += listener;
+		try
+		{
+			// The squad on Tile_0_0 stands on the path's last tile, so one tile is left to show.
+			GameObject go = new GameObject("Finger");
+			go.SetActive(false);
+			CYEFingerDrawPath finger = go.AddComponent<CYEFingerDrawPath>();
+			finger.TilesList.Add(Tile(1, 0));
+			finger.TilesList.Add(Tile(0, 0));
+			finger.StartFromClosestSquad = true;
+			finger.LineDrawerPrefab = CYEMainConfig.Get().InputSettings.LineDrawerPrefab.GetComponent<CYELineDrawer>();
+			finger.FingerSpriteRender = new GameObject("FingerSprite").AddComponent<SpriteRenderer>();
+			go.SetActive(true);
+			host.Execute("wait 30");
+
+			Assert.Single(finger.TilesList);
+			Assert.Empty(errors);
+		}
+		finally
+		{
+			Application.logMessageReceived -= listener;
+		}
 	}
 
 	[Fact]
