@@ -337,13 +337,13 @@ public class CYEInputModeGame : ELVONEXInputMode
     }
 
     /// <summary>
-    /// Aborts every drag, dropping radial menus, paths, flags and count buttons. Entries are nulled
-    /// during the loop and compacted afterwards, so the indices stay valid while ReleaseSquadMove
-    /// runs.
+    /// Aborts every drag, dropping radial menus, paths, flags and count buttons. Entries are walked
+    /// from the last and nulled during the loop and compacted afterwards, so an entry removed by
+    /// ReleaseSquadMove shifts none of those still to come.
     /// </summary>
     public void CancelDrag()
     {
-        for (int i = 0; i < DragEntries.Count; ++i)
+        for (int i = DragEntries.Count - 1; i >= 0; --i)
         {
             DragEntry entry = DragEntries[i];
             if (entry != null)
@@ -2062,7 +2062,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                                 }
 
                                 CYESquadSmoothCountController ssc = entry.SquadCountButtonsParentObject.GetComponentInChildren<CYESquadSmoothCountController>();
-                                if (ssc.PredefinedListOfButtons.Count > 0)
+                                if (ssc && ssc.PredefinedListOfButtons.Count > 0)
                                 {
                                     for (int i = 0; i < ssc.PredefinedListOfButtons.Count; ++i)
                                     {

@@ -76,6 +76,26 @@ public class InputTests : EngineTest
 	}
 
 	[Fact]
+	public void WithoutTheSmoothCountAMouseDragOfMoreThanTenOffersTheCountButtons()
+	{
+		CYEConsoleHost host = Run("pads 1", "click LocalMultiplayerButton", "dropdown GeneriaControls 1", "click BattleButton", "wait 200",
+			"click ReadyButton", "click PrepareSplashButton", "wait 5", "click ReadyButton", "click PrepareSplashButton", "wait 100");
+		CYEMainConfig.Get().InputSettings.RadialMenuSmoothNumberSetting = false;
+		GameObject.Find("Tile_1_1").GetComponent<CYETileController>().BuildingOnTile.SpawnPeople(GameObject.Find("Tile_0_0").GetComponent<CYETileController>().SquadsList[0], 6);
+		host.Execute("wait 100");
+		foreach (string command in new[] { "press " + At("Tile_0_0"), "move 520 214", "move " + At("Tile_1_0"), "wait 5", "release " + At("Tile_1_0"), "wait 3" })
+		{
+			host.Execute(command);
+		}
+		string ten = CountAt(10);
+		host.Execute("press " + ten);
+		host.Execute("release " + ten);
+
+		Assert.Equal(10, PeopleOn("Tile_1_0", CYE_PLAYER.PLAYER1));
+		Assert.Equal(2, PeopleOn("Tile_0_0", CYE_PLAYER.PLAYER1));
+	}
+
+	[Fact]
 	public void TwoPadsSendTheirSquadsAtOnce()
 	{
 		// Pads named "Gamepad": Y is read from LB, X from Y.
@@ -139,5 +159,30 @@ public class InputTests : EngineTest
 
 		Assert.Equal(typeof(ELVONEXTouchInputController), InputOf(CYE_PLAYER.PLAYER1));
 		Assert.Equal(3, PeopleOn("Tile_1_0", CYE_PLAYER.PLAYER1));
+	}
+
+	// A skirmish on a phone, its battle begun.
+	static CYEConsoleHost PhoneSkirmish()
+	{
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		Input.touchSupported = true;
+		Input.mousePresent = false;
+		return Run("click ConquerButton", "click SkirmishButton", "click BattleButton", "wait 200",
+			"touch 640 50", "lift 640 50", "wait 100", "touch 640 160", "lift 640 160", "wait 30");
+	}
+
+	[Fact]
+	public void BackCancelsTheDragsOfTwoFingers()
+	{
+		CYEConsoleHost host = PhoneSkirmish();
+		foreach (string command in new[] { "touch 460 214 0", "touch 460 454 1", "touch 520 214 0", "touch 520 454 1", "touch 580 214 0", "touch 580 454 1", "wait 5", "key Escape", "wait 3" })
+		{
+			host.Execute(command);
+		}
+
+		foreach (CYESquadController squad in CYEWorldController.Get().AllSquads)
+		{
+			Assert.False(squad.IsDuringControll, squad.name);
+		}
 	}
 }
