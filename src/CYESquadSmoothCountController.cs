@@ -764,9 +764,9 @@ public class CYESquadSmoothCountController : MonoBehaviour
 					p1 /= CYEWorldController.Get().UIScaleFactor;
 					p1 += PredefinedListOfButtons[i].GetComponent<Collider2D>().offset;
 
-					// The expansion is half the prefab height. It is 1.8 before the first button
-					// and 1.3 from then on. Midpoints next to button 0 are pushed 0.9 of this, the
-					// others 1.4, so the polygon bulges between buttons.
+					// The expansion is half the prefab height times 1.8, and times 1.3 for the
+					// vertex of button 0 alone. Midpoints next to button 0 are pushed 0.9 of this,
+					// the others 1.4, so the polygon bulges between buttons.
 					float expand = ((RectTransform)CYEMainConfig.Get().InputSettings.SquadSmoothCountButtonPrefab.transform).sizeDelta.y / 2 * 1.8f;
 					if (p2 != Vector2.zero)
 					{
@@ -894,9 +894,9 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			}
 		}
 
-		// From here this holds the snapped world position, not the screen point stored earlier.
-		// The smoothing checks later compare it with screen positions.
-		LastDragPostitionBeforeSmooth = snapPos;
+		// From here this holds the screen point of the snapped position; the smoothing checks
+		// later compare it with screen positions.
+		LastDragPostitionBeforeSmooth = Camera.main.WorldToScreenPoint(snapPos);
 		if (withNeedleUpdate)
 		{
         	UpdateNeedleRotation(snapPosFullValue, Entry.ID);
@@ -1027,9 +1027,9 @@ public class CYESquadSmoothCountController : MonoBehaviour
 							{
 								stopSmoothButtonIsDown = true;
 							}
-							// The scan stops at the first ended or cancelled touch. Touches after
-							// it are not checked in this frame.
-							break;
+							// An ended or cancelled touch counts as no touch; the scan goes on to
+							// the others.
+							continue;
 						}
 						isSomeTouch = true;
 					}

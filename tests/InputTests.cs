@@ -185,4 +185,24 @@ public class InputTests : EngineTest
 			Assert.False(squad.IsDuringControll, squad.name);
 		}
 	}
+
+	[Fact]
+	public void PreciseTouchPickGoesOnWhileAnotherFingerLifts()
+	{
+		CYEConsoleHost host = PhoneSkirmish();
+		foreach (string command in new[] { "touch 460 214", "touch 520 214", "touch 580 214", "wait 5", "lift 580 214", "wait 3",
+			// A finger over the middle button and off it again: the full count is no longer hovered.
+			"touch 580 214", "touch 640 300", "lift 640 300", "wait 3",
+			// Finger 1 rests aside; finger 0 holds on the panel and picks along the arc.
+			"touch 1000 600 1", "wait 3", "touch 625 136", "touch 615 133", "touch 605 130", "touch 600 128", "touch 595 127", "touch 590 126",
+			"lift 1000 600 1", "wait 3" })
+		{
+			host.Execute(command);
+		}
+		Assert.Equal(0, PeopleOn("Tile_1_0", CYE_PLAYER.PLAYER1));
+
+		host.Execute("lift 590 126");
+		host.Execute("wait 3");
+		Assert.InRange(PeopleOn("Tile_1_0", CYE_PLAYER.PLAYER1), 1, 5);
+	}
 }
