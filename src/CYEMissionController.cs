@@ -319,8 +319,6 @@ public class CYEMissionController : MonoBehaviour
 
     public void FirstDisplayGoals()
     {
-        WasFirstDisplay = true;
-
         if (!WasFirstDisplay)
         {
             DisplayGoals();
@@ -1797,7 +1795,7 @@ public class CYEMissionController : MonoBehaviour
                     int sec_int = Mathf.FloorToInt(text_stamp_time_count / 60);
                     int sec_float = Mathf.RoundToInt(text_stamp_time_count - sec_int * 60);
 
-                    TimeText.text = string.Format("{0:00}:{1:00}", sec_int.ToString(), sec_float);
+                    TimeText.text = string.Format("{0:00}:{1:00}", sec_int, sec_float);
                 }
 
 				// In multiplayer the battle ends once every open goal has become unachievable. If

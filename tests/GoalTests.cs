@@ -100,6 +100,28 @@ public class GoalTests : EngineTest
 	}
 
 	[Fact]
+	public void GoalsShowOnTheStartOfABattleTriedAgain()
+	{
+		CYEConsoleHost host = StartGame();
+		// The config's setting that shows the goals when a battle is started or tried again.
+		CYEMainConfig.Get().PrefabMainConfig.DebugSettings.ShowMissionGoalsOnStart = true;
+		host.Execute("click ConquerButton");
+		host.Execute("click SkirmishButton");
+		host.Execute("click BattleButton");
+		host.Execute("wait 150");
+		host.Execute("click PauseButton");
+		host.Execute("click TryAgainButton");
+		host.Execute("wait 150");
+		Assert.Contains("Header: Mission Summary", host.Execute("show"));
+
+		host.Execute("click CloseGoalsButton");
+		host.Execute("click ReadyButton");
+		host.Execute("click PrepareSplashButton");
+		host.Execute("wait 10");
+		Assert.Contains("World (speed 1)", host.Execute("show"));
+	}
+
+	[Fact]
 	public void LostBattleShowsFailureAndUnlocksNothing()
 	{
 		CYEConsoleHost host = StartGame();
