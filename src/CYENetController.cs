@@ -249,10 +249,10 @@ public class CYENetController : MonoBehaviour
 		// the same scene.
 		if (!PhotonNetwork.isMasterClient && (string)PhotonNetwork.room.customProperties["BattleName"] == "RANDOM" && this.BattleName == string.Empty)
 		{
-			// Demo rooms and free accounts draw uniformly from the free-account battles. For
-			// example, with 3 such battles Random.Range(0, 3) yields index 0, 1 or 2. With none,
-			// BattleName stays empty.
-			if ((bool)PhotonNetwork.room.customProperties["IsDemo"] || CYEGameStateController.Get().IsFreeAccount())
+			// Demo rooms, free accounts and a plain random join (no battle chosen) draw uniformly
+			// from the free-account battles. For example, with 3 such battles Random.Range(0, 3)
+			// yields index 0, 1 or 2. With none, BattleName stays empty.
+			if ((bool)PhotonNetwork.room.customProperties["IsDemo"] || CYEGameStateController.Get().IsFreeAccount() || RandomBattleName == string.Empty)
 			{
 				List<CYEBattleDescription> list = new List<CYEBattleDescription>();
 				List<CYEBattleDescription> onlineMultiBattles = CYEGameStateController.Get().CampaignsList.OnlineMultiBattles;
@@ -286,6 +286,9 @@ public class CYENetController : MonoBehaviour
 
 	public void JoinRandomRoom()
 	{
+		// As for the other modes, a new match starts without the last one's battle and timer: a
+		// "RANDOM" room takes its battle from the joiner.
+		Disconnect();
 		Debug.Log("JoinRandomRoom");
 		OpponentDesc.Clear();
 		CurrentMode = NETMODE.JOINRANDOMROOM;
@@ -589,10 +592,12 @@ public class CYENetController : MonoBehaviour
 
 	/// <summary>
 	/// When a random join finds nothing, a "RANDOM" room is hosted, exposing BattleName and IsDemo
-	/// to the lobby.
+	/// to the lobby. Its maker waits there for the opponent as in the random public mode, also
+	/// after a plain random join.
 	/// </summary>
 	private void OnPhotonRandomJoinFailed()
 	{
+		CurrentMode = NETMODE.JOINORCREATERANDOMPUBLICROOM;
 		RoomOptions roomOptions = new RoomOptions();
 		roomOptions.isVisible = true;
 		roomOptions.isOpen = true;
@@ -665,6 +670,8 @@ public class CYENetController : MonoBehaviour
 
 	private void OnConnectionFail()
 	{
+		// The room is gone, so Update no longer waits in it for the opponent.
+		WaitForOpponent = false;
 		if ((bool)CYEMainMenuUI.Get())
 		{
 			CYEGenericMessageBox.Show(string.Empty, ScriptLocalization.Get("GUI/multi_connectionfailed"), CYEGenericMessageBox.ButtonsConfigEnum.CUSTOM, ScriptLocalization.Get("GUI/cancel"), OnMultiMessageCancel);
@@ -700,10 +707,13 @@ public class CYENetController : MonoBehaviour
 			break;
 		case NETMODE.JOINRANDOMROOM:
 			// The joiner closes and hides the room so no third player can enter or list it, then
-			// takes the battle from the room.
+			// takes the battle from the room; in a "RANDOM" room OnReadyToBattle picks it.
 			PhotonNetwork.room.open = false;
 			PhotonNetwork.room.visible = false;
-			BattleName = (string)PhotonNetwork.room.customProperties["BattleName"];
+			if ((string)PhotonNetwork.room.customProperties["BattleName"] != "RANDOM")
+			{
+				BattleName = (string)PhotonNetwork.room.customProperties["BattleName"];
+			}
 			CanLoadScene = true;
 			break;
 		case NETMODE.CREATEPRIVATEROOM:

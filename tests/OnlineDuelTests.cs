@@ -80,6 +80,34 @@ public class OnlineDuelTests : EngineTest, IDisposable
 	}
 
 	[Fact]
+	public void PlainRandomJoinThatFindsNoRoomWaitsInItsOwnForTheOpponent()
+	{
+		CYEStart.Start();
+		EngineHost.Step();
+		CYEMainMenuUI.Get().OnJoinRandomOnlineMultiGame();
+		Until(() => PhotonNetwork.room != null);
+		StartOther();
+		Tell("click BarbaricDuelButton");
+		Tell("click QuickMatchButton");
+
+		Until(() => SceneManager.GetActiveScene().name == CYEStartContent.DuelBattle, "wait 10");
+	}
+
+	[Fact]
+	public void PlainRandomJoinIntoAQuickMatchRoomLoadsADuel()
+	{
+		CYEStart.Start();
+		EngineHost.Step();
+		StartOther();
+		Tell("click BarbaricDuelButton");
+		Tell("click QuickMatchButton");
+		Until(() => OtherSays("ContentText: Waiting for an opponent..."), "wait 10", "show");
+		CYEMainMenuUI.Get().OnJoinRandomOnlineMultiGame();
+
+		Until(() => SceneManager.GetActiveScene().name == CYEStartContent.DuelBattle && OtherSays("Scene: " + CYEStartContent.DuelBattle), "wait 10", "show");
+	}
+
+	[Fact]
 	public void OKOnTheOpponentLeftMessageGoesToTheMainMenu()
 	{
 		EnterDuel(null);
