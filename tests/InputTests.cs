@@ -151,14 +151,20 @@ public class InputTests : EngineTest
 		Assert.Same(CYEMainMenuUI.Get().SettingsPanel, CYEMainMenuUI.Get().CurrentPanel);
 	}
 
-	[Fact]
-	public void TouchOnAPhoneSendsTheSquadInASkirmish()
+	// A skirmish on a phone, its battle begun.
+	static CYEConsoleHost PhoneSkirmish()
 	{
 		Application.platform = RuntimePlatform.IPhonePlayer;
 		Input.touchSupported = true;
 		Input.mousePresent = false;
-		CYEConsoleHost host = Run("click ConquerButton", "click SkirmishButton", "click BattleButton", "wait 200",
+		return Run("click ConquerButton", "click SkirmishButton", "click BattleButton", "wait 200",
 			"touch 640 50", "lift 640 50", "wait 100", "touch 640 160", "lift 640 160", "wait 30");
+	}
+
+	[Fact]
+	public void TouchOnAPhoneSendsTheSquadInASkirmish()
+	{
+		CYEConsoleHost host = PhoneSkirmish();
 		foreach (string command in new[] { "touch " + At("Tile_0_0"), "touch 520 214", "touch " + At("Tile_1_0"), "wait 5", "lift " + At("Tile_1_0"), "wait 3" })
 		{
 			host.Execute(command);
@@ -170,16 +176,6 @@ public class InputTests : EngineTest
 
 		Assert.Equal(typeof(ELVONEXTouchInputController), InputOf(CYE_PLAYER.PLAYER1));
 		Assert.Equal(3, PeopleOn("Tile_1_0", CYE_PLAYER.PLAYER1));
-	}
-
-	// A skirmish on a phone, its battle begun.
-	static CYEConsoleHost PhoneSkirmish()
-	{
-		Application.platform = RuntimePlatform.IPhonePlayer;
-		Input.touchSupported = true;
-		Input.mousePresent = false;
-		return Run("click ConquerButton", "click SkirmishButton", "click BattleButton", "wait 200",
-			"touch 640 50", "lift 640 50", "wait 100", "touch 640 160", "lift 640 160", "wait 30");
 	}
 
 	[Fact]
