@@ -907,16 +907,16 @@ public class CYEInputModeGame : ELVONEXInputMode
                     }
                     // The cosine pulse follows the squad's blink. A BlinkingDelta of 0.5 gives 1,
                     // and 0 or 1 gives 0. The flag height ranges from 0.12 to 0.32.
-                    float opacityfactorOfCount = Mathf.Cos((entry.DraggedSquad.BlinkingDelta - 0.5f) * Mathf.PI * 2.0f) * 0.5f + 0.5f;
+                    float flagLiftFactor = Mathf.Cos((entry.DraggedSquad.BlinkingDelta - 0.5f) * Mathf.PI * 2.0f) * 0.5f + 0.5f;
                     // When the smooth count panel is showing buttons, the flag stops bobbing.
                     if (controllerDrawingOnSquad && entry.SquadCountButtonsParentObject && entry.SquadCountButtonsParentObject.transform.childCount > 0)
                     {
-                        opacityfactorOfCount = 0.0f;
+                        flagLiftFactor = 0.0f;
                     }
 
                     if(flagController)
                     {
-                        flagController.LocalPositionOffset = Vector3.Lerp(flagController.LocalPositionOffset, new Vector3(0, 0.12f + opacityfactorOfCount * 0.2f, 0), Time.deltaTime * 5.0f);
+                        flagController.LocalPositionOffset = Vector3.Lerp(flagController.LocalPositionOffset, new Vector3(0, 0.12f + flagLiftFactor * 0.2f, 0), Time.deltaTime * 5.0f);
                     }
 
                 }
@@ -1113,11 +1113,11 @@ public class CYEInputModeGame : ELVONEXInputMode
 
                 // HP sum before StartMovement. If it is unchanged afterwards, control of the squad
                 // is dropped.
-                float squadPos = entry.DraggedSquad.PeopleHPSumValue;
+                float hpSumBeforeMove = entry.DraggedSquad.PeopleHPSumValue;
                 if (entry.Path.Count > 0)
                 {
                     CYETileController dstTile = CYEWorldController.Get().GetTileControllerAt(entry.Path[entry.Path.Count - 1]);
-                    bool validMorh = false;
+                    bool isAttackOrder = false;
                     if (dstTile && dstTile.SquadsList != null)
                     {
                         // The last friendly squad on the destination becomes the merge target. Any
@@ -1130,7 +1130,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                             }
                             if (((squad.Player != entry.DraggedSquad.Player && squad.Player != CYE_PLAYER.NONE) || (squad.Player == CYE_PLAYER.NONE && squad.GetComponent<CYESquadDragonBoss>())))
                             {
-                                validMorh = true;
+                                isAttackOrder = true;
                             }
                         }
                     }
@@ -1188,7 +1188,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                     entry.LabelFlag = null;
                     entry.DraggedSquad.StartMovement(entry.Path, entry.PeopleToSend);
 
-                    if (validMorh)
+                    if (isAttackOrder)
                     {
                         entry.DraggedSquad.PlayAttackOrderSound();
                     }
@@ -1197,7 +1197,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                         entry.DraggedSquad.PlayMoveOrderSound();
                     }
 
-                    if (squadPos == entry.DraggedSquad.PeopleHPSumValue)
+                    if (hpSumBeforeMove == entry.DraggedSquad.PeopleHPSumValue)
                     {
                         CurrentMovedSquad = null;
                     }
@@ -2953,7 +2953,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                     // stepped cursor, which skips diagonal jitter between tiles.
                     if (dirVector.magnitude < 0.45f)
                     {
-                        Vector3 prevDir = entry2.LastDragPos;
+                        Vector3 prevDragPos = entry2.LastDragPos;
 
                         entry2.LastDragPos = lastDragPos;
 
@@ -3075,12 +3075,12 @@ public class CYEInputModeGame : ELVONEXInputMode
                                 {
                                     // A refused step restores LastDragPos so the next frame tries
                                     // again from the same tile.
-                                    entry2.LastDragPos = prevDir;
+                                    entry2.LastDragPos = prevDragPos;
                                 }
                             }
                             else
                             {
-                                entry2.LastDragPos = prevDir;
+                                entry2.LastDragPos = prevDragPos;
                             }
                         }
 
