@@ -1870,15 +1870,15 @@ public class CYEInputModeGame : ELVONEXInputMode
         Vector3 destPos = entry.Path[entry.Path.Count - 1];
         CYETileController destTile = CYEWorldController.Get().GetTileControllerAt(destPos);
 
-        System.Collections.Generic.List<CYESquadController> untransformingSquads = CYEWorldController.Get().GetSquadAt(destPos,false);
+        System.Collections.Generic.List<CYESquadController> destSquads = CYEWorldController.Get().GetSquadAt(destPos,false);
 
-        float oldPeopleToSend = entry.DraggedSquad.InactivePeopleHPSumValue + entry.DraggedSquad.PeopleHPSumValue;
+        float maxPeopleToSend = entry.DraggedSquad.InactivePeopleHPSumValue + entry.DraggedSquad.PeopleHPSumValue;
 
-        oldPeopleToSend = Mathf.Ceil(oldPeopleToSend);
+        maxPeopleToSend = Mathf.Ceil(maxPeopleToSend);
 
         if (CYEMainConfig.Get().InputSettings.CanSendOversizePeopleCount)
         {
-            return oldPeopleToSend;
+            return maxPeopleToSend;
         }
 
         bool isMorphBuildingOnTile = false;
@@ -1889,9 +1889,9 @@ public class CYEInputModeGame : ELVONEXInputMode
             isMorphBuildingOnTile = true;
         }
 
-        if (untransformingSquads != null)
+        if (destSquads != null)
         {
-            foreach (CYESquadController aimedSquad in untransformingSquads)
+            foreach (CYESquadController aimedSquad in destSquads)
             {
                 if (aimedSquad)
                 {
@@ -1907,7 +1907,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                             {
                                 // For example, a cap of 30 with 22 already there limits the send
                                 // to 8.
-                                oldPeopleToSend = Mathf.Min(CYEMainConfig.Get().GameplaySettings.PeopleCapPerSquad - aimedSquadPeoplePerSquad, oldPeopleToSend);
+                                maxPeopleToSend = Mathf.Min(CYEMainConfig.Get().GameplaySettings.PeopleCapPerSquad - aimedSquadPeoplePerSquad, maxPeopleToSend);
                             }
                         }
                     }
@@ -1915,7 +1915,7 @@ public class CYEInputModeGame : ELVONEXInputMode
             }
         }
 
-        return oldPeopleToSend;
+        return maxPeopleToSend;
     }
 
     /// <summary>
@@ -2002,11 +2002,11 @@ public class CYEInputModeGame : ELVONEXInputMode
                         if (entry.SquadCountButtonsParentObject.transform.childCount <= 0)
                         {
                             Vector3 destPos = entry.Path[entry.Path.Count - 1];
-                            float oldPeopleToSend = RecalculatePeopleToSend(entry);
+                            float maxPeopleToSend = RecalculatePeopleToSend(entry);
 
                             // The smooth count panel is used only for more than one person,
                             // outside the story map.
-                            if (oldPeopleToSend > 1 && CYEMainConfig.Get().InputSettings.RadialMenuSmoothNumberSetting && !CYEWorldController.Get().StoryMapController)
+                            if (maxPeopleToSend > 1 && CYEMainConfig.Get().InputSettings.RadialMenuSmoothNumberSetting && !CYEWorldController.Get().StoryMapController)
                             {
                                 GameObject gameObj = null;
                                 if(entry.DraggedSquad && entry.DraggedSquad.Player == CYE_PLAYER.PLAYER1)
@@ -2024,17 +2024,17 @@ public class CYEInputModeGame : ELVONEXInputMode
 
                                     controller.WasIni = false;
 
-                                    controller.Ini(this, entry, destPos, oldPeopleToSend, entry.SquadCountButtonsParentObject.transform, true);
+                                    controller.Ini(this, entry, destPos, maxPeopleToSend, entry.SquadCountButtonsParentObject.transform, true);
                                 }
                             }
-                            else if (oldPeopleToSend > 10 || !CYEMainConfig.Get().InputSettings.RadialMenuTapTap)
+                            else if (maxPeopleToSend > 10 || !CYEMainConfig.Get().InputSettings.RadialMenuTapTap)
                             {
                                 Vector3 currentButtonPosition = Camera.main.WorldToScreenPoint(dragPosition);
 
-                                float peopleToSendLeft = oldPeopleToSend;
+                                float peopleToSendLeft = maxPeopleToSend;
                                 // The ceiling of tens. For example, 37 gives 4, so the loop below
                                 // runs at most 5 times.
-                                int colorIndex = (int)(Mathf.Ceil(peopleToSendLeft * 0.1f) * 10.0f / 10.0f);
+                                int tensCount = (int)(Mathf.Ceil(peopleToSendLeft * 0.1f) * 10.0f / 10.0f);
 
                                 System.Collections.Generic.List<float> peopleListSorted = new System.Collections.Generic.List<float>();
 
@@ -2045,7 +2045,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                                     // floored to tens (if different), then decreasing tens, ending
                                     // with the remainder. For example, 37 gives [37, 30, 20, 10,
                                     // 7] and 40 gives [40, 30, 20, 10].
-                                    for (int i = 0; peopleToSendLeft > 0 && i <= colorIndex; ++i)
+                                    for (int i = 0; peopleToSendLeft > 0 && i <= tensCount; ++i)
                                     {
                                         float peopleToSendLocal = peopleToSendLeft;
 
@@ -2053,7 +2053,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                                         {
                                             peopleToSendLocal = Mathf.Floor(peopleToSendLocal * 0.1f) * 10;
                                         }
-                                        if (peopleToSendLeft != oldPeopleToSend || Mathf.Floor(peopleToSendLeft * 0.1f) * 10 != peopleToSendLeft)
+                                        if (peopleToSendLeft != maxPeopleToSend || Mathf.Floor(peopleToSendLeft * 0.1f) * 10 != peopleToSendLeft)
                                         {
                                             peopleListSorted.Add(peopleToSendLocal);
                                         }
@@ -2070,23 +2070,23 @@ public class CYEInputModeGame : ELVONEXInputMode
 
                                         // Predefined button 0 gets the full count, and button i
                                         // gets choice i-1.
-                                        int colorListIndex = Mathf.Clamp(i, 0, peopleListSorted.Count - 1);
+                                        int countIndex = Mathf.Clamp(i, 0, peopleListSorted.Count - 1);
                                         if (i == 0)
                                         {
-                                            colorListIndex = 0;
+                                            countIndex = 0;
                                         }
                                         else
                                         {
-                                            colorListIndex = Mathf.Clamp(i - 1, 0, peopleListSorted.Count - 1);
+                                            countIndex = Mathf.Clamp(i - 1, 0, peopleListSorted.Count - 1);
                                         }
 
                                         Text btnText = squadCountButton.GetComponentInChildren<Text>();
-                                        btnText.text = peopleListSorted[colorListIndex].ToString();
+                                        btnText.text = peopleListSorted[countIndex].ToString();
 
                                         squadCountButton.AttachedSquad = entry.DraggedSquad;
                                         squadCountButton.AttachedDragEntry = entry;
                                         squadCountButton.InputMode = this;
-                                        squadCountButton.SquadCountToSent = peopleListSorted[colorListIndex];
+                                        squadCountButton.SquadCountToSent = peopleListSorted[countIndex];
 
                                         if (!CYEMainConfig.Get().InputSettings.RadialMenuTapTap)
                                         {
@@ -2164,7 +2164,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                             else
                             {
                                 // 10 people or fewer with tap-tap: no menu, send straight away.
-                                ReleaseSquadMove(oldPeopleToSend,entry);
+                                ReleaseSquadMove(maxPeopleToSend,entry);
                             }
                         }
                     }
@@ -2352,7 +2352,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                 {
                     Vector3 destPos = entry.Path[entry.Path.Count - 1];
 
-                    float oldPeopleToSend = RecalculatePeopleToSend(entry);
+                    float maxPeopleToSend = RecalculatePeopleToSend(entry);
 
 
                     CYESquadSmoothCountController ssc = entry.SquadCountButtonsParentObject.transform.GetChild(0).GetComponent<CYESquadSmoothCountController>();
@@ -2360,9 +2360,9 @@ public class CYEInputModeGame : ELVONEXInputMode
                     // The destination's capacity changed, so the panel is rebuilt. The pressed
                     // button, the hovered index and the smooth state are saved before the rebuild
                     // and restored after it.
-                    if (ssc && oldPeopleToSend != ssc.OriginalPeopleToSend)
+                    if (ssc && maxPeopleToSend != ssc.OriginalPeopleToSend)
                     {
-                        System.Collections.Generic.List<float> newListOfCounts = CYESquadSmoothCountController.CreateNewListOfCounts(oldPeopleToSend);
+                        System.Collections.Generic.List<float> newListOfCounts = CYESquadSmoothCountController.CreateNewListOfCounts(maxPeopleToSend);
                         
                         CYESquadCountButtonController recalculateCurrentPressed = ssc.CurrentPressedButton;
                         int recalculateCurrentHover = -1;
@@ -2412,7 +2412,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                             GameObject.Destroy(child.gameObject);
                         }
                         
-                        if (oldPeopleToSend > 1 && CYEMainConfig.Get().InputSettings.RadialMenuSmoothNumberSetting && !CYEWorldController.Get().StoryMapController)
+                        if (maxPeopleToSend > 1 && CYEMainConfig.Get().InputSettings.RadialMenuSmoothNumberSetting && !CYEWorldController.Get().StoryMapController)
                         {
                             CYESquadSmoothCountController controller = ssc;
 
@@ -2424,7 +2424,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                             controller.SmoothControllTouchFingerID = recalculateSmoothControllTouchFingerID;
                             ssc.IsPanelHover = recalculateIsPanelHover;
 
-                            controller.Ini(this, entry, destPos, oldPeopleToSend, entry.SquadCountButtonsParentObject.transform, false);
+                            controller.Ini(this, entry, destPos, maxPeopleToSend, entry.SquadCountButtonsParentObject.transform, false);
 
 
                             controller.SmoothPeopleToSend = recalculateSmoothPeopleToSend;
@@ -2470,14 +2470,14 @@ public class CYEInputModeGame : ELVONEXInputMode
                                 // the new capacity.
                                 if (newIndex == 0 || recalculateCurrentPressed.SquadCountToSent == recalculateSmoothPeopleToSend)
                                 {
-                                    recalculateCurrentPressed.SquadCountToSent = oldPeopleToSend;
+                                    recalculateCurrentPressed.SquadCountToSent = maxPeopleToSend;
                                     if(CYEMainConfig.Get().DebugSettings.CeilingDisplayedSquadCount)
                                     {
-                                        recalculateCurrentPressed.GetComponentInChildren<Text>().text = Mathf.Ceil(oldPeopleToSend).ToString();
+                                        recalculateCurrentPressed.GetComponentInChildren<Text>().text = Mathf.Ceil(maxPeopleToSend).ToString();
                                     }
                                     else
                                     {
-                                        recalculateCurrentPressed.GetComponentInChildren<Text>().text = oldPeopleToSend.ToString();
+                                        recalculateCurrentPressed.GetComponentInChildren<Text>().text = maxPeopleToSend.ToString();
                                     }
 
                                 }
