@@ -247,7 +247,7 @@ public class CYEInputModeGame : ELVONEXInputMode
     protected static Vector3 StartPosition;
     protected static Vector3 CurrentPosition;
 
-    private float TimeSinceLastBeerTributeEarn = 0;
+    private float TimeLeftAfterBeerTributeEarn = 0;
     protected GameObject SquadTargetObject;
 
     [HideInInspector]
@@ -425,7 +425,7 @@ public class CYEInputModeGame : ELVONEXInputMode
 
         // Counts down the post-tribute window set when a tribute is collected. While it is above
         // 0, releases send nobody and story-map drags may start.
-        TimeSinceLastBeerTributeEarn -= Time.unscaledDeltaTime;
+        TimeLeftAfterBeerTributeEarn -= Time.unscaledDeltaTime;
 
         if (MyItemsController && MyItemsController.CurrentSelectedItem != null)
         {
@@ -750,7 +750,7 @@ public class CYEInputModeGame : ELVONEXInputMode
             bool isDragStart = (StartPosition - CurrentPosition).magnitude > 0.1f;
             if (CYEWorldController.IsStoryMap && CYEWorldController.Get().StoryMapController && CYEWorldController.Get().StoryMapController.CurrentSquad && CYEMainConfig.Get().InputSettings.CanDragStoryMap)
             {
-                if (isDragStart || TimeSinceLastBeerTributeEarn > 0)
+                if (isDragStart || TimeLeftAfterBeerTributeEarn > 0)
                 {
                     if (InputController == null || InputController.GetType() != typeof(CYEPadController))
                     {
@@ -1024,7 +1024,7 @@ public class CYEInputModeGame : ELVONEXInputMode
     {
         CYEStoryMapController storyMapController = CYEWorldController.Get().StoryMapController;
         // Within the post-tribute window on the story map, the release cancels instead of sending.
-        if (storyMapController && TimeSinceLastBeerTributeEarn > 0)
+        if (storyMapController && TimeLeftAfterBeerTributeEarn > 0)
         {
             people2send = 0;
         }
@@ -1457,7 +1457,7 @@ public class CYEInputModeGame : ELVONEXInputMode
         if (beerTributeWasEarned)
         {
             // Opens a 0.5 s window in which releases send nobody and story-map drags may start.
-            TimeSinceLastBeerTributeEarn = 0.5f;
+            TimeLeftAfterBeerTributeEarn = 0.5f;
         }
 
         if (beerTributeWasEarned)
