@@ -624,10 +624,10 @@ public class CYEInputModeGame : ELVONEXInputMode
                 // pointer goes from 80% to 100% of the half-width away from the centre. For
                 // example, with a width of 1000 the ramp runs from 400 to 500 px off centre, so
                 // 450 px gives 0.5.
-                float cameraMoveDeadZone = (float)Screen.width * 0.5f;
+                float cameraMoveDeadZone = Screen.width * 0.5f;
                 float cameraMoveStart = cameraMoveDeadZone * 0.8f;
 
-                float cameraSpeedContribution = Mathf.Clamp((Mathf.Clamp(Mathf.Abs(CurrentScreenDragPosition.x - ((float)Screen.width * 0.5f)), cameraMoveStart, cameraMoveDeadZone) - cameraMoveStart) / (cameraMoveDeadZone - cameraMoveStart), 0.0f, 1.0f);
+                float cameraSpeedContribution = Mathf.Clamp((Mathf.Clamp(Mathf.Abs(CurrentScreenDragPosition.x - (Screen.width * 0.5f)), cameraMoveStart, cameraMoveDeadZone) - cameraMoveStart) / (cameraMoveDeadZone - cameraMoveStart), 0.0f, 1.0f);
                 CYEWorldController.Get().StoryMapController.CameraPosX = Mathf.Lerp(CYEWorldController.Get().StoryMapController.CameraPosX, Camera.main.ScreenToWorldPoint(CurrentScreenDragPosition).x, cameraSpeedContribution * Time.deltaTime);
             }
 
@@ -2123,7 +2123,7 @@ public class CYEInputModeGame : ELVONEXInputMode
                                             // one button plus 2 px above, centred on the pointer.
                                             // For example, with 5 choices, button 1 is 1.5 sizes
                                             // left and button 4 is 1.5 sizes right.
-                                            buttonPos = new Vector3(Mathf.Ceil(currentButtonPosition.x - ((float)(peopleListSorted.Count - 1) * 0.5f - i + 0.5f) * buttonSize), Mathf.Ceil(currentButtonPosition.y + buttonSize + 2), 0);
+                                            buttonPos = new Vector3(Mathf.Ceil(currentButtonPosition.x - ((peopleListSorted.Count - 1) * 0.5f - i + 0.5f) * buttonSize), Mathf.Ceil(currentButtonPosition.y + buttonSize + 2), 0);
                                         }
 
                                         if (Mathf.Abs(Mathf.Ceil(currentButtonPosition.x) - buttonPos.x) >= buttonSize)
@@ -2585,10 +2585,10 @@ public class CYEInputModeGame : ELVONEXInputMode
                 // The movement threshold is 8 px per 1/30 s frame at a screen width of 1024. For
                 // example, at 60 fps on a 2048-wide screen it is 8 * 0.5 * 2 = 8 px. Without the
                 // mouse button held (touch) it doubles.
-                bool isInputMovedEnoughFromLastTimeInScreenSpace = (entry2.ScreenLastDragPos - screenPositionWoZ).magnitude > (8.0f * (Time.unscaledDeltaTime / (1.0f/30.0f)) * ((float)Screen.width / 1024.0f));
+                bool isInputMovedEnoughFromLastTimeInScreenSpace = (entry2.ScreenLastDragPos - screenPositionWoZ).magnitude > (8.0f * (Time.unscaledDeltaTime / (1.0f/30.0f)) * (Screen.width / 1024.0f));
                 if (!Input.GetMouseButton(0))
                 {
-                    isInputMovedEnoughFromLastTimeInScreenSpace = (entry2.ScreenLastDragPos - screenPositionWoZ).magnitude > (16.0f * (Time.unscaledDeltaTime / (1.0f / 30.0f)) * ((float)Screen.width / 1024.0f));
+                    isInputMovedEnoughFromLastTimeInScreenSpace = (entry2.ScreenLastDragPos - screenPositionWoZ).magnitude > (16.0f * (Time.unscaledDeltaTime / (1.0f / 30.0f)) * (Screen.width / 1024.0f));
                 }
 
 
@@ -2646,11 +2646,11 @@ public class CYEInputModeGame : ELVONEXInputMode
 
 
 
-                Vector2 lastVertex = (Vector2)CYEWorldController.Get().CalculateIndexOfPositon(entry2.DraggedSquad.transform.position);
+                Vector2 lastVertex = CYEWorldController.Get().CalculateIndexOfPositon(entry2.DraggedSquad.transform.position);
 
                 Vector3 currentCursorPosition = CYEWorldController.Get().SnapToEveryTile(dragPosition);
 
-                Vector2 currCursorIndex = (Vector2)CYEWorldController.Get().CalculateIndexOfPositon(currentCursorPosition);
+                Vector2 currCursorIndex = CYEWorldController.Get().CalculateIndexOfPositon(currentCursorPosition);
 
                 // Outside the story map, every tile is checked for reachability from the squad.
                 // Occupied or built tiles count as reachable next to a reachable neighbour, unless
