@@ -1507,9 +1507,8 @@ public class CYEInputModeGame : ELVONEXInputMode
             }
         }
 
-        foreach (CYESquadController squad in squads)
+        foreach (CYESquadController sq in squads)
         {
-            CYESquadController sq = squad;
             // Owned squads that are blocked are halted when touched.
             if (sq.IsUnderBlocking() && sq.Player == InputController.OwningPlayer)
             {
