@@ -15,8 +15,8 @@ public class ELVONEXInputModeGameMouseKeyboard : CYEInputModeGame
 	{
 		base.Update();
 
-		// The radial menu follows the raw mouse position while any drag exists; player index 0 is
-		// used for the mouse.
+		// The radial menu follows the raw mouse position while any drag exists; the mouse's drags
+		// use id 0.
 		if (DragEntries.Count > 0)
 		{
 			UpdateRadialMenu(Input.mousePosition, 0, false);
