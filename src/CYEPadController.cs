@@ -1168,7 +1168,7 @@ public class CYEPadController : CYEInputController
       {
         // Only one message box button is taken per frame, in the order B for No, then A for Yes,
         // then Y for Custom. The button is selected before its click is invoked.
-        bool CheckAnotherButton = false;
+        bool WasButtonPicked = false;
         Selectable SelToUse = null;
         //-----------------
         if (MsgBox.NoButton && MsgBox.NoButton.gameObject.GetActive())
@@ -1176,19 +1176,19 @@ public class CYEPadController : CYEInputController
           if (GetButtonDown(PAD_BUTTON.B))
           {
             SelToUse = MsgBox.NoButton;
-            CheckAnotherButton = true;
+            WasButtonPicked = true;
           }
         }
-        if (!CheckAnotherButton && GetButtonDown(PAD_BUTTON.A) && MsgBox.YesButton && MsgBox.YesButton.gameObject.GetActive())
+        if (!WasButtonPicked && GetButtonDown(PAD_BUTTON.A) && MsgBox.YesButton && MsgBox.YesButton.gameObject.GetActive())
         {
           SelToUse = MsgBox.YesButton;
-          CheckAnotherButton = true;
+          WasButtonPicked = true;
         }
-        if (!CheckAnotherButton && GetButtonDown(PAD_BUTTON.Y) &&
+        if (!WasButtonPicked && GetButtonDown(PAD_BUTTON.Y) &&
             MsgBox.CustomButton && MsgBox.CustomButton.gameObject.GetActive())
         {
           SelToUse = MsgBox.CustomButton;
-          CheckAnotherButton = true;
+          WasButtonPicked = true;
         }
         if (SelToUse &&
             SelToUse.interactable &&
@@ -1986,8 +1986,8 @@ public class CYEPadController : CYEInputController
     if (PadCursor)
     {
       //--------------------------------------------------
-      bool Pressed_LS = GetButtonDown(PAD_BUTTON.LB);
-      bool Pressed_RS = GetButtonDown(PAD_BUTTON.RB);
+      bool Pressed_LB = GetButtonDown(PAD_BUTTON.LB);
+      bool Pressed_RB = GetButtonDown(PAD_BUTTON.RB);
       Vector2 Offset = new Vector2(GetAxis(PAD_AXIS.LS_X_AXIS), -GetAxis(PAD_AXIS.LS_Y_AXIS));
       float magnitude = Offset.magnitude;
       float MagnitudeTreshold = 0.04f;
@@ -2015,7 +2015,7 @@ public class CYEPadController : CYEInputController
         {
           WasFirstPadMove = true;
         }
-        if (Pressed_LS || Pressed_RS || IsLTPressed || IsRTPressed || magnitude >= MagnitudeTreshold)
+        if (Pressed_LB || Pressed_RB || IsLTPressed || IsRTPressed || magnitude >= MagnitudeTreshold)
         {
           WasFirstPadMove = true;
         }
@@ -2161,7 +2161,7 @@ public class CYEPadController : CYEInputController
           }
           //-----------------
           bool WasSomeAlternativeUiNavigation = (IsLTPressed || IsRTPressed);
-          bool WasNavigationButtonPressed = (Pressed_LS || Pressed_RS || WasSomeFreshTargetAfterBattleEnd);
+          bool WasNavigationButtonPressed = (Pressed_LB || Pressed_RB || WasSomeFreshTargetAfterBattleEnd);
           if (WasSomeAlternativeUiNavigation || WasNavigationButtonPressed)
           {
             List<Vector3> SnapElementsPositions = new List<Vector3>();
@@ -2195,8 +2195,8 @@ public class CYEPadController : CYEInputController
             }
             else if (WasNavigationButtonPressed)
             {
-              Pressed_LST = Pressed_LS;
-              Pressed_RST = Pressed_RS;
+              Pressed_LST = Pressed_LB;
+              Pressed_RST = Pressed_RB;
               foreach (CYESquadController sq in CYEWorldController.Get().AllSquads)
               {
                 if (sq != null && sq.Player == OwningPlayer && sq.SquadTile.Enterable)
