@@ -2229,9 +2229,9 @@ public class CYEPadController : CYEInputController
               {
                 CursorPosition += new Vector3(0.05f, 0.05f, 0f);
               }
-              int MinEpr = -1;
+              int TargetIndex = -1;
               bool WasTHandled = false;
-              int EprNum = 0;
+              int ElementIndex = 0;
               float MinMag = 99999f;
               foreach (Vector3 Vec3 in SnapElementsPositions)
               {
@@ -2240,9 +2240,9 @@ public class CYEPadController : CYEInputController
                 Vector4 MVec4 = Vec3 - CursorPosition;
                 MVec4.z = 0;
                 float Mag = MVec4.magnitude;
-                if (MinEpr == -1 || Mag < MinMag)
+                if (TargetIndex == -1 || Mag < MinMag)
                 {
-                  MinEpr = EprNum;
+                  TargetIndex = ElementIndex;
                   MinMag = Mag;
                 }
                 if (!WasTHandled)
@@ -2253,9 +2253,9 @@ public class CYEPadController : CYEInputController
                     WasTHandled = true;
                   }
                 }
-                EprNum++;
+                ElementIndex++;
               }
-              if (MinEpr >= 0)
+              if (TargetIndex >= 0)
               {
                 // A nearest target within 0.15 units means the cursor is already on it, so RT/RB
                 // step to the next entry and LT/LB to the previous one, wrapping around. With 3
@@ -2264,24 +2264,24 @@ public class CYEPadController : CYEInputController
                 {
                   if (Pressed_RST)
                   {
-                    MinEpr++;
-                    if (MinEpr >= SnapElementsPositions.Count)
+                    TargetIndex++;
+                    if (TargetIndex >= SnapElementsPositions.Count)
                     {
-                      MinEpr -= SnapElementsPositions.Count;
+                      TargetIndex -= SnapElementsPositions.Count;
                     }
                   }
                   else if (Pressed_LST)
                   {
-                    MinEpr--;
-                    if (MinEpr < 0)
+                    TargetIndex--;
+                    if (TargetIndex < 0)
                     {
-                      MinEpr += SnapElementsPositions.Count;
+                      TargetIndex += SnapElementsPositions.Count;
                     }
                   }
                 }
-                if (MinEpr >= 0 && MinEpr < SnapElementsPositions.Count)
+                if (TargetIndex >= 0 && TargetIndex < SnapElementsPositions.Count)
                 {
-                  Vector3 MVe3 = SnapElementsPositions[MinEpr];
+                  Vector3 MVe3 = SnapElementsPositions[TargetIndex];
                   // This runs only when no snap target shares the cursor's tile column. If the
                   // chosen target lies on the wrong side of that column, the loop walks on in the
                   // pressed direction to the first target at or past it. If the list ends first,
@@ -2296,7 +2296,7 @@ public class CYEPadController : CYEInputController
                       {
                         // The loop has no condition of its own. It ends only through the breaks,
                         // and one of Pressed_LST or Pressed_RST is always set here.
-                        for (int i = MinEpr; ;)
+                        for (int i = TargetIndex; ;)
                         {
                           if (Pressed_RST)
                           {
@@ -2319,7 +2319,7 @@ public class CYEPadController : CYEInputController
                             if ((Pressed_LST && MTestTile.transform.position.x <= T.transform.position.x) ||
                                 (Pressed_RST && MTestTile.transform.position.x >= T.transform.position.x))
                             {
-                              MinEpr = i;
+                              TargetIndex = i;
                               MVe3 = SnapElementsPositions[i];
                               break;
                             }
