@@ -2128,8 +2128,8 @@ public class CYEPadController : CYEInputController
             // The screen width of one world unit is used as the edge margin. A cursor inside that
             // margin sets TargetPosX to the world x of the margin line, and the story map uses
             // that target for its own movement.
-            float HalfTileWidth = Camera.main.WorldToScreenPoint(new Vector3(1f, 0f, 0f)).x - Camera.main.WorldToScreenPoint(new Vector3(0f, 0f, 0f)).x;
-            float TestPosOnScreen = Mathf.Clamp(VirtualCursorPosition.x, HalfTileWidth, Screen.width - HalfTileWidth);
+            float TileWidth = Camera.main.WorldToScreenPoint(new Vector3(1f, 0f, 0f)).x - Camera.main.WorldToScreenPoint(new Vector3(0f, 0f, 0f)).x;
+            float TestPosOnScreen = Mathf.Clamp(VirtualCursorPosition.x, TileWidth, Screen.width - TileWidth);
             if (TestPosOnScreen != VirtualCursorPosition.x)
             {
               if (VirtualCursorPosition.x < TestPosOnScreen)
