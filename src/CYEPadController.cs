@@ -1591,9 +1591,8 @@ public class CYEPadController : CYEInputController
       //-----------------
       if (goToInvokeClickOn && goToInvokeClickOn.activeInHierarchy)
       {
-        Button bu = goToInvokeClickOn.GetComponent<Button>();
-        B = bu;
-        if (bu && bu.enabled && bu.interactable)
+        B = goToInvokeClickOn.GetComponent<Button>();
+        if (B && B.enabled && B.interactable)
         {
           B.onClick.Invoke();
           LastInvokedSelectable = B;
@@ -2119,8 +2118,7 @@ public class CYEPadController : CYEInputController
             }
             else if (CYEWorldController.Get().StoryMapController.TargetPosX != -666f)
             {
-              float PosOnScreen = Camera.main.WorldToScreenPoint(new Vector3(CYEWorldController.Get().StoryMapController.TargetPosX, 0f, 0f)).x;
-              VirtualCursorPosition.x = PosOnScreen;
+              VirtualCursorPosition.x = Camera.main.WorldToScreenPoint(new Vector3(CYEWorldController.Get().StoryMapController.TargetPosX, 0f, 0f)).x;
             }
           }
           if(!CYEWorldController.Get().StoryMapController.IsSomeFreshTarget)
@@ -2368,7 +2366,7 @@ public class CYEPadController : CYEInputController
         }
       }
     }
-    return (Vector3)VirtualCursorPosition;
+    return VirtualCursorPosition;
   }
   //--------------------------------------------------------------------------------------------------------------------
   //--------------------------------------------------------------------------------------------------------------------//------------------------------------------------------------------------------------------------------------------------
