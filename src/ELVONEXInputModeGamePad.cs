@@ -280,13 +280,13 @@ public class ELVONEXInputModeGamePad : CYEInputModeGame
 
 							UpdateRadialMenu(SmoothPos, MyPadController.PadID, true);
 							WasSmoothThisUpdate = true;
-							float dtt = smoothCountController.PredefinedListOfButtons[smoothCountController.PredefinedListOfButtons.Count - 1].SquadCountToSent;
+							float lastButtonCountToSend = smoothCountController.PredefinedListOfButtons[smoothCountController.PredefinedListOfButtons.Count - 1].SquadCountToSent;
 							if (smoothCountController.PrevCountToSend != -1f)
 							{
 								// When the count crosses upward past the previous rounded value
 								// while still below the last button's count, the cursor snaps onto
 								// the last button and the menu is updated again there.
-								if (Mathf.Round(smoothCountController.PrevCountToSend) < squadCountToSend && dtt > squadCountToSend)
+								if (Mathf.Round(smoothCountController.PrevCountToSend) < squadCountToSend && lastButtonCountToSend > squadCountToSend)
 								{
 									SmoothPos = smoothCountController.PredefinedListOfButtons[smoothCountController.PredefinedListOfButtons.Count - 1].transform.position;
 									smoothCountController.CountDisplayFollowCursorInsteadNeedle = false;
@@ -349,11 +349,11 @@ public class ELVONEXInputModeGamePad : CYEInputModeGame
 									ClosestSmoothCountBtn.OnDown();
 									// Once a button is highlighted by stick, the gamepad button
 									// hints are hidden.
-									foreach (GameObject smootDice in smoothCountController.GamePadButtonContainers)
+									foreach (GameObject buttonContainer in smoothCountController.GamePadButtonContainers)
 									{
-										if (smootDice != null && smootDice.GetActive())
+										if (buttonContainer != null && buttonContainer.GetActive())
 										{
-											smootDice.SetActive(false);
+											buttonContainer.SetActive(false);
 										}
 									}
 								}
