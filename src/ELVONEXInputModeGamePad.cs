@@ -119,18 +119,18 @@ public class ELVONEXInputModeGamePad : CYEInputModeGame
 							WasSomeSmooth = true;
 							// The stick X value is squared with its sign kept, so small
 							// deflections move slowly: 0.5 gives 0.25, -0.5 gives -0.25.
-							float DotUp = MyPadController.GetAxis(CYEPadController.PAD_AXIS.RS_X_AXIS);
-							if (DotUp < 0)
+							float ScrubSpeed = MyPadController.GetAxis(CYEPadController.PAD_AXIS.RS_X_AXIS);
+							if (ScrubSpeed < 0)
 							{
-								DotUp = -Mathf.Pow(DotUp, 2f);
+								ScrubSpeed = -Mathf.Pow(ScrubSpeed, 2f);
 							}
 							else
 							{
-								DotUp = (Mathf.Pow(DotUp, 2f));
+								ScrubSpeed = (Mathf.Pow(ScrubSpeed, 2f));
 							}
 							Vector3 bottomButtonPos = new Vector3(0, 1, 0);
 							float SmoothFloatPosOffset = 0f;
-							bool IsSmoothDownSinceYChanged = false;
+							bool IsBottomRibbon = false;
 							// Bottom ribbons run the scrub opposite to top ones, so the reference
 							// axis, half-turn offset and sign of the SmoothValue change depend on
 							// the side.
@@ -147,11 +147,11 @@ public class ELVONEXInputModeGamePad : CYEInputModeGame
 								{
 									SmoothFloatPosOffset++;
 								}
-								IsSmoothDownSinceYChanged = true;
+								IsBottomRibbon = true;
 								// At full deflection this moves 0.5 per second in units of pi
 								// radians, so half a turn takes two seconds of real time,
 								// unaffected by timeScale.
-								SmoothValue -= DotUp * Time.unscaledDeltaTime * 0.5f;
+								SmoothValue -= ScrubSpeed * Time.unscaledDeltaTime * 0.5f;
 							}
 							else
 							{
@@ -172,7 +172,7 @@ public class ELVONEXInputModeGamePad : CYEInputModeGame
 								{
 									SmoothFloatPosOffset++;
 								}
-								SmoothValue += DotUp * Time.unscaledDeltaTime * 0.5f;
+								SmoothValue += ScrubSpeed * Time.unscaledDeltaTime * 0.5f;
 							}
 							Vector3 startingButtonPosition = smoothCountController.PredefinedListOfButtons[1].transform.position;
 							Vector3 startingToPoint = new Vector3(startingButtonPosition.x - smoothCountController.PivotPostition.x, startingButtonPosition.y - smoothCountController.PivotPostition.y, 0);
@@ -206,7 +206,7 @@ public class ELVONEXInputModeGamePad : CYEInputModeGame
 							}
 
 							var firtstSmoothValue = posLimit;
-							if (IsSmoothDownSinceYChanged)
+							if (IsBottomRibbon)
 							{
 								// For bottom ribbons the ends are swapped so the clamp below
 								// receives its minimum first.
@@ -221,7 +221,7 @@ public class ELVONEXInputModeGamePad : CYEInputModeGame
 								posLimit -= 0.01f;
 								posLimit1 += 0.01f;
 							}
-							else if (IsSmoothDownSinceYChanged)
+							else if (IsBottomRibbon)
 							{
 								posLimit -= 0.01f;
 							}
@@ -229,7 +229,7 @@ public class ELVONEXInputModeGamePad : CYEInputModeGame
 							{
 								posLimit1 += 0.01f;
 							}
-							if (IsSmoothDownSinceYChanged)
+							if (IsBottomRibbon)
 							{
 								SmoothValue = Mathf.Clamp(SmoothValue, posLimit, posLimit1 + OffsetValue);
 							}
@@ -248,7 +248,7 @@ public class ELVONEXInputModeGamePad : CYEInputModeGame
 								Vector2 startingPoint = new Vector2(Mathf.Sin(firtstSmoothValue * Mathf.PI), Mathf.Cos(firtstSmoothValue * Mathf.PI));
 								Vector2 pointDirection = new Vector2(Mathf.Sin((firtstSmoothValue - 0.1f) * Mathf.PI), Mathf.Cos((firtstSmoothValue - 0.1f) * Mathf.PI)) - startingPoint;
 								Vector2 dir = pointDirection.normalized;
-								if (IsSmoothDownSinceYChanged)
+								if (IsBottomRibbon)
 								{
 									dir *= -1f;
 								}
@@ -256,7 +256,7 @@ public class ELVONEXInputModeGamePad : CYEInputModeGame
 								// below posLimit; within the stretched zone the cursor is pulled
 								// 70% toward a straight line off the button-1 end instead of
 								// following the arc.
-								if (IsSmoothDownSinceYChanged && SmoothValue > posLimit1 || SmoothValue < posLimit)
+								if (IsBottomRibbon && SmoothValue > posLimit1 || SmoothValue < posLimit)
 								{
 									smoothDirection = Vector2.Lerp(smoothDirection, (startingPoint + dir * Mathf.Abs((Mathf.Abs(SmoothValue) - Mathf.Abs(firtstSmoothValue)) / OffsetValue) * 1.4f), 0.7f);
 								}
