@@ -9,7 +9,7 @@ public class CYEInputController : MonoBehaviour
 
 	public EventSystem GlobalEventSystem;
 
-	protected ELVONEXInputMode[] InputModes = new ELVONEXInputMode[5];
+	protected ELVONEXInputMode[] InputModes = new ELVONEXInputMode[(int)CYEINPUTMODE.MAX];
 	/// <summary>
 	/// MAX means no mode is active; Update and LateUpdate skip the mode call while it holds.
 	/// </summary>
