@@ -67,8 +67,8 @@ public class CYEInputSettings {
     public int MaxPathLenght = 10;
     public float StartMoveDelay = 1.0f;
     /// <summary>
-    /// The negative default suggests the move period shortens per step down to MinPersonMovePeriod,
-    /// assuming the value is added to the period.
+    /// Added to the move period for each second past StartMoveDelay; the negative default shortens
+    /// the period down to MinPersonMovePeriod.
     /// </summary>
     public float PersonMoveAcceleration = -0.01f;
     public float MinPersonMovePeriod = 0.01f;
