@@ -81,26 +81,26 @@ public class CYEGamePadInputUIObject : MonoBehaviour
 		{
 			if(MyImage && GamePadObjectsActivator)
 			{
-				foreach(var i in CYEMainConfig.Get().InputSettings.IconForPlatformSetups)
+				foreach(var setup in CYEMainConfig.Get().InputSettings.IconForPlatformSetups)
 				{
-					if(i != null && i.Default != null)
+					if(setup != null && setup.Default != null)
 					{
 						// Matches on either sprite of the setup, so an icon that has already been
 						// swapped is still recognised.
-						if(i.Default == MyImage.sprite || i.Android == MyImage.sprite)
+						if(setup.Default == MyImage.sprite || setup.Android == MyImage.sprite)
 						{
 							if(Application.platform == RuntimePlatform.Android) 
 							{
-								if((MyImage.sprite != i.Android) && i.Android)
+								if((MyImage.sprite != setup.Android) && setup.Android)
 								{
-									MyImage.sprite = i.Android;
+									MyImage.sprite = setup.Android;
 								}
 							}
 							else
 							{
-								if((MyImage.sprite != i.Default) && i.Default)
+								if((MyImage.sprite != setup.Default) && setup.Default)
 								{
-									MyImage.sprite = i.Default;
+									MyImage.sprite = setup.Default;
 								}
 							}
 							
