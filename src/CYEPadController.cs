@@ -1168,7 +1168,7 @@ public class CYEPadController : CYEInputController
       {
         // Only one message box button is taken per frame, in the order B for No, then A for Yes,
         // then Y for Custom. The button is selected before its click is invoked.
-        bool CheckAnotherButton = false;
+        bool WasButtonPicked = false;
         Selectable SelToUse = null;
         //-----------------
         if (MsgBox.NoButton && MsgBox.NoButton.gameObject.GetActive())
@@ -1176,19 +1176,19 @@ public class CYEPadController : CYEInputController
           if (GetButtonDown(PAD_BUTTON.B))
           {
             SelToUse = MsgBox.NoButton;
-            CheckAnotherButton = true;
+            WasButtonPicked = true;
           }
         }
-        if (!CheckAnotherButton && GetButtonDown(PAD_BUTTON.A) && MsgBox.YesButton && MsgBox.YesButton.gameObject.GetActive())
+        if (!WasButtonPicked && GetButtonDown(PAD_BUTTON.A) && MsgBox.YesButton && MsgBox.YesButton.gameObject.GetActive())
         {
           SelToUse = MsgBox.YesButton;
-          CheckAnotherButton = true;
+          WasButtonPicked = true;
         }
-        if (!CheckAnotherButton && GetButtonDown(PAD_BUTTON.Y) &&
+        if (!WasButtonPicked && GetButtonDown(PAD_BUTTON.Y) &&
             MsgBox.CustomButton && MsgBox.CustomButton.gameObject.GetActive())
         {
           SelToUse = MsgBox.CustomButton;
-          CheckAnotherButton = true;
+          WasButtonPicked = true;
         }
         if (SelToUse &&
             SelToUse.interactable &&
@@ -1591,9 +1591,8 @@ public class CYEPadController : CYEInputController
       //-----------------
       if (goToInvokeClickOn && goToInvokeClickOn.activeInHierarchy)
       {
-        Button bu = goToInvokeClickOn.GetComponent<Button>();
-        B = bu;
-        if (bu && bu.enabled && bu.interactable)
+        B = goToInvokeClickOn.GetComponent<Button>();
+        if (B && B.enabled && B.interactable)
         {
           B.onClick.Invoke();
           LastInvokedSelectable = B;
@@ -1986,8 +1985,8 @@ public class CYEPadController : CYEInputController
     if (PadCursor)
     {
       //--------------------------------------------------
-      bool Pressed_LS = GetButtonDown(PAD_BUTTON.LB);
-      bool Pressed_RS = GetButtonDown(PAD_BUTTON.RB);
+      bool Pressed_LB = GetButtonDown(PAD_BUTTON.LB);
+      bool Pressed_RB = GetButtonDown(PAD_BUTTON.RB);
       Vector2 Offset = new Vector2(GetAxis(PAD_AXIS.LS_X_AXIS), -GetAxis(PAD_AXIS.LS_Y_AXIS));
       float magnitude = Offset.magnitude;
       float MagnitudeTreshold = 0.04f;
@@ -2015,7 +2014,7 @@ public class CYEPadController : CYEInputController
         {
           WasFirstPadMove = true;
         }
-        if (Pressed_LS || Pressed_RS || IsLTPressed || IsRTPressed || magnitude >= MagnitudeTreshold)
+        if (Pressed_LB || Pressed_RB || IsLTPressed || IsRTPressed || magnitude >= MagnitudeTreshold)
         {
           WasFirstPadMove = true;
         }
@@ -2119,8 +2118,7 @@ public class CYEPadController : CYEInputController
             }
             else if (CYEWorldController.Get().StoryMapController.TargetPosX != -666f)
             {
-              float PosOnScreen = Camera.main.WorldToScreenPoint(new Vector3(CYEWorldController.Get().StoryMapController.TargetPosX, 0f, 0f)).x;
-              VirtualCursorPosition.x = PosOnScreen;
+              VirtualCursorPosition.x = Camera.main.WorldToScreenPoint(new Vector3(CYEWorldController.Get().StoryMapController.TargetPosX, 0f, 0f)).x;
             }
           }
           if(!CYEWorldController.Get().StoryMapController.IsSomeFreshTarget)
@@ -2128,8 +2126,8 @@ public class CYEPadController : CYEInputController
             // The screen width of one world unit is used as the edge margin. A cursor inside that
             // margin sets TargetPosX to the world x of the margin line, and the story map uses
             // that target for its own movement.
-            float HalfTileWidth = Camera.main.WorldToScreenPoint(new Vector3(1f, 0f, 0f)).x - Camera.main.WorldToScreenPoint(new Vector3(0f, 0f, 0f)).x;
-            float TestPosOnScreen = Mathf.Clamp(VirtualCursorPosition.x, HalfTileWidth, Screen.width - HalfTileWidth);
+            float TileWidth = Camera.main.WorldToScreenPoint(new Vector3(1f, 0f, 0f)).x - Camera.main.WorldToScreenPoint(new Vector3(0f, 0f, 0f)).x;
+            float TestPosOnScreen = Mathf.Clamp(VirtualCursorPosition.x, TileWidth, Screen.width - TileWidth);
             if (TestPosOnScreen != VirtualCursorPosition.x)
             {
               if (VirtualCursorPosition.x < TestPosOnScreen)
@@ -2161,7 +2159,7 @@ public class CYEPadController : CYEInputController
           }
           //-----------------
           bool WasSomeAlternativeUiNavigation = (IsLTPressed || IsRTPressed);
-          bool WasNavigationButtonPressed = (Pressed_LS || Pressed_RS || WasSomeFreshTargetAfterBattleEnd);
+          bool WasNavigationButtonPressed = (Pressed_LB || Pressed_RB || WasSomeFreshTargetAfterBattleEnd);
           if (WasSomeAlternativeUiNavigation || WasNavigationButtonPressed)
           {
             List<Vector3> SnapElementsPositions = new List<Vector3>();
@@ -2195,8 +2193,8 @@ public class CYEPadController : CYEInputController
             }
             else if (WasNavigationButtonPressed)
             {
-              Pressed_LST = Pressed_LS;
-              Pressed_RST = Pressed_RS;
+              Pressed_LST = Pressed_LB;
+              Pressed_RST = Pressed_RB;
               foreach (CYESquadController sq in CYEWorldController.Get().AllSquads)
               {
                 if (sq != null && sq.Player == OwningPlayer && sq.SquadTile.Enterable)
@@ -2229,9 +2227,9 @@ public class CYEPadController : CYEInputController
               {
                 CursorPosition += new Vector3(0.05f, 0.05f, 0f);
               }
-              int MinEpr = -1;
+              int TargetIndex = -1;
               bool WasTHandled = false;
-              int EprNum = 0;
+              int ElementIndex = 0;
               float MinMag = 99999f;
               foreach (Vector3 Vec3 in SnapElementsPositions)
               {
@@ -2240,9 +2238,9 @@ public class CYEPadController : CYEInputController
                 Vector4 MVec4 = Vec3 - CursorPosition;
                 MVec4.z = 0;
                 float Mag = MVec4.magnitude;
-                if (MinEpr == -1 || Mag < MinMag)
+                if (TargetIndex == -1 || Mag < MinMag)
                 {
-                  MinEpr = EprNum;
+                  TargetIndex = ElementIndex;
                   MinMag = Mag;
                 }
                 if (!WasTHandled)
@@ -2253,9 +2251,9 @@ public class CYEPadController : CYEInputController
                     WasTHandled = true;
                   }
                 }
-                EprNum++;
+                ElementIndex++;
               }
-              if (MinEpr >= 0)
+              if (TargetIndex >= 0)
               {
                 // A nearest target within 0.15 units means the cursor is already on it, so RT/RB
                 // step to the next entry and LT/LB to the previous one, wrapping around. With 3
@@ -2264,24 +2262,24 @@ public class CYEPadController : CYEInputController
                 {
                   if (Pressed_RST)
                   {
-                    MinEpr++;
-                    if (MinEpr >= SnapElementsPositions.Count)
+                    TargetIndex++;
+                    if (TargetIndex >= SnapElementsPositions.Count)
                     {
-                      MinEpr -= SnapElementsPositions.Count;
+                      TargetIndex -= SnapElementsPositions.Count;
                     }
                   }
                   else if (Pressed_LST)
                   {
-                    MinEpr--;
-                    if (MinEpr < 0)
+                    TargetIndex--;
+                    if (TargetIndex < 0)
                     {
-                      MinEpr += SnapElementsPositions.Count;
+                      TargetIndex += SnapElementsPositions.Count;
                     }
                   }
                 }
-                if (MinEpr >= 0 && MinEpr < SnapElementsPositions.Count)
+                if (TargetIndex >= 0 && TargetIndex < SnapElementsPositions.Count)
                 {
-                  Vector3 MVe3 = SnapElementsPositions[MinEpr];
+                  Vector3 MVe3 = SnapElementsPositions[TargetIndex];
                   // This runs only when no snap target shares the cursor's tile column. If the
                   // chosen target lies on the wrong side of that column, the loop walks on in the
                   // pressed direction to the first target at or past it. If the list ends first,
@@ -2296,7 +2294,7 @@ public class CYEPadController : CYEInputController
                       {
                         // The loop has no condition of its own. It ends only through the breaks,
                         // and one of Pressed_LST or Pressed_RST is always set here.
-                        for (int i = MinEpr; ;)
+                        for (int i = TargetIndex; ;)
                         {
                           if (Pressed_RST)
                           {
@@ -2319,7 +2317,7 @@ public class CYEPadController : CYEInputController
                             if ((Pressed_LST && MTestTile.transform.position.x <= T.transform.position.x) ||
                                 (Pressed_RST && MTestTile.transform.position.x >= T.transform.position.x))
                             {
-                              MinEpr = i;
+                              TargetIndex = i;
                               MVe3 = SnapElementsPositions[i];
                               break;
                             }
@@ -2368,7 +2366,7 @@ public class CYEPadController : CYEInputController
         }
       }
     }
-    return (Vector3)VirtualCursorPosition;
+    return VirtualCursorPosition;
   }
   //--------------------------------------------------------------------------------------------------------------------
   //--------------------------------------------------------------------------------------------------------------------//------------------------------------------------------------------------------------------------------------------------
