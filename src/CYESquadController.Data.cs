@@ -5,9 +5,9 @@ using CYEAISquadHelper;
 
 //////////////////////////////////////////////
 //
-// CYESquadController (third part)
+// CYESquadController: data and life on the map
 //
-// The squad's data and the members the other two parts and the other classes use: its people,
+// The squad's data and the members the rest of the class and the other classes use: its people,
 // side, tile, paths, flags and helpers. A squad keeps itself in the world's AllSquads list and
 // in the squad lists of the tile it stands on.
 //
