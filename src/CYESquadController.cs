@@ -5,45 +5,45 @@ using System.Linq;
 // Kontroler jednostki na mapie
 public partial class CYESquadController : MonoBehaviour {
 
-  #region ZaokràglajLegioniste
+  #region ZaokrąglajLegioniste
 
-  // Zaokràgla hp oddziaùu w góre bez zmiany iloĻci czùonków oddziaùu, lub
-  //  reorganizuje zdrowie oddziaùu tak, by zmieĻciù owùych czùonków w oddziale
+  // Zaokrągla hp oddziału w góre bez zmiany ilości członków oddziału, lub
+  //  reorganizuje zdrowie oddziału tak, by zmieścił owłych członków w oddziale
   public bool RoundHP(bool withInactives = false)
   {
-    // Obliczenie wielko˜ci zmiany HP po zaokr?gleniu
+    // Obliczenie wielkości zmiany HP po zaokrągleniu
     UpdateHPSumFractureBeforeRound();
-    // czy dokonano zaokràglenia
+    // czy dokonano zaokrąglenia
     bool ok = false;
     
     // The sum before rounding is kept only for the debug log below.
     float hpSum = InactivePeopleHPSum + PeopleHPSum;
 
-    // Je?li zaokr?gla dodatnio liczb? legionist?w nieaktywnych
+    // Jeśli zaokrągla dodatnio liczbę legionistów nieaktywnych
     if ( withInactives )
     {
-      // HP oddziaùu w kartkach
+      // HP oddziału w kartkach
       float hpFractureSum = InactivePeopleHPSumValue;
       // Only the last active soldier can hold a partial fracture, so only its value joins the
       // inactive sum before rounding.
       if ( People.Count > 0 )
         hpFractureSum += People.Last.Value.HPFracture;
 
-      // zaokràglone hp oddziaùu 
+      // zaokrąglone hp oddziału 
       float ceiled = Mathf.CeilToInt(hpFractureSum);
 
-      // czy zaokràglenie cokolwiek zmienia
+      // czy zaokrąglenie cokolwiek zmienia
       if ( ceiled != hpFractureSum )
       {
-        // wyliczenie różnicy jaka wystàpi po zaokràgleniu - ile w teorii kartek
-        //  nale║y dobutowa?
+        // wyliczenie różnicy jaka wystąpi po zaokrągleniu - ile w teorii kartek
+        //  należy dobutować
         float hpFractureDif = ceiled - hpFractureSum;
 
-        // dodawanie brakujàcych wzgl?dem zaokràglenia kartek
+        // dodawanie brakujących względem zaokrąglenia kartek
         if ( People.Count > 0 )
         {
-          // dosypanie kartek do ostatniego czùowieczka aktywnego, a potem do nieaktywnych
-          //  do pe˜nego HP oraz wyliczenie pozostaùej ilo˜ci kartek zaokr?glania
+          // dosypanie kartek do ostatniego człowieczka aktywnego, a potem do nieaktywnych
+          //  do pełnego HP oraz wyliczenie pozostałej ilości kartek zaokrąglania
 
           CYESquadPersonController first = People.Last.Value;
           // Tops the last active soldier up to at most DefaultHPFracture; e.g. with a cap of 10,
@@ -72,14 +72,14 @@ public partial class CYESquadController : MonoBehaviour {
           }
         }
 
-        // ponownie przelicz zaktualizowane hp oddziaùu
+        // ponownie przelicz zaktualizowane hp oddziału
         UpdateHPSum();
         
-        // meldunek o zaokràgleniu
+        // meldunek o zaokrągleniu
         ok = true;
       }
     }
-    // Je©li zaokr?gla zero legionist?w nieaktywnych, wystarczy ostatniego aktywnego
+    // Jeśli zaokrągla zero legionistów nieaktywnych, wystarczy ostatniego aktywnego
     else if ( People.Count > 0 )
     {
       CYESquadPersonController first = People.Last.Value;
@@ -106,7 +106,7 @@ public partial class CYESquadController : MonoBehaviour {
 
   #endregion
 
-  #region Obliczenie ?redniej pozycji wszystkich ludzi (by poruszac odroczenie kafelkowe od jej ?rodka)
+  #region Obliczenie średniej pozycji wszystkich ludzi (by poruszac odroczenie kafelkowe od jej środka)
 
   public void CalculateAvargePeoplePosition( bool forceRecalculate = false )
   {
@@ -197,7 +197,7 @@ public partial class CYESquadController : MonoBehaviour {
 
   #endregion
 
-  #region Odday do oddizau wszystkich jednostek innego oddzia?u
+  #region Odday do oddizau wszystkich jednostek innego oddziału
 
   // Dołącza do obecnego oddziału inny oddział (oddział dołączany zostaje nicowany)
   public void JoinToSquad( CYESquadController destSquad )
@@ -223,9 +223,9 @@ public partial class CYESquadController : MonoBehaviour {
       }
     }
 
-    // Wylicz maksymaln? liczb? ludzi, kt?rych mo?e pozyska? zjednoczony oddzia?
+    // Wylicz maksymalną liczbę ludzi, których może pozyskać zjednoczony oddział
     float hpSumToTransfer = Mathf.Min( CYEMainConfig.Get().GameplaySettings.PeopleCapPerSquad - originalDestSum, InactivePeopleHPSum + PeopleHPSum);
-    // Powstaj?ca lista czy^ka^rzy do transfe^ru
+    // Powstająca lista czy^ka^rzy do transfe^ru
     List<CYESquadPersonController> personTransferList = new List<CYESquadPersonController>();
     // Pobierz nieaktywnych czy^ka^rzy do transfe^ru
     personTransferList = this.TransferPeople( hpSumToTransfer, false );
@@ -285,7 +285,7 @@ public partial class CYESquadController : MonoBehaviour {
         Destroy( person.gameObject );
     }
 
-    // Zniszcz ten oddzia?
+    // Zniszcz ten oddział
     DestroySquad();
   }
   #endregion
@@ -418,7 +418,7 @@ public partial class CYESquadController : MonoBehaviour {
               // weighted by their HP
               float theirRear = newSum * newTheirRear;
 
-              // Wprowadz nowà wspólnà tur?
+              // Wprowadz nową wspólną turę
               ourAttackStorage.TickCounterForDistantAttackCooldown =
                 Mathf.RoundToInt( ( oldSum * ourAttackStorage.TickCounterForDistantAttackCooldown +
                                      theirRear ) / fullSum
@@ -448,7 +448,7 @@ public partial class CYESquadController : MonoBehaviour {
           }
           else
           {
-            // Zapisz SERI? obu na raz
+            // Zapisz SERIĘ obu na raz
             ourAttackStorage.TickCounterForDistantAttackSeries =
               Mathf.RoundToInt( ( oldSum * ourAttackStorage.TickCounterForDistantAttackSeries +
                                    newSum * theirAttackStorage.TickCounterForDistantAttackSeries ) / fullSum
@@ -670,7 +670,7 @@ public partial class CYESquadController : MonoBehaviour {
           People.AddFirst( person.LLNode );
         else People.AddLast( person.LLNode );
 
-        // Zaktualizuj sum? aktywnych
+        // Zaktualizuj sumę aktywnych
         PeopleHPSum += person.HPFracture;
       }
       // Add to inactive with timeout
