@@ -100,7 +100,7 @@ public class CYEHumanArmyController : CYEArmyController {
                     InputController = gameObject.AddComponent<CYEMouseKeyboardInputController>();
                     break;
                 case CYEGameStateController.ControlSetup.ControlType.Gamepad:
-                    InputController = gameObject.AddComponent<CYEPadController>() as CYEInputController;
+                    InputController = gameObject.AddComponent<CYEPadController>();
                     (InputController as CYEPadController).SetPadID(controlSetup._InputID);
                     break;
                 case CYEGameStateController.ControlSetup.ControlType.Touch:

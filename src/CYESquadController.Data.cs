@@ -687,7 +687,7 @@ public partial class CYESquadController : MonoBehaviour
 	{
 		Vector3 position = tile.transform.position;
 		position.z = transform.position.z;
-		GameObject copy = Instantiate(gameObject, position, transform.rotation) as GameObject;
+		GameObject copy = Instantiate(gameObject, position, transform.rotation);
 		copy.name = gameObject.name;
 		copy.transform.parent = transform.parent;
 
@@ -959,7 +959,7 @@ public partial class CYESquadController : MonoBehaviour
 					break;
 				}
 
-		GameObject g = Instantiate(prefab, position, rotation) as GameObject;
+		GameObject g = Instantiate(prefab, position, rotation);
 		g.name = prefab.name;
 		g.transform.parent = parent ? parent : transform;
 		CYESquadPersonController newPerson = g.GetComponent<CYESquadPersonController>();
@@ -992,7 +992,7 @@ public partial class CYESquadController : MonoBehaviour
 	{
 		if(!MorphEffectPrefab)
 			return;
-		GameObject effect = Instantiate(MorphEffectPrefab, transform.position, Quaternion.identity) as GameObject;
+		GameObject effect = Instantiate(MorphEffectPrefab, transform.position, Quaternion.identity);
 		effect.transform.parent = transform;
 		foreach(SpriteRenderer sprite in effect.GetComponentsInChildren<SpriteRenderer>())
 			sprite.color = color;
@@ -1032,7 +1032,7 @@ public partial class CYESquadController : MonoBehaviour
 			GameObject prefab = CYEMainConfig.Get().GameplaySettings.SquadFlagPrefab;
 			if(!prefab)
 				return;
-			SquadFlag = Instantiate(prefab) as GameObject;
+			SquadFlag = Instantiate(prefab);
 			SquadFlag.name = prefab.name;
 			SquadFlag.transform.parent = transform;
 			SquadFlag.BroadcastMessage("SetPlayer", Player, SendMessageOptions.DontRequireReceiver);

@@ -284,7 +284,7 @@ public partial class CYESquadController : MonoBehaviour
             for (int i = 0; i < Path.Count; i++)
             {
                 CYELineDrawer.PathVertex vertex = new CYELineDrawer.PathVertex();
-                vertex.Position = (Vector3)Path[i];
+                vertex.Position = Path[i];
                 vertex.Position.z = transform.position.z;
                 vertex.Correct = true;
                 // Points within 0.01 of the start are skipped, so the drawn line has no
@@ -333,7 +333,7 @@ public partial class CYESquadController : MonoBehaviour
             for (int i = 0; i < Path.Count; i++)
             {
                 CYELineDrawer.PathVertex vertex = new CYELineDrawer.PathVertex();
-                vertex.Position = (Vector3)Path[i];
+                vertex.Position = Path[i];
                 vertex.Position.z = transform.position.z;
                 vertex.Correct = true;
                 if (startVertex != null)

@@ -532,7 +532,7 @@ public partial class CYESquadController : MonoBehaviour {
         Vector3 rel = new Vector3( );
         // Direction to the next path step; e.g. a value below -0.95 in the dot product below means
         // the joining squad arrives from straight ahead of it.
-        rel = (Vector3) Path[ 0 ] - base.gameObject.transform.position;
+        rel = Path[ 0 ] - base.gameObject.transform.position;
         rel.z = 0;
         rel.Normalize( );
 
