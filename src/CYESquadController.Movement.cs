@@ -29,9 +29,7 @@ public partial class CYESquadController : MonoBehaviour
                 }
             }
         }
-        float PeopleToMove = Mathf.Min(amount, PeopleHPSum);
-
-        PeopleToSend = PeopleToMove;
+        PeopleToSend = Mathf.Min(amount, PeopleHPSum);
         IsDuringControll = false;
 
         Path.Clear();
@@ -80,9 +78,7 @@ public partial class CYESquadController : MonoBehaviour
             }
         }
 
-        float PeopleToMove = Mathf.Min(amount, PeopleHPSum);
-
-        PeopleToSend = PeopleToMove;
+        PeopleToSend = Mathf.Min(amount, PeopleHPSum);
         IsDuringControll = false;
 
         Path.Clear();
@@ -391,9 +387,7 @@ public partial class CYESquadController : MonoBehaviour
 
         // The amount sent is capped at the active health sum, so inactive people are never counted
         // here.
-        float PeopleToMove = Mathf.Min(amount, PeopleHPSum);
-
-        PeopleToSend = PeopleToMove;
+        PeopleToSend = Mathf.Min(amount, PeopleHPSum);
         IsDuringControll = false;
 
         Path.Clear();
