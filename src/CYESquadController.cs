@@ -45,11 +45,11 @@ public partial class CYESquadController : MonoBehaviour {
           // dosypanie kartek do ostatniego człowieczka aktywnego, a potem do nieaktywnych
           //  do pełnego HP oraz wyliczenie pozostałej ilości kartek zaokrąglania
 
-          CYESquadPersonController first = People.Last.Value;
+          CYESquadPersonController lastPerson = People.Last.Value;
           // Tops the last active soldier up to at most DefaultHPFracture; e.g. with a cap of 10,
           // HPFracture 7.5 and a gap of 4, it takes 2.5 and 1.5 is left for the inactive soldiers.
-          float add = Mathf.Min( CYEMainConfig.Get().GameplaySettings.DefaultHPFracture - first.HPFracture, hpFractureDif );
-          first.HPFracture += add;
+          float add = Mathf.Min( CYEMainConfig.Get().GameplaySettings.DefaultHPFracture - lastPerson.HPFracture, hpFractureDif );
+          lastPerson.HPFracture += add;
           hpFractureDif -= add;
         }
 
@@ -82,15 +82,15 @@ public partial class CYESquadController : MonoBehaviour {
     // Jeśli zaokrągla zero legionistów nieaktywnych, wystarczy ostatniego aktywnego
     else if ( People.Count > 0 )
     {
-      CYESquadPersonController first = People.Last.Value;
+      CYESquadPersonController lastPerson = People.Last.Value;
 
       // Rounds only the last active soldier up to a whole fracture, capped at DefaultHPFracture;
       // e.g. 2.3 becomes 3 unless the cap is lower. A squad with no active soldier is left as it
       // is.
-      float roundHPFrac = Mathf.Clamp( Mathf.CeilToInt(first.HPFracture), 0, CYEMainConfig.Get().GameplaySettings.DefaultHPFracture);
-      if ( first.HPFracture != roundHPFrac )
+      float roundHPFrac = Mathf.Clamp( Mathf.CeilToInt(lastPerson.HPFracture), 0, CYEMainConfig.Get().GameplaySettings.DefaultHPFracture);
+      if ( lastPerson.HPFracture != roundHPFrac )
       {
-        first.HPFracture = roundHPFrac;
+        lastPerson.HPFracture = roundHPFrac;
         UpdateHPSum();
         ok = true;
       }
