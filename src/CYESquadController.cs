@@ -267,21 +267,21 @@ public partial class CYESquadController : MonoBehaviour {
     {
       // Soldiers that AddPeople did not keep in either list of the receiving squad are destroyed
       // here, so their objects are not left behind.
-      bool resetable = false;
+      bool kept = false;
       foreach ( CYESquadPersonController checkPerson in destSquad.People )
         if ( checkPerson == person )
         {
-          resetable = true;
+          kept = true;
           break;
         }
 
       foreach ( CYESquadPersonController checkPerson in destSquad.InactivePeople )
         if ( checkPerson == person )
         {
-          resetable = true;
+          kept = true;
           break;
         }
-      if ( !resetable )
+      if ( !kept )
         Destroy( person.gameObject );
     }
 
