@@ -390,15 +390,15 @@ public partial class CYESquadController : MonoBehaviour {
             if ( theirPart >= myPart )
             {
               // Difference of our cooldown length and counter
-              float theirFront = ourAttackStorage.TickCountForDistantAttackCooldown - ourAttackStorage.TickCounterForDistantAttackCooldown;
+              float ourFront = ourAttackStorage.TickCountForDistantAttackCooldown - ourAttackStorage.TickCounterForDistantAttackCooldown;
               // weighted by our HP
-              float theirLength = oldSum * theirFront;
+              float ourLength = oldSum * ourFront;
               // Their series counter weighted by their HP
-              float ourLength = newSum * theirAttackStorage.TickCounterForDistantAttackSeries;
+              float theirLength = newSum * theirAttackStorage.TickCounterForDistantAttackSeries;
 
               // Combined series counter
               ourAttackStorage.TickCounterForDistantAttackSeries =
-                Mathf.RoundToInt( ( theirLength + ourLength ) / fullSum );
+                Mathf.RoundToInt( ( ourLength + theirLength ) / fullSum );
               // Time to next attack weighted by HP
               ourAttackStorage.TimeToNextDistantAttack =
                 ( oldSum * ( allSum - ourAttackStorage.TimeToNextDistantAttack ) +
