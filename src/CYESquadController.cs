@@ -641,7 +641,7 @@ public partial class CYESquadController : MonoBehaviour {
       .GetResourceAt( base.gameObject.transform.position );
     // Soldiers spread over a resource area only when the area has size and the squad is not
     // moving, or is waiting for another squad.
-    bool couldBackArea = resourceAtThisTile 
+    bool spreadOverResourceArea = resourceAtThisTile 
       && resourceAtThisTile.ExtractingArea.width > 0 
       && resourceAtThisTile.ExtractingArea.height > 0
       && ( MovementPath.Count <= 0 || IsWaitingForSquad( ) );
@@ -693,7 +693,7 @@ public partial class CYESquadController : MonoBehaviour {
         Vector3 newPos = base.gameObject.transform.position;
         bool easyCalculation = !DuringCombat && !IsDuringBuilding && !MovedOnSide && !ShouldExtractResources;
 
-        if ( couldBackArea )
+        if ( spreadOverResourceArea )
         {
           person.ResetOffset(
             newPos,
@@ -832,7 +832,7 @@ public partial class CYESquadController : MonoBehaviour {
         {
           isNewOffsetCalculating = true;
         }
-        if ( couldBackArea )
+        if ( spreadOverResourceArea )
         {
           person.ResetOffset(
             newPos,
