@@ -494,13 +494,13 @@ public partial class CYESquadController : MonoBehaviour
         int PeopleLeft = 0;
         // Inactive people are drained first and active people second. Each stage stops once the
         // requested amount reaches zero.
-        LinkedListNode<CYESquadPersonController> nodeASN = InactivePeople.First;
-        LinkedListNode<CYESquadPersonController> next = nodeASN;
+        LinkedListNode<CYESquadPersonController> inactiveNode = InactivePeople.First;
+        LinkedListNode<CYESquadPersonController> next = inactiveNode;
         while (next != null)
         {
-            nodeASN = next;
+            inactiveNode = next;
             next = next.Next;
-            CYESquadPersonController p = nodeASN.Value;
+            CYESquadPersonController p = inactiveNode.Value;
             if (peopleToTransfer <= 0)
             {
                 break;
