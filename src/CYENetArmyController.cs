@@ -88,7 +88,7 @@ public class CYENetArmyController : CYEArmyController {
                     if (tile && tile.AllSquadsList.Count > 0) {
                         // Sized by the player enum value. Only the last squad per player on a tile
                         // is kept, so each player gets at most one id per tile.
-                        CYESquadController[] squadsByPlayer = new CYESquadController[4];
+                        CYESquadController[] squadsByPlayer = new CYESquadController[(int)CYE_PLAYER.MAX];
                         foreach (CYESquadController squad in tile.AllSquadsList) {
                             squadsByPlayer[(int)squad.Player] = squad;
                         }
