@@ -5,51 +5,51 @@ using System.Linq;
 // Kontroler jednostki na mapie
 public partial class CYESquadController : MonoBehaviour {
 
-  #region ZaokràglajLegioniste
+  #region ZaokrąglajLegioniste
 
-  // Zaokràgla hp oddziaùu w góre bez zmiany iloĻci czùonków oddziaùu, lub
-  //  reorganizuje zdrowie oddziaùu tak, by zmieĻciù owùych czùonków w oddziale
+  // Zaokrągla hp oddziału w góre bez zmiany ilości członków oddziału, lub
+  //  reorganizuje zdrowie oddziału tak, by zmieścił owłych członków w oddziale
   public bool RoundHP(bool withInactives = false)
   {
-    // Obliczenie wielko˜ci zmiany HP po zaokr?gleniu
+    // Obliczenie wielkości zmiany HP po zaokrągleniu
     UpdateHPSumFractureBeforeRound();
-    // czy dokonano zaokràglenia
+    // czy dokonano zaokrąglenia
     bool ok = false;
     
     // The sum before rounding is kept only for the debug log below.
     float hpSum = InactivePeopleHPSum + PeopleHPSum;
 
-    // Je?li zaokr?gla dodatnio liczb? legionist?w nieaktywnych
+    // Jeśli zaokrągla dodatnio liczbę legionistów nieaktywnych
     if ( withInactives )
     {
-      // HP oddziaùu w kartkach
+      // HP oddziału w kartkach
       float hpFractureSum = InactivePeopleHPSumValue;
       // Only the last active soldier can hold a partial fracture, so only its value joins the
       // inactive sum before rounding.
       if ( People.Count > 0 )
         hpFractureSum += People.Last.Value.HPFracture;
 
-      // zaokràglone hp oddziaùu 
+      // zaokrąglone hp oddziału 
       float ceiled = Mathf.CeilToInt(hpFractureSum);
 
-      // czy zaokràglenie cokolwiek zmienia
+      // czy zaokrąglenie cokolwiek zmienia
       if ( ceiled != hpFractureSum )
       {
-        // wyliczenie różnicy jaka wystàpi po zaokràgleniu - ile w teorii kartek
-        //  nale║y dobutowa?
+        // wyliczenie różnicy jaka wystąpi po zaokrągleniu - ile w teorii kartek
+        //  należy dobutować
         float hpFractureDif = ceiled - hpFractureSum;
 
-        // dodawanie brakujàcych wzgl?dem zaokràglenia kartek
+        // dodawanie brakujących względem zaokrąglenia kartek
         if ( People.Count > 0 )
         {
-          // dosypanie kartek do ostatniego czùowieczka aktywnego, a potem do nieaktywnych
-          //  do pe˜nego HP oraz wyliczenie pozostaùej ilo˜ci kartek zaokr?glania
+          // dosypanie kartek do ostatniego człowieczka aktywnego, a potem do nieaktywnych
+          //  do pełnego HP oraz wyliczenie pozostałej ilości kartek zaokrąglania
 
-          CYESquadPersonController first = People.Last.Value;
+          CYESquadPersonController lastPerson = People.Last.Value;
           // Tops the last active soldier up to at most DefaultHPFracture; e.g. with a cap of 10,
           // HPFracture 7.5 and a gap of 4, it takes 2.5 and 1.5 is left for the inactive soldiers.
-          float add = Mathf.Min( CYEMainConfig.Get().GameplaySettings.DefaultHPFracture - first.HPFracture, hpFractureDif );
-          first.HPFracture += add;
+          float add = Mathf.Min( CYEMainConfig.Get().GameplaySettings.DefaultHPFracture - lastPerson.HPFracture, hpFractureDif );
+          lastPerson.HPFracture += add;
           hpFractureDif -= add;
         }
 
@@ -72,25 +72,25 @@ public partial class CYESquadController : MonoBehaviour {
           }
         }
 
-        // ponownie przelicz zaktualizowane hp oddziaùu
+        // ponownie przelicz zaktualizowane hp oddziału
         UpdateHPSum();
         
-        // meldunek o zaokràgleniu
+        // meldunek o zaokrągleniu
         ok = true;
       }
     }
-    // Je©li zaokr?gla zero legionist?w nieaktywnych, wystarczy ostatniego aktywnego
+    // Jeśli zaokrągla zero legionistów nieaktywnych, wystarczy ostatniego aktywnego
     else if ( People.Count > 0 )
     {
-      CYESquadPersonController first = People.Last.Value;
+      CYESquadPersonController lastPerson = People.Last.Value;
 
       // Rounds only the last active soldier up to a whole fracture, capped at DefaultHPFracture;
       // e.g. 2.3 becomes 3 unless the cap is lower. A squad with no active soldier is left as it
       // is.
-      float roundHPFrac = Mathf.Clamp( Mathf.CeilToInt(first.HPFracture), 0, CYEMainConfig.Get().GameplaySettings.DefaultHPFracture);
-      if ( first.HPFracture != roundHPFrac )
+      float roundHPFrac = Mathf.Clamp( Mathf.CeilToInt(lastPerson.HPFracture), 0, CYEMainConfig.Get().GameplaySettings.DefaultHPFracture);
+      if ( lastPerson.HPFracture != roundHPFrac )
       {
-        first.HPFracture = roundHPFrac;
+        lastPerson.HPFracture = roundHPFrac;
         UpdateHPSum();
         ok = true;
       }
@@ -106,7 +106,7 @@ public partial class CYESquadController : MonoBehaviour {
 
   #endregion
 
-  #region Obliczenie ?redniej pozycji wszystkich ludzi (by poruszac odroczenie kafelkowe od jej ?rodka)
+  #region Obliczenie średniej pozycji wszystkich ludzi (by poruszac odroczenie kafelkowe od jej środka)
 
   public void CalculateAvargePeoplePosition( bool forceRecalculate = false )
   {
@@ -197,7 +197,7 @@ public partial class CYESquadController : MonoBehaviour {
 
   #endregion
 
-  #region Odday do oddizau wszystkich jednostek innego oddzia?u
+  #region Odday do oddizau wszystkich jednostek innego oddziału
 
   // Dołącza do obecnego oddziału inny oddział (oddział dołączany zostaje nicowany)
   public void JoinToSquad( CYESquadController destSquad )
@@ -223,9 +223,9 @@ public partial class CYESquadController : MonoBehaviour {
       }
     }
 
-    // Wylicz maksymaln? liczb? ludzi, kt?rych mo?e pozyska? zjednoczony oddzia?
+    // Wylicz maksymalną liczbę ludzi, których może pozyskać zjednoczony oddział
     float hpSumToTransfer = Mathf.Min( CYEMainConfig.Get().GameplaySettings.PeopleCapPerSquad - originalDestSum, InactivePeopleHPSum + PeopleHPSum);
-    // Powstaj?ca lista czy^ka^rzy do transfe^ru
+    // Powstająca lista czy^ka^rzy do transfe^ru
     List<CYESquadPersonController> personTransferList = new List<CYESquadPersonController>();
     // Pobierz nieaktywnych czy^ka^rzy do transfe^ru
     personTransferList = this.TransferPeople( hpSumToTransfer, false );
@@ -267,25 +267,25 @@ public partial class CYESquadController : MonoBehaviour {
     {
       // Soldiers that AddPeople did not keep in either list of the receiving squad are destroyed
       // here, so their objects are not left behind.
-      bool resetable = false;
+      bool kept = false;
       foreach ( CYESquadPersonController checkPerson in destSquad.People )
         if ( checkPerson == person )
         {
-          resetable = true;
+          kept = true;
           break;
         }
 
       foreach ( CYESquadPersonController checkPerson in destSquad.InactivePeople )
         if ( checkPerson == person )
         {
-          resetable = true;
+          kept = true;
           break;
         }
-      if ( !resetable )
+      if ( !kept )
         Destroy( person.gameObject );
     }
 
-    // Zniszcz ten oddzia?
+    // Zniszcz ten oddział
     DestroySquad();
   }
   #endregion
@@ -390,15 +390,15 @@ public partial class CYESquadController : MonoBehaviour {
             if ( theirPart >= myPart )
             {
               // Difference of our cooldown length and counter
-              float theirFront = ourAttackStorage.TickCountForDistantAttackCooldown - ourAttackStorage.TickCounterForDistantAttackCooldown;
+              float ourFront = ourAttackStorage.TickCountForDistantAttackCooldown - ourAttackStorage.TickCounterForDistantAttackCooldown;
               // weighted by our HP
-              float theirLength = oldSum * theirFront;
+              float ourLength = oldSum * ourFront;
               // Their series counter weighted by their HP
-              float ourLength = newSum * theirAttackStorage.TickCounterForDistantAttackSeries;
+              float theirLength = newSum * theirAttackStorage.TickCounterForDistantAttackSeries;
 
               // Combined series counter
               ourAttackStorage.TickCounterForDistantAttackSeries =
-                Mathf.RoundToInt( ( theirLength + ourLength ) / fullSum );
+                Mathf.RoundToInt( ( ourLength + theirLength ) / fullSum );
               // Time to next attack weighted by HP
               ourAttackStorage.TimeToNextDistantAttack =
                 ( oldSum * ( allSum - ourAttackStorage.TimeToNextDistantAttack ) +
@@ -418,7 +418,7 @@ public partial class CYESquadController : MonoBehaviour {
               // weighted by their HP
               float theirRear = newSum * newTheirRear;
 
-              // Wprowadz nowà wspólnà tur?
+              // Wprowadz nową wspólną turę
               ourAttackStorage.TickCounterForDistantAttackCooldown =
                 Mathf.RoundToInt( ( oldSum * ourAttackStorage.TickCounterForDistantAttackCooldown +
                                      theirRear ) / fullSum
@@ -448,7 +448,7 @@ public partial class CYESquadController : MonoBehaviour {
           }
           else
           {
-            // Zapisz SERI? obu na raz
+            // Zapisz SERIĘ obu na raz
             ourAttackStorage.TickCounterForDistantAttackSeries =
               Mathf.RoundToInt( ( oldSum * ourAttackStorage.TickCounterForDistantAttackSeries +
                                    newSum * theirAttackStorage.TickCounterForDistantAttackSeries ) / fullSum
@@ -532,7 +532,7 @@ public partial class CYESquadController : MonoBehaviour {
         Vector3 rel = new Vector3( );
         // Direction to the next path step; e.g. a value below -0.95 in the dot product below means
         // the joining squad arrives from straight ahead of it.
-        rel = (Vector3) Path[ 0 ] - base.gameObject.transform.position;
+        rel = Path[ 0 ] - base.gameObject.transform.position;
         rel.z = 0;
         rel.Normalize( );
 
@@ -641,7 +641,7 @@ public partial class CYESquadController : MonoBehaviour {
       .GetResourceAt( base.gameObject.transform.position );
     // Soldiers spread over a resource area only when the area has size and the squad is not
     // moving, or is waiting for another squad.
-    bool couldBackArea = resourceAtThisTile 
+    bool spreadOverResourceArea = resourceAtThisTile 
       && resourceAtThisTile.ExtractingArea.width > 0 
       && resourceAtThisTile.ExtractingArea.height > 0
       && ( MovementPath.Count <= 0 || IsWaitingForSquad( ) );
@@ -670,7 +670,7 @@ public partial class CYESquadController : MonoBehaviour {
           People.AddFirst( person.LLNode );
         else People.AddLast( person.LLNode );
 
-        // Zaktualizuj sum? aktywnych
+        // Zaktualizuj sumę aktywnych
         PeopleHPSum += person.HPFracture;
       }
       // Add to inactive with timeout
@@ -693,7 +693,7 @@ public partial class CYESquadController : MonoBehaviour {
         Vector3 newPos = base.gameObject.transform.position;
         bool easyCalculation = !DuringCombat && !IsDuringBuilding && !MovedOnSide && !ShouldExtractResources;
 
-        if ( couldBackArea )
+        if ( spreadOverResourceArea )
         {
           person.ResetOffset(
             newPos,
@@ -832,7 +832,7 @@ public partial class CYESquadController : MonoBehaviour {
         {
           isNewOffsetCalculating = true;
         }
-        if ( couldBackArea )
+        if ( spreadOverResourceArea )
         {
           person.ResetOffset(
             newPos,

@@ -29,9 +29,7 @@ public partial class CYESquadController : MonoBehaviour
                 }
             }
         }
-        float PeopleToMove = Mathf.Min(amount, PeopleHPSum);
-
-        PeopleToSend = PeopleToMove;
+        PeopleToSend = Mathf.Min(amount, PeopleHPSum);
         IsDuringControll = false;
 
         Path.Clear();
@@ -80,9 +78,7 @@ public partial class CYESquadController : MonoBehaviour
             }
         }
 
-        float PeopleToMove = Mathf.Min(amount, PeopleHPSum);
-
-        PeopleToSend = PeopleToMove;
+        PeopleToSend = Mathf.Min(amount, PeopleHPSum);
         IsDuringControll = false;
 
         Path.Clear();
@@ -284,7 +280,7 @@ public partial class CYESquadController : MonoBehaviour
             for (int i = 0; i < Path.Count; i++)
             {
                 CYELineDrawer.PathVertex vertex = new CYELineDrawer.PathVertex();
-                vertex.Position = (Vector3)Path[i];
+                vertex.Position = Path[i];
                 vertex.Position.z = transform.position.z;
                 vertex.Correct = true;
                 // Points within 0.01 of the start are skipped, so the drawn line has no
@@ -333,7 +329,7 @@ public partial class CYESquadController : MonoBehaviour
             for (int i = 0; i < Path.Count; i++)
             {
                 CYELineDrawer.PathVertex vertex = new CYELineDrawer.PathVertex();
-                vertex.Position = (Vector3)Path[i];
+                vertex.Position = Path[i];
                 vertex.Position.z = transform.position.z;
                 vertex.Correct = true;
                 if (startVertex != null)
@@ -391,9 +387,7 @@ public partial class CYESquadController : MonoBehaviour
 
         // The amount sent is capped at the active health sum, so inactive people are never counted
         // here.
-        float PeopleToMove = Mathf.Min(amount, PeopleHPSum);
-
-        PeopleToSend = PeopleToMove;
+        PeopleToSend = Mathf.Min(amount, PeopleHPSum);
         IsDuringControll = false;
 
         Path.Clear();
@@ -500,13 +494,13 @@ public partial class CYESquadController : MonoBehaviour
         int PeopleLeft = 0;
         // Inactive people are drained first and active people second. Each stage stops once the
         // requested amount reaches zero.
-        LinkedListNode<CYESquadPersonController> nodeASN = InactivePeople.First;
-        LinkedListNode<CYESquadPersonController> next = nodeASN;
+        LinkedListNode<CYESquadPersonController> inactiveNode = InactivePeople.First;
+        LinkedListNode<CYESquadPersonController> next = inactiveNode;
         while (next != null)
         {
-            nodeASN = next;
+            inactiveNode = next;
             next = next.Next;
-            CYESquadPersonController p = nodeASN.Value;
+            CYESquadPersonController p = inactiveNode.Value;
             if (peopleToTransfer <= 0)
             {
                 break;
