@@ -89,9 +89,8 @@ public class CYEFingerDrawPath : MonoBehaviour
 			// Sentinel larger than any expected map distance, so the first matching squad always
 			// wins.
 			float MinDist = 66666;
-			int id = -1;
-			int _id = -1;
-			int _OriginalTilesListSelFoundSquadTileID = -1;
+			int squadTileIndex = -1;
+			int startTileIndex = -1;
 		
 			// Walks tiles from last to first, so on equal distances the earlier tile picked last
 			// is the one kept.
@@ -106,12 +105,12 @@ public class CYEFingerDrawPath : MonoBehaviour
 					if(squad.Player == CYE_PLAYER.PLAYER1)
 						if( ClosestSquadType == string.Empty || ClosestSquadType.Contains(squad.SquadType) )
 						{
-							var _pos1 = seltile.transform.position;
+							var tilePos = seltile.transform.position;
 							// Uses the squad's depth so only map-plane distance counts.
-							_pos1.z = squad.transform.position.z;
+							tilePos.z = squad.transform.position.z;
 							if(ClosestSquad)
 							{
-								if((ClosestSquad.transform.position - _pos1).magnitude > MinDist)
+								if((ClosestSquad.transform.position - tilePos).magnitude > MinDist)
 								{
 									if((ClosestSquad.transform.position - TilesList[0].transform.position).magnitude > MinDist)
 									{
@@ -129,12 +128,12 @@ public class CYEFingerDrawPath : MonoBehaviour
 										}
 										
 										if(foundorigtile)
-											_OriginalTilesListSelFoundSquadTileID = index;
+											startTileIndex = index;
 										else
-											if(_id != -1)
-												_OriginalTilesListSelFoundSquadTileID = _id;
+											if(squadTileIndex != -1)
+												startTileIndex = squadTileIndex;
 											else
-												_OriginalTilesListSelFoundSquadTileID ++;
+												startTileIndex ++;
 											
 										// Setting i to -1 ends both loops; the check after the
 										// inner loop breaks the outer one.
@@ -144,16 +143,16 @@ public class CYEFingerDrawPath : MonoBehaviour
 								}
 							}
 						
-							if(ClosestSquad == null || (squad.transform.position - _pos1).magnitude < (ClosestSquad.transform.position - _pos1).magnitude || (ClosestSquad.transform.position - _pos1).magnitude < MinDist)
+							if(ClosestSquad == null || (squad.transform.position - tilePos).magnitude < (ClosestSquad.transform.position - tilePos).magnitude || (ClosestSquad.transform.position - tilePos).magnitude < MinDist)
 							{
 								ClosestSquad = squad;
-								MinDist = (ClosestSquad.transform.position - _pos1).magnitude;
+								MinDist = (ClosestSquad.transform.position - tilePos).magnitude;
 								
-								_OriginalTilesListSelFoundSquadTileID = i;
+								startTileIndex = i;
 								if(squad.SquadTile == seltile)
-									_id = i;
+									squadTileIndex = i;
 								else
-									_id = -1;
+									squadTileIndex = -1;
 							}
 						}
 				}
@@ -164,33 +163,31 @@ public class CYEFingerDrawPath : MonoBehaviour
 			
 			if(ClosestSquad && ClosestSquad.SquadTile)
 			{
-				if(_OriginalTilesListSelFoundSquadTileID >= 0)
+				if(startTileIndex >= 0)
 				{
 					// Clamp keeps RemoveRange from exceeding the list, leaving at least one tile.
-					if(_OriginalTilesListSelFoundSquadTileID >= TilesList.Count)
-						_OriginalTilesListSelFoundSquadTileID = TilesList.Count-1;
+					if(startTileIndex >= TilesList.Count)
+						startTileIndex = TilesList.Count-1;
 
-					TilesList.RemoveRange(0, _OriginalTilesListSelFoundSquadTileID);
+					TilesList.RemoveRange(0, startTileIndex);
 				}
 
 				if(TilesList.Count > 0)
 				{
-					List<CYEPathVertex> Path = null;
-					
 					Vector2 a = ClosestSquad.SquadTile.TileIndex;
 					Vector2 b = TilesList[0].TileIndex;
 					
-					CYEFindPathCostEvaluatorForInput cef = new CYEFindPathCostEvaluatorForInput();
-					cef.Squad = ClosestSquad;
+					CYEFindPathCostEvaluatorForInput inputEvaluator = new CYEFindPathCostEvaluatorForInput();
+					inputEvaluator.Squad = ClosestSquad;
 				
 					CostEvaluatorForFinger.Finger = this;
 					CostEvaluatorForFinger.Squad = ClosestSquad;
-					CostEvaluatorForFinger.CostEvaluatorForInput = cef;
+					CostEvaluatorForFinger.CostEvaluatorForInput = inputEvaluator;
 
 					
 					List<CYEPathVertex> VertexList = CYEWorldController.Get().WalkingGraph.FindPath(a, b, ClosestSquad.Player, 1, CostEvaluatorForFinger);
 					
-					List<CYETileController> _Path = new List<CYETileController>();
+					List<CYETileController> pathTiles = new List<CYETileController>();
 					
 					if(VertexList != null)
 					{
@@ -198,15 +195,15 @@ public class CYEFingerDrawPath : MonoBehaviour
 						// list.
 						for(int i=0;i < VertexList.Count - 1;i++)
 						{
-							var TileParts = VertexList[i];
+							var pathVertex = VertexList[i];
 							
-							TileParts.Vertex.Position.z = ClosestSquad.transform.position.z;
-							_Path.Add(TileParts.Vertex.Tile);
+							pathVertex.Vertex.Position.z = ClosestSquad.transform.position.z;
+							pathTiles.Add(pathVertex.Vertex.Tile);
 						}
 					}
 					
-					if(_Path.Count > 0)
-						TilesList.InsertRange(0, _Path);
+					if(pathTiles.Count > 0)
+						TilesList.InsertRange(0, pathTiles);
 			
 					// Makes sure the path begins on the squad's own tile.
 					if(ClosestSquad && ClosestSquad.SquadTile != TilesList[0])
