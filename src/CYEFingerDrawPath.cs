@@ -65,7 +65,7 @@ public class CYEFingerDrawPath : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		LineDrawer = Instantiate(LineDrawerPrefab) as CYELineDrawer;
+		LineDrawer = Instantiate(LineDrawerPrefab);
 		LineDrawer.transform.parent = transform;
 	}
 
@@ -219,7 +219,7 @@ public class CYEFingerDrawPath : MonoBehaviour
 		// Start may not have run yet when Ini is first called, or the drawer was destroyed.
 		if(!LineDrawer)
 		{
-			LineDrawer = Instantiate(LineDrawerPrefab) as CYELineDrawer;
+			LineDrawer = Instantiate(LineDrawerPrefab);
 			LineDrawer.transform.parent = transform;
 		}
 

@@ -832,7 +832,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 					position = CYEWorldController.Rotate2DPointAroundPivot(position, PivotPostition, add);
 				}
 				int newCountIndex = Mathf.Max(i, 0);
-				GameObject obj = Instantiate(CYEMainConfig.Get().InputSettings.SquadSmoothCountButtonPrefab, position, Quaternion.identity) as GameObject;
+				GameObject obj = Instantiate(CYEMainConfig.Get().InputSettings.SquadSmoothCountButtonPrefab, position, Quaternion.identity);
 				obj.transform.parent = parent;
 				obj.transform.localScale *= ScaleFactor;
 
