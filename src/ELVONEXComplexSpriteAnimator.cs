@@ -153,25 +153,24 @@ public class ELVONEXComplexSpriteAnimator : MonoBehaviour
                                 item.DelayBetweenLoops == new_anim_set.DelayBetweenLoops &&
                                 item.DelayBetweenLoopsCounter == new_anim_set.DelayBetweenLoopsCounter)
                             {
-                                bool HasTheSameKeyFrames = true;
+                                bool KeyFramesDiffer = true;
                                 if(item.KeyFrames.Length == new_anim_set.KeyFrames.Length)
                                 {
-                                    // Here HasTheSameKeyFrames is true when the frames differ.
-                                    // When the frame counts differ, it stays true, so the clip is
-                                    // added.
-                                    HasTheSameKeyFrames = false;
+                                    // When the frame counts differ, KeyFramesDiffer stays true,
+                                    // so the clip is added.
+                                    KeyFramesDiffer = false;
                                     for(int i = 0; i < item.KeyFrames.Length; i++)
                                     {
                                         if(item.KeyFrames[i]._sprite != new_anim_set.KeyFrames[i]._sprite ||
                                             item.KeyFrames[i]._time != new_anim_set.KeyFrames[i]._time)
                                         {
-                                            HasTheSameKeyFrames = true;
+                                            KeyFramesDiffer = true;
                                             break;
                                         }
                                     }
                                 }
 
-                                if(!HasTheSameKeyFrames)
+                                if(!KeyFramesDiffer)
                                 {
                                     ExistsInAnimationsGroup = true;
                                 }
