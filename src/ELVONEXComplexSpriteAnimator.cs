@@ -337,7 +337,6 @@ public class ELVONEXComplexSpriteAnimator : MonoBehaviour
             }
         }
 
-        bool success = false;
         if(ShowDebug) Debug.Log("shouldChangeAnimation " + shouldChangeAnimation);
 
         if (forceRestart || shouldChangeAnimation || (!animationValid && (startDefault|| animation_name!=string.Empty)))
@@ -375,7 +374,6 @@ public class ELVONEXComplexSpriteAnimator : MonoBehaviour
                         UpdateDelayBetweenFramesCounter(0);
                         CurrentFrame = 0;
                         StartCurrentAnimation();
-                        success = true;
                         break;
                     }
                 }
