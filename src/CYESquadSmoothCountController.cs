@@ -1010,22 +1010,22 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			if (SmoothControllTouchFingerID != -1)
 			{
 				bool isSomeTouch = false;
-				bool sameFingerStoppedOrIsntExisting = true;
-				bool stopSmoothButtonIsDown = false;
+				bool trackedFingerFound = true;
+				bool trackedFingerLifted = false;
 				if (Input.touchCount > 0)
 				{
-					sameFingerStoppedOrIsntExisting = false;
+					trackedFingerFound = false;
 					for (int i = 0; i < Input.touchCount; ++i)
 					{
 						if (Input.GetTouch(i).fingerId == SmoothControllTouchFingerID)
 						{
-							sameFingerStoppedOrIsntExisting = true;
+							trackedFingerFound = true;
 						}
 						if (Input.GetTouch(i).phase == TouchPhase.Canceled || Input.GetTouch(i).phase == TouchPhase.Ended)
 						{
 							if (Input.GetTouch(i).fingerId == SmoothControllTouchFingerID && SmoothControllTouchFingerID != -1)
 							{
-								stopSmoothButtonIsDown = true;
+								trackedFingerLifted = true;
 							}
 							// An ended or cancelled touch counts as no touch; the scan goes on to
 							// the others.
@@ -1038,13 +1038,13 @@ public class CYESquadSmoothCountController : MonoBehaviour
 				{
 					if (SmoothControllTouchFingerID != -1)
 					{
-						stopSmoothButtonIsDown = true;
+						trackedFingerLifted = true;
 					}
 					Debug.Log("Input.touchCount <= 0? SmoothControllTouchFingerID = -1");
 					SmoothControllTouchFingerID = -1;
 				}
 				
-				if (!sameFingerStoppedOrIsntExisting || stopSmoothButtonIsDown)
+				if (!trackedFingerFound || trackedFingerLifted)
 				{
 					if (listOfButtons.Count > 0 && listOfButtons[0] && TimeFromLastSmooth >= DragTimeToStartSmooth)
 					{
