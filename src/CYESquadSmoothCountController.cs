@@ -266,37 +266,37 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			{
 				// The angles are in radians: ±π/4, ±π/2, ±3π/4 and π. They rotate the arc away
 				// from the nearby edge or corner.
-				ArcCenterAngle = 2.3561945f;
+				ArcCenterAngle = Mathf.PI * 0.75f;
 				SideOfTheRibbon = RibbonSide.BottomLeft;
 			}
 			else if (LastDragPostitionBeforeSmooth.x <= minDistanceFromCenter.x && LastDragPostitionBeforeSmooth.y <= minDistanceFromCenter.y)
 			{
-				ArcCenterAngle = -0.7853982f;
+				ArcCenterAngle = -Mathf.PI / 4;
 				SideOfTheRibbon = RibbonSide.TopRight;
 			}
 			else if (LastDragPostitionBeforeSmooth.x <= minDistanceFromCenter.x && LastDragPostitionBeforeSmooth.y >= maxDistanceFromCenter.y)
 			{
-				ArcCenterAngle = -2.3561945f;
+				ArcCenterAngle = -Mathf.PI * 0.75f;
 				SideOfTheRibbon = RibbonSide.BottomRight;
 			}
 			else if (LastDragPostitionBeforeSmooth.x >= maxDistanceFromCenter.x && LastDragPostitionBeforeSmooth.y <= minDistanceFromCenter.y)
 			{
-				ArcCenterAngle = 0.7853982f;
+				ArcCenterAngle = Mathf.PI / 4;
 				SideOfTheRibbon = RibbonSide.TopLeft;
 			}
 			else if (LastDragPostitionBeforeSmooth.x <= minDistanceFromCenter.x)
 			{
-				ArcCenterAngle = -1.5707964f;
+				ArcCenterAngle = -Mathf.PI / 2;
 				SideOfTheRibbon = RibbonSide.TopRight;
 			}
 			else if (LastDragPostitionBeforeSmooth.x >= maxDistanceFromCenter.x)
 			{
-				ArcCenterAngle = 1.5707964f;
+				ArcCenterAngle = Mathf.PI / 2;
 				SideOfTheRibbon = RibbonSide.TopLeft;
 			}
 			else if (LastDragPostitionBeforeSmooth.y >= maxDistanceFromCenter.y)
 			{
-				ArcCenterAngle = 3.1415927f;
+				ArcCenterAngle = Mathf.PI;
 				SideOfTheRibbon = RibbonSide.Bottom;
 			}
 			else if (LastDragPostitionBeforeSmooth.y <= minDistanceFromCenter.y)
@@ -308,7 +308,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			{
 				// Away from every edge the panel uses the same layout as near the top of the
 				// screen, the Bottom ribbon turned by π.
-				ArcCenterAngle = 3.1415927f;
+				ArcCenterAngle = Mathf.PI;
 				SideOfTheRibbon = RibbonSide.Bottom;
 			}
 
