@@ -203,7 +203,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			{
 				for (int i = (int)(newAmountInSquad) - 1; i > 0; i--)
 				{
-					newList.Add((float)(i));
+					newList.Add(i);
 				}
 			}
 			else
@@ -1377,7 +1377,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 				prevMaxAngle = p2;
 			}
 
-			float expand = ((RectTransform)listOfButtons[listOfButtons.Count - 1].transform.transform).sizeDelta.x * ScaleFactor;
+			float expand = ((RectTransform)listOfButtons[listOfButtons.Count - 1].transform).sizeDelta.x * ScaleFactor;
 			float radianAngleStep = ArcSpreadAngle * 0.8f * Mathf.Deg2Rad;
 			calculatedPos.z = PivotPostition.z;
 
@@ -1385,11 +1385,11 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			{
 				if (!IsPanelHover)
 				{
-					IsPanelHover = GetIsPanelHover((Vector2)newScreenPosition);
+					IsPanelHover = GetIsPanelHover(newScreenPosition);
 				}
 				if (!IsPanelHover && SmoothCountDisplay && SmoothCountDisplay.GetComponent<Collider2D>())
 				{
-					if (SmoothCountDisplay.GetComponent<Collider2D>().OverlapPoint((Vector2)newScreenPosition))
+					if (SmoothCountDisplay.GetComponent<Collider2D>().OverlapPoint(newScreenPosition))
 					{
 						IsPanelHover = true;
 					}
