@@ -1224,8 +1224,6 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			}
 		}
 
-		Vector3 newScreenPos = newScreenPosition;
-
 
 		if (listOfButtons.Count > 1 && Needle && listOfButtons[0] && listOfButtons[1] &&
 			listOfButtons[listOfButtons.Count - 1])
@@ -1295,7 +1293,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 				}
 			}
 
-			Vector3 calculatedPos = newScreenPos;
+			Vector3 calculatedPos = newScreenPosition;
 			if (CurrentPressedButton && TimeFromLastSmooth < DragTimeToStartSmooth)
 			{
 				calculatedPos = CurrentPressedButton.transform.position;
@@ -1416,7 +1414,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 				{
 					// The hold timer only advances once the pointer is more than 2 pixels (3 with
 					// a pressed button) from where the hold began.
-					if ((LastDragPostitionBeforeSmooth - newScreenPos).magnitude > ((CurrentPressedButton)?3:2))
+					if ((LastDragPostitionBeforeSmooth - newScreenPosition).magnitude > ((CurrentPressedButton)?3:2))
 					{
 						canIncreaseTimer = true;
 					}
@@ -1453,7 +1451,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			minAngle = Mathf.Clamp(newAngle, prevMaxAngle, prevMinAngle);
 			if (TimeFromLastSmooth < DragTimeToStartSmooth && !IsSavedPrevPos)
 			{
-				LastDragPostitionBeforeSmooth = newScreenPos;
+				LastDragPostitionBeforeSmooth = newScreenPosition;
 				IsSavedPrevPos = true;
 			}
 			if (TimeFromLastSmooth < DragTimeToStartSmooth && canIncreaseTimer && IsPanelHover)
