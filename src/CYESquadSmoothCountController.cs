@@ -1609,10 +1609,10 @@ public class CYESquadSmoothCountController : MonoBehaviour
 								                                                    SmoothCountDisplay.transform.position.y,
 								                                                    SmoothCountDisplay.transform.position.z);
 							 }
-							Text text2 = SmoothCountDisplay.GetComponentInChildren<Text>();
-							if (text2)
+							Text smoothCountText = SmoothCountDisplay.GetComponentInChildren<Text>();
+							if (smoothCountText)
 							{
-								text2.text = (numberOfRealPeople).ToString();
+								smoothCountText.text = (numberOfRealPeople).ToString();
 							}
 							foreach (CYESquadCountButtonController button in listOfButtons)
 							{
@@ -1777,8 +1777,8 @@ public class CYESquadSmoothCountController : MonoBehaviour
 
 			if (FingerPivot && FingerPivot.GetActive())
 			{
-				float customAdd = Needle.transform.rotation.eulerAngles.z + 180f;
-				FingerPivot.transform.localRotation = Quaternion.Euler(0, 0, customAdd);
+				float fingerAngle = Needle.transform.rotation.eulerAngles.z + 180f;
+				FingerPivot.transform.localRotation = Quaternion.Euler(0, 0, fingerAngle);
 			}
 		}
 
