@@ -34,14 +34,12 @@ public class ELVONEXEmoKid : MonoBehaviour
     {
         if (SpriteRendererToFadeOut)
         {
-            var color = SpriteRendererToFadeOut.color;
-            DefaultFadeOutAlpha = color.a;
+            DefaultFadeOutAlpha = SpriteRendererToFadeOut.color.a;
         }
 
         if (TextMeshToFadeOut)
         {
-            var color = TextMeshToFadeOut.color;
-            DefaultTextFadeOutAlpha = color.a;
+            DefaultTextFadeOutAlpha = TextMeshToFadeOut.color.a;
         }
     }
 
