@@ -94,11 +94,11 @@ public class CYEFindPathCostEvaluatorForInput : CYEFindPathCostEvaluator
 
         // Tiny tie-breaker from tile position and index so equal routes resolve the same way every
         // time; the edge length term (×0.1) favours shorter steps.
-        float random = (edge.ConnectTo.Tile.transform.position.x + edge.ConnectTo.Tile.transform.position.y * 1.12345f) * 0.001f;
-        random += edge.ConnectTo.Index * 0.0001f;
-        random += (edge.ConnectFrom.Index2D - edge.ConnectTo.Index2D).magnitude * 0.1f;
+        float tieBreaker = (edge.ConnectTo.Tile.transform.position.x + edge.ConnectTo.Tile.transform.position.y * 1.12345f) * 0.001f;
+        tieBreaker += edge.ConnectTo.Index * 0.0001f;
+        tieBreaker += (edge.ConnectFrom.Index2D - edge.ConnectTo.Index2D).magnitude * 0.1f;
 
-        cost += random;
+        cost += tieBreaker;
 
         bool haveSquad = Squad != null;
 
@@ -195,7 +195,7 @@ public class CYEFindPathCostEvaluatorForInput : CYEFindPathCostEvaluator
         // cost stays non-negative.
         if (cost < 0)
         {
-            return random;
+            return tieBreaker;
         }
 
         return cost;
