@@ -64,26 +64,26 @@ public class ELVONEXEmoKid : MonoBehaviour
 
             if (SpriteRendererToFadeOut || TextMeshToFadeOut)
             {
-                float deltatimes = GetFadeOutDelta();
+                float fadeFraction = GetFadeOutDelta();
 
                 // Only powers above 1 are applied. They keep the object opaque for longer, so with
                 // power 2, a fraction of 0.5 leaves 75% of the alpha.
                 if (PowOfFade > 1)
                 {
-                    deltatimes = Mathf.Pow(deltatimes, PowOfFade);
+                    fadeFraction = Mathf.Pow(fadeFraction, PowOfFade);
                 }
 
                 if (SpriteRendererToFadeOut)
                 {
                     Color c = SpriteRendererToFadeOut.color;
-                    c.a = DefaultFadeOutAlpha * (1 - deltatimes);
+                    c.a = DefaultFadeOutAlpha * (1 - fadeFraction);
                     SpriteRendererToFadeOut.color = c;
                 }
 
                 if (TextMeshToFadeOut)
                 {
                     Color c = TextMeshToFadeOut.color;
-                    c.a = DefaultTextFadeOutAlpha * (1 - deltatimes);
+                    c.a = DefaultTextFadeOutAlpha * (1 - fadeFraction);
                     TextMeshToFadeOut.color = c;
                 }
             }
