@@ -33,15 +33,15 @@ public class ELVONEXEnableForSpecificPlayer : MonoBehaviour
         {
             var pos = transform.position;
 
-            Transform test = transform.parent;
-            while (test)
+            Transform ancestor = transform.parent;
+            while (ancestor)
             {
-                if (test.name.Contains("Visual"))
+                if (ancestor.name.Contains("Visual"))
                 {
-                    pos = (test.parent ? test.parent : test).position;
+                    pos = (ancestor.parent ? ancestor.parent : ancestor).position;
                     break;
                 }
-                test = test.parent;
+                ancestor = ancestor.parent;
             }
 
             tileController = CYEWorldController.Get().GetTileControllerAt(pos);
