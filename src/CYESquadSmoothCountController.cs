@@ -203,7 +203,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			{
 				for (int i = (int)(newAmountInSquad) - 1; i > 0; i--)
 				{
-					newList.Add((float)(i));
+					newList.Add(i);
 				}
 			}
 			else
@@ -266,37 +266,37 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			{
 				// The angles are in radians: ±π/4, ±π/2, ±3π/4 and π. They rotate the arc away
 				// from the nearby edge or corner.
-				ArcCenterAngle = 2.3561945f;
+				ArcCenterAngle = Mathf.PI * 0.75f;
 				SideOfTheRibbon = RibbonSide.BottomLeft;
 			}
 			else if (LastDragPostitionBeforeSmooth.x <= minDistanceFromCenter.x && LastDragPostitionBeforeSmooth.y <= minDistanceFromCenter.y)
 			{
-				ArcCenterAngle = -0.7853982f;
+				ArcCenterAngle = -Mathf.PI / 4;
 				SideOfTheRibbon = RibbonSide.TopRight;
 			}
 			else if (LastDragPostitionBeforeSmooth.x <= minDistanceFromCenter.x && LastDragPostitionBeforeSmooth.y >= maxDistanceFromCenter.y)
 			{
-				ArcCenterAngle = -2.3561945f;
+				ArcCenterAngle = -Mathf.PI * 0.75f;
 				SideOfTheRibbon = RibbonSide.BottomRight;
 			}
 			else if (LastDragPostitionBeforeSmooth.x >= maxDistanceFromCenter.x && LastDragPostitionBeforeSmooth.y <= minDistanceFromCenter.y)
 			{
-				ArcCenterAngle = 0.7853982f;
+				ArcCenterAngle = Mathf.PI / 4;
 				SideOfTheRibbon = RibbonSide.TopLeft;
 			}
 			else if (LastDragPostitionBeforeSmooth.x <= minDistanceFromCenter.x)
 			{
-				ArcCenterAngle = -1.5707964f;
+				ArcCenterAngle = -Mathf.PI / 2;
 				SideOfTheRibbon = RibbonSide.TopRight;
 			}
 			else if (LastDragPostitionBeforeSmooth.x >= maxDistanceFromCenter.x)
 			{
-				ArcCenterAngle = 1.5707964f;
+				ArcCenterAngle = Mathf.PI / 2;
 				SideOfTheRibbon = RibbonSide.TopLeft;
 			}
 			else if (LastDragPostitionBeforeSmooth.y >= maxDistanceFromCenter.y)
 			{
-				ArcCenterAngle = 3.1415927f;
+				ArcCenterAngle = Mathf.PI;
 				SideOfTheRibbon = RibbonSide.Bottom;
 			}
 			else if (LastDragPostitionBeforeSmooth.y <= minDistanceFromCenter.y)
@@ -308,7 +308,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			{
 				// Away from every edge the panel uses the same layout as near the top of the
 				// screen, the Bottom ribbon turned by π.
-				ArcCenterAngle = 3.1415927f;
+				ArcCenterAngle = Mathf.PI;
 				SideOfTheRibbon = RibbonSide.Bottom;
 			}
 
@@ -832,7 +832,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 					position = CYEWorldController.Rotate2DPointAroundPivot(position, PivotPostition, add);
 				}
 				int newCountIndex = Mathf.Max(i, 0);
-				GameObject obj = Instantiate(CYEMainConfig.Get().InputSettings.SquadSmoothCountButtonPrefab, position, Quaternion.identity) as GameObject;
+				GameObject obj = Instantiate(CYEMainConfig.Get().InputSettings.SquadSmoothCountButtonPrefab, position, Quaternion.identity);
 				obj.transform.parent = parent;
 				obj.transform.localScale *= ScaleFactor;
 
@@ -1010,22 +1010,22 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			if (SmoothControllTouchFingerID != -1)
 			{
 				bool isSomeTouch = false;
-				bool sameFingerStoppedOrIsntExisting = true;
-				bool stopSmoothButtonIsDown = false;
+				bool trackedFingerFound = true;
+				bool trackedFingerLifted = false;
 				if (Input.touchCount > 0)
 				{
-					sameFingerStoppedOrIsntExisting = false;
+					trackedFingerFound = false;
 					for (int i = 0; i < Input.touchCount; ++i)
 					{
 						if (Input.GetTouch(i).fingerId == SmoothControllTouchFingerID)
 						{
-							sameFingerStoppedOrIsntExisting = true;
+							trackedFingerFound = true;
 						}
 						if (Input.GetTouch(i).phase == TouchPhase.Canceled || Input.GetTouch(i).phase == TouchPhase.Ended)
 						{
 							if (Input.GetTouch(i).fingerId == SmoothControllTouchFingerID && SmoothControllTouchFingerID != -1)
 							{
-								stopSmoothButtonIsDown = true;
+								trackedFingerLifted = true;
 							}
 							// An ended or cancelled touch counts as no touch; the scan goes on to
 							// the others.
@@ -1038,13 +1038,13 @@ public class CYESquadSmoothCountController : MonoBehaviour
 				{
 					if (SmoothControllTouchFingerID != -1)
 					{
-						stopSmoothButtonIsDown = true;
+						trackedFingerLifted = true;
 					}
 					Debug.Log("Input.touchCount <= 0? SmoothControllTouchFingerID = -1");
 					SmoothControllTouchFingerID = -1;
 				}
 				
-				if (!sameFingerStoppedOrIsntExisting || stopSmoothButtonIsDown)
+				if (!trackedFingerFound || trackedFingerLifted)
 				{
 					if (listOfButtons.Count > 0 && listOfButtons[0] && TimeFromLastSmooth >= DragTimeToStartSmooth)
 					{
@@ -1224,8 +1224,6 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			}
 		}
 
-		Vector3 newScreenPos = newScreenPosition;
-
 
 		if (listOfButtons.Count > 1 && Needle && listOfButtons[0] && listOfButtons[1] &&
 			listOfButtons[listOfButtons.Count - 1])
@@ -1295,7 +1293,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 				}
 			}
 
-			Vector3 calculatedPos = newScreenPos;
+			Vector3 calculatedPos = newScreenPosition;
 			if (CurrentPressedButton && TimeFromLastSmooth < DragTimeToStartSmooth)
 			{
 				calculatedPos = CurrentPressedButton.transform.position;
@@ -1377,7 +1375,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 				prevMaxAngle = p2;
 			}
 
-			float expand = ((RectTransform)listOfButtons[listOfButtons.Count - 1].transform.transform).sizeDelta.x * ScaleFactor;
+			float expand = ((RectTransform)listOfButtons[listOfButtons.Count - 1].transform).sizeDelta.x * ScaleFactor;
 			float radianAngleStep = ArcSpreadAngle * 0.8f * Mathf.Deg2Rad;
 			calculatedPos.z = PivotPostition.z;
 
@@ -1385,11 +1383,11 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			{
 				if (!IsPanelHover)
 				{
-					IsPanelHover = GetIsPanelHover((Vector2)newScreenPosition);
+					IsPanelHover = GetIsPanelHover(newScreenPosition);
 				}
 				if (!IsPanelHover && SmoothCountDisplay && SmoothCountDisplay.GetComponent<Collider2D>())
 				{
-					if (SmoothCountDisplay.GetComponent<Collider2D>().OverlapPoint((Vector2)newScreenPosition))
+					if (SmoothCountDisplay.GetComponent<Collider2D>().OverlapPoint(newScreenPosition))
 					{
 						IsPanelHover = true;
 					}
@@ -1416,7 +1414,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 				{
 					// The hold timer only advances once the pointer is more than 2 pixels (3 with
 					// a pressed button) from where the hold began.
-					if ((LastDragPostitionBeforeSmooth - newScreenPos).magnitude > ((CurrentPressedButton)?3:2))
+					if ((LastDragPostitionBeforeSmooth - newScreenPosition).magnitude > ((CurrentPressedButton)?3:2))
 					{
 						canIncreaseTimer = true;
 					}
@@ -1453,7 +1451,7 @@ public class CYESquadSmoothCountController : MonoBehaviour
 			minAngle = Mathf.Clamp(newAngle, prevMaxAngle, prevMinAngle);
 			if (TimeFromLastSmooth < DragTimeToStartSmooth && !IsSavedPrevPos)
 			{
-				LastDragPostitionBeforeSmooth = newScreenPos;
+				LastDragPostitionBeforeSmooth = newScreenPosition;
 				IsSavedPrevPos = true;
 			}
 			if (TimeFromLastSmooth < DragTimeToStartSmooth && canIncreaseTimer && IsPanelHover)
@@ -1611,10 +1609,10 @@ public class CYESquadSmoothCountController : MonoBehaviour
 								                                                    SmoothCountDisplay.transform.position.y,
 								                                                    SmoothCountDisplay.transform.position.z);
 							 }
-							Text text2 = SmoothCountDisplay.GetComponentInChildren<Text>();
-							if (text2)
+							Text smoothCountText = SmoothCountDisplay.GetComponentInChildren<Text>();
+							if (smoothCountText)
 							{
-								text2.text = (numberOfRealPeople).ToString();
+								smoothCountText.text = (numberOfRealPeople).ToString();
 							}
 							foreach (CYESquadCountButtonController button in listOfButtons)
 							{
@@ -1779,8 +1777,8 @@ public class CYESquadSmoothCountController : MonoBehaviour
 
 			if (FingerPivot && FingerPivot.GetActive())
 			{
-				float customAdd = Needle.transform.rotation.eulerAngles.z + 180f;
-				FingerPivot.transform.localRotation = Quaternion.Euler(0, 0, customAdd);
+				float fingerAngle = Needle.transform.rotation.eulerAngles.z + 180f;
+				FingerPivot.transform.localRotation = Quaternion.Euler(0, 0, fingerAngle);
 			}
 		}
 
