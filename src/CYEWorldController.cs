@@ -705,10 +705,10 @@ public class CYEWorldController : MonoBehaviour
 		TributeStartDelay -= Time.deltaTime;
 		// Animated tribute icons stay hidden until a one-second start delay runs out. Icons
 		// without animation show at once.
-		bool WasStart = TributeStartDelay <= 0;
+		bool TributeDelayPassed = TributeStartDelay <= 0;
 		foreach(CYETributeIcon TI in AllTributeIcons)
 		{
-		   bool NeedBeActive = (TI.WithAnimation?WasStart:true);
+		   bool NeedBeActive = (TI.WithAnimation?TributeDelayPassed:true);
 		   bool WasCheckTransformOfParabolic = false;
 		   // The arc motion is reset when an icon first turns active, so it starts from where the
 		   // icon is now.
@@ -1645,8 +1645,8 @@ public class CYEWorldController : MonoBehaviour
 	  {
 		  // Tribute is split into icons of at most MaxBeerTributeCountPerIcon each. For example,
 		  // 25 with a cap of 10 gives icons of 10, 10 and 5.
-		  int CurX = Mathf.Min(CurrentBeerCount, CYEMainConfig.Get().GameplaySettings.MaxBeerTributeCountPerIcon);
-		  CurrentBeerCount -= CurX;
+		  int IconTributeCount = Mathf.Min(CurrentBeerCount, CYEMainConfig.Get().GameplaySettings.MaxBeerTributeCountPerIcon);
+		  CurrentBeerCount -= IconTributeCount;
 		  GameObject NewInstance = Instantiate(CYEMainConfig.Get().GameplaySettings.BeerTributeIconPrefab, position, UnityEngine.Quaternion.Euler(0,0,0))
 			  as GameObject;
 		  
@@ -1657,7 +1657,7 @@ public class CYEWorldController : MonoBehaviour
 		  {
 			  CYETributeIcon NewInstanceTributeIcon = NewInstance.GetComponent<CYETributeIcon>();
 			  if(NewInstanceTributeIcon)
-			  	NewInstanceTributeIcon.TributeCount = CurX;
+			  	NewInstanceTributeIcon.TributeCount = IconTributeCount;
 
 			  CYEParabolicMove NewInstanceParabolicMove = NewInstance.GetComponent<CYEParabolicMove>();
 			  if(NewInstanceParabolicMove)
@@ -1932,14 +1932,14 @@ public class CYEWorldController : MonoBehaviour
   {
       List<CYESquadController> squad = null;
 
-      CYETileController MyTile3 = GetTileControllerAt(position);
+      CYETileController MyTile = GetTileControllerAt(position);
 
-      if (MyTile3)
+      if (MyTile)
       {
 	      if(!AnimalsToo)
-	          squad = MyTile3.SquadsList;
+	          squad = MyTile.SquadsList;
 	      else
-	          squad = MyTile3.AllSquadsList;
+	          squad = MyTile.AllSquadsList;
       }
 
       return squad;
@@ -2068,40 +2068,40 @@ public class CYEWorldController : MonoBehaviour
   
   public CYEBuildingController GetBuildingAt(Vector3 position)
   {
-       CYETileController MyTile3 = GetTileControllerAt(position);
+       CYETileController MyTile = GetTileControllerAt(position);
         
-        if (MyTile3)
-            return MyTile3.BuildingOnTile;
+        if (MyTile)
+            return MyTile.BuildingOnTile;
 
         return null;
   }
 
   public CYESetupSlotController GetSetupSlotAt(Vector3 position)
   {
-       CYETileController MyTile3 = GetTileControllerAt(position);
+       CYETileController MyTile = GetTileControllerAt(position);
         
-       if (MyTile3)
-            return MyTile3.SetupSlotOnTile;
+       if (MyTile)
+            return MyTile.SetupSlotOnTile;
 
         return null;
   }
 
   public CYEResourceController GetResourceAt(Vector3 position)
   {
-      CYETileController MyTile3 = GetTileControllerAt(position);
+      CYETileController MyTile = GetTileControllerAt(position);
         
-    if (MyTile3)
-      return MyTile3.ResourceOnTile;
+    if (MyTile)
+      return MyTile.ResourceOnTile;
 
     return null;
   }
 
   public List<CYEItem> GetItemsAt(Vector3 position)
   {
-      CYETileController MyTile3 = GetTileControllerAt(position);
+      CYETileController MyTile = GetTileControllerAt(position);
         
-      if (MyTile3)
-            return MyTile3.AllItemsList;
+      if (MyTile)
+            return MyTile.AllItemsList;
 
       return null;
   }
@@ -2246,16 +2246,16 @@ public class CYEWorldController : MonoBehaviour
 					    if(i == 0 && k == 0)
 						  continue;
 						
-						CYETileController SoboustriaTile = GetTileAtIndex(x+i, y+k); 
-						if(SoboustriaTile)
+						CYETileController NeighbourTile = GetTileAtIndex(x+i, y+k); 
+						if(NeighbourTile)
 					    {
-							if(!SoboustriaTile.Enterable)
+							if(!NeighbourTile.Enterable)
 							  continue;
 
 							// The edge cost is the average of the two tiles' speed multipliers.
 							// Diagonal steps get a 1.1 weight; for example, multipliers of 1 and
 							// 0.5 give 0.75, and 0.825 on a diagonal.
-							float Speed = NowTile.MovementSpeedMultiplier * 0.5f + SoboustriaTile.MovementSpeedMultiplier * 0.5f;
+							float Speed = NowTile.MovementSpeedMultiplier * 0.5f + NeighbourTile.MovementSpeedMultiplier * 0.5f;
 							if(i*k != 0)
 							    Speed *= 1.1f;
 							walkingGraph.AddEdge(new Vector2(x,y), new Vector2(x+i,y+k), Speed);
