@@ -60,8 +60,7 @@ public class CYEWorldController : MonoBehaviour
 	   UnscaledTimeSinceAwake = 0f;
 	   CYEWorldController.CanFindInstance = true;
 
-	   AudioClip[] arr = Resources.FindObjectsOfTypeAll<AudioClip>();
-		foreach (AudioClip item in arr)
+		foreach (AudioClip item in Resources.FindObjectsOfTypeAll<AudioClip>())
 		{
 			if(!item.preloadAudioData)
 			  item.UnloadAudioData();
@@ -677,8 +676,7 @@ public class CYEWorldController : MonoBehaviour
           UIScaleFactor = MainCamera.Multiplier;
 
 
-		float NormalPixelSize = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0)).x - Camera.main.ScreenToWorldPoint(new Vector3(1, 0, 0)).x;
-		PixelSize = NormalPixelSize;
+		PixelSize = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0)).x - Camera.main.ScreenToWorldPoint(new Vector3(1, 0, 0)).x;
 
 
 		  if(CYEIngameUI.Get())
@@ -1227,8 +1225,7 @@ public class CYEWorldController : MonoBehaviour
 	  CYEDialogueSet d = stuffToShow.gameObject.GetComponent<CYEDialogueSet>();
 	  if(d)
 	  {
-		  bool answer = CYEDialogueUI.Get().AddNewDialogue(d);
-		  if(answer)
+		  if(CYEDialogueUI.Get().AddNewDialogue(d))
 	   	    return CYEDialogueUI.Get().ShowNewDialogue(stuffToShow.name);
     	  else
 		    return false;
@@ -1291,13 +1288,13 @@ public class CYEWorldController : MonoBehaviour
 	   if(!spriteRenderer2Update.sprite || spriteRenderer2Update.sprite.texture != defaultSprite.texture || spriteRenderer2Update.sprite.rect.min != NowMorphRect.min || spriteRenderer2Update.sprite.rect.max != NowMorphRect.max)
 	   {
 			   Vector2 pivot = defaultSprite.pivot;
-			   pivot.x/=(float)(defaultSprite.rect.width);
-			   pivot.y/=(float)(defaultSprite.rect.height);
+			   pivot.x/=defaultSprite.rect.width;
+			   pivot.y/=defaultSprite.rect.height;
 			   pivot.y+=yPivotOffset;
 
 			   // The pivot is rescaled by the height that was actually kept, so the sprite stays
 			   // anchored. Zero height leaves the pivot as it was.
-			   float realMorphValue = (float)(Mathf.RoundToInt(defaultSprite.rect.height * delta)) / (float)(defaultSprite.rect.height);
+			   float realMorphValue = (float)(Mathf.RoundToInt(defaultSprite.rect.height * delta)) / defaultSprite.rect.height;
 			   if(inverse)
 			     pivot.y = 1f-pivot.y;
 			   if(realMorphValue != 0)
@@ -2021,15 +2018,12 @@ public class CYEWorldController : MonoBehaviour
 
   public List<CYESquadController> GetSquadAtIndex(Vector3 position, bool AnimalsToo = false)
   {
-	  List<CYESquadController> squad = null;
-	  
       Vector3 MyPosition;
       MyPosition = new Vector3();
 	  MyPosition.x = GlobalBoundsMin.x + position.x + 0.5f;
 	  MyPosition.y = GlobalBoundsMin.y + position.y + 0.5f;
 
-	  squad = GetSquadAt(MyPosition, AnimalsToo);
-	  return squad;
+	  return GetSquadAt(MyPosition, AnimalsToo);
   }
 
   public CYETileController GetTileControllerAt(Vector3 position)
@@ -2129,8 +2123,7 @@ public class CYEWorldController : MonoBehaviour
 
   public static Vector3 Rotate2DPointAroundPivot(Vector3 point, Vector3 pivot, float angle)
   {
-      Quaternion TempAngle = Quaternion.EulerAngles(new Vector3(0, 0f, angle));
-	  return TempAngle * (point - pivot) + pivot;
+	  return Quaternion.EulerAngles(new Vector3(0, 0f, angle)) * (point - pivot) + pivot;
   }
 
     /**
