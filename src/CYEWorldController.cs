@@ -224,7 +224,7 @@ public class CYEWorldController : MonoBehaviour
 	public List<CYETileController> LastPlayer2DeathsOnTiles = new List<CYETileController>();
 
 	[HideInInspector]
-	public CYESquadController[] CurrentControlledSquadForPlayer = new CYESquadController[4];
+	public CYESquadController[] CurrentControlledSquadForPlayer = new CYESquadController[(int)CYE_PLAYER.MAX];
 
 	[HideInInspector]
 	public List<CYEHumanArmyController> HumanArmyControllers = new List<CYEHumanArmyController>();
