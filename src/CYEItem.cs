@@ -93,14 +93,13 @@ public class CYEItem : MonoBehaviour
 
             // The shadow is a copy offset by 0.015 down-right and drawn one sorting step behind
             // the main text.
-            GameObject shadowGameObject = (GameObject)Instantiate(debugGameObject);
+            GameObject shadowGameObject = Instantiate(debugGameObject);
             shadowGameObject.transform.parent = transform;
             shadowGameObject.transform.localPosition = debugGameObject.transform.localPosition + new Vector3(0.015f, -0.015f, 0);
             shadowGameObject.transform.localScale = debugGameObject.transform.localScale;
             DebugTextMeshShadow = shadowGameObject.GetComponent<TextMesh>();
             DebugTextMeshShadow.color = Color.black;
-            MeshRenderer debugTextMeshRenderer = DebugTextMeshShadow.GetComponent<MeshRenderer>();
-            debugTextMeshRenderer.sortingOrder = -1;
+            DebugTextMeshShadow.GetComponent<MeshRenderer>().sortingOrder = -1;
         }
 
 
@@ -141,7 +140,7 @@ public class CYEItem : MonoBehaviour
 
         if (SpawnEffectPrefab)
         {
-            GameObject tmpEffect = (GameObject)Instantiate(SpawnEffectPrefab, transform.position, Quaternion.identity);
+            Instantiate(SpawnEffectPrefab, transform.position, Quaternion.identity);
         }
     }
 
@@ -198,7 +197,7 @@ public class CYEItem : MonoBehaviour
         // scene unloads and startup cleanup produce no bursts.
         if (WasAwake && CanSpawnDestroyEffect && CYEWorldController.Get() && (CYEWorldController.Get().TimeSinceAwake > 3f) && DestroyEffectPrefab)
         {
-            GameObject tmpEffect = (GameObject)Instantiate(DestroyEffectPrefab, transform.position, Quaternion.identity);
+            GameObject tmpEffect = Instantiate(DestroyEffectPrefab, transform.position, Quaternion.identity);
             tmpEffect.transform.parent = CYEWorldController.Get().transform;
         }
     }
