@@ -60,7 +60,7 @@ public class CYEGameplaySettings {
     public bool HideAdditionalGoalsBeforeMain;
 
     /// <summary>
-    /// When true, the hints option is presumably reset to DefaultShowHints.
+    /// When true, DefaultShowHints decides whether hints show, over the player's saved choice.
     /// </summary>
     public bool ForceSetShowHintsToDefault = false;
     public bool DefaultShowHints = true;
