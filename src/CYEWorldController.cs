@@ -60,8 +60,7 @@ public class CYEWorldController : MonoBehaviour
 	   UnscaledTimeSinceAwake = 0f;
 	   CYEWorldController.CanFindInstance = true;
 
-	   AudioClip[] arr = Resources.FindObjectsOfTypeAll<AudioClip>();
-		foreach (AudioClip item in arr)
+		foreach (AudioClip item in Resources.FindObjectsOfTypeAll<AudioClip>())
 		{
 			if(!item.preloadAudioData)
 			  item.UnloadAudioData();
@@ -225,7 +224,7 @@ public class CYEWorldController : MonoBehaviour
 	public List<CYETileController> LastPlayer2DeathsOnTiles = new List<CYETileController>();
 
 	[HideInInspector]
-	public CYESquadController[] CurrentControlledSquadForPlayer = new CYESquadController[4];
+	public CYESquadController[] CurrentControlledSquadForPlayer = new CYESquadController[(int)CYE_PLAYER.MAX];
 
 	[HideInInspector]
 	public List<CYEHumanArmyController> HumanArmyControllers = new List<CYEHumanArmyController>();
@@ -677,8 +676,7 @@ public class CYEWorldController : MonoBehaviour
           UIScaleFactor = MainCamera.Multiplier;
 
 
-		float NormalPixelSize = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0)).x - Camera.main.ScreenToWorldPoint(new Vector3(1, 0, 0)).x;
-		PixelSize = NormalPixelSize;
+		PixelSize = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0)).x - Camera.main.ScreenToWorldPoint(new Vector3(1, 0, 0)).x;
 
 
 		  if(CYEIngameUI.Get())
@@ -705,10 +703,10 @@ public class CYEWorldController : MonoBehaviour
 		TributeStartDelay -= Time.deltaTime;
 		// Animated tribute icons stay hidden until a one-second start delay runs out. Icons
 		// without animation show at once.
-		bool WasStart = TributeStartDelay <= 0;
+		bool TributeDelayPassed = TributeStartDelay <= 0;
 		foreach(CYETributeIcon TI in AllTributeIcons)
 		{
-		   bool NeedBeActive = (TI.WithAnimation?WasStart:true);
+		   bool NeedBeActive = (TI.WithAnimation?TributeDelayPassed:true);
 		   bool WasCheckTransformOfParabolic = false;
 		   // The arc motion is reset when an icon first turns active, so it starts from where the
 		   // icon is now.
@@ -1227,8 +1225,7 @@ public class CYEWorldController : MonoBehaviour
 	  CYEDialogueSet d = stuffToShow.gameObject.GetComponent<CYEDialogueSet>();
 	  if(d)
 	  {
-		  bool answer = CYEDialogueUI.Get().AddNewDialogue(d);
-		  if(answer)
+		  if(CYEDialogueUI.Get().AddNewDialogue(d))
 	   	    return CYEDialogueUI.Get().ShowNewDialogue(stuffToShow.name);
     	  else
 		    return false;
@@ -1291,13 +1288,13 @@ public class CYEWorldController : MonoBehaviour
 	   if(!spriteRenderer2Update.sprite || spriteRenderer2Update.sprite.texture != defaultSprite.texture || spriteRenderer2Update.sprite.rect.min != NowMorphRect.min || spriteRenderer2Update.sprite.rect.max != NowMorphRect.max)
 	   {
 			   Vector2 pivot = defaultSprite.pivot;
-			   pivot.x/=(float)(defaultSprite.rect.width);
-			   pivot.y/=(float)(defaultSprite.rect.height);
+			   pivot.x/=defaultSprite.rect.width;
+			   pivot.y/=defaultSprite.rect.height;
 			   pivot.y+=yPivotOffset;
 
 			   // The pivot is rescaled by the height that was actually kept, so the sprite stays
 			   // anchored. Zero height leaves the pivot as it was.
-			   float realMorphValue = (float)(Mathf.RoundToInt(defaultSprite.rect.height * delta)) / (float)(defaultSprite.rect.height);
+			   float realMorphValue = (float)(Mathf.RoundToInt(defaultSprite.rect.height * delta)) / defaultSprite.rect.height;
 			   if(inverse)
 			     pivot.y = 1f-pivot.y;
 			   if(realMorphValue != 0)
@@ -1645,8 +1642,8 @@ public class CYEWorldController : MonoBehaviour
 	  {
 		  // Tribute is split into icons of at most MaxBeerTributeCountPerIcon each. For example,
 		  // 25 with a cap of 10 gives icons of 10, 10 and 5.
-		  int CurX = Mathf.Min(CurrentBeerCount, CYEMainConfig.Get().GameplaySettings.MaxBeerTributeCountPerIcon);
-		  CurrentBeerCount -= CurX;
+		  int IconTributeCount = Mathf.Min(CurrentBeerCount, CYEMainConfig.Get().GameplaySettings.MaxBeerTributeCountPerIcon);
+		  CurrentBeerCount -= IconTributeCount;
 		  GameObject NewInstance = Instantiate(CYEMainConfig.Get().GameplaySettings.BeerTributeIconPrefab, position, UnityEngine.Quaternion.Euler(0,0,0))
 			  as GameObject;
 		  
@@ -1657,7 +1654,7 @@ public class CYEWorldController : MonoBehaviour
 		  {
 			  CYETributeIcon NewInstanceTributeIcon = NewInstance.GetComponent<CYETributeIcon>();
 			  if(NewInstanceTributeIcon)
-			  	NewInstanceTributeIcon.TributeCount = CurX;
+			  	NewInstanceTributeIcon.TributeCount = IconTributeCount;
 
 			  CYEParabolicMove NewInstanceParabolicMove = NewInstance.GetComponent<CYEParabolicMove>();
 			  if(NewInstanceParabolicMove)
@@ -1932,14 +1929,14 @@ public class CYEWorldController : MonoBehaviour
   {
       List<CYESquadController> squad = null;
 
-      CYETileController MyTile3 = GetTileControllerAt(position);
+      CYETileController MyTile = GetTileControllerAt(position);
 
-      if (MyTile3)
+      if (MyTile)
       {
 	      if(!AnimalsToo)
-	          squad = MyTile3.SquadsList;
+	          squad = MyTile.SquadsList;
 	      else
-	          squad = MyTile3.AllSquadsList;
+	          squad = MyTile.AllSquadsList;
       }
 
       return squad;
@@ -2021,15 +2018,12 @@ public class CYEWorldController : MonoBehaviour
 
   public List<CYESquadController> GetSquadAtIndex(Vector3 position, bool AnimalsToo = false)
   {
-	  List<CYESquadController> squad = null;
-	  
       Vector3 MyPosition;
       MyPosition = new Vector3();
 	  MyPosition.x = GlobalBoundsMin.x + position.x + 0.5f;
 	  MyPosition.y = GlobalBoundsMin.y + position.y + 0.5f;
 
-	  squad = GetSquadAt(MyPosition, AnimalsToo);
-	  return squad;
+	  return GetSquadAt(MyPosition, AnimalsToo);
   }
 
   public CYETileController GetTileControllerAt(Vector3 position)
@@ -2068,40 +2062,40 @@ public class CYEWorldController : MonoBehaviour
   
   public CYEBuildingController GetBuildingAt(Vector3 position)
   {
-       CYETileController MyTile3 = GetTileControllerAt(position);
+       CYETileController MyTile = GetTileControllerAt(position);
         
-        if (MyTile3)
-            return MyTile3.BuildingOnTile;
+        if (MyTile)
+            return MyTile.BuildingOnTile;
 
         return null;
   }
 
   public CYESetupSlotController GetSetupSlotAt(Vector3 position)
   {
-       CYETileController MyTile3 = GetTileControllerAt(position);
+       CYETileController MyTile = GetTileControllerAt(position);
         
-       if (MyTile3)
-            return MyTile3.SetupSlotOnTile;
+       if (MyTile)
+            return MyTile.SetupSlotOnTile;
 
         return null;
   }
 
   public CYEResourceController GetResourceAt(Vector3 position)
   {
-      CYETileController MyTile3 = GetTileControllerAt(position);
+      CYETileController MyTile = GetTileControllerAt(position);
         
-    if (MyTile3)
-      return MyTile3.ResourceOnTile;
+    if (MyTile)
+      return MyTile.ResourceOnTile;
 
     return null;
   }
 
   public List<CYEItem> GetItemsAt(Vector3 position)
   {
-      CYETileController MyTile3 = GetTileControllerAt(position);
+      CYETileController MyTile = GetTileControllerAt(position);
         
-      if (MyTile3)
-            return MyTile3.AllItemsList;
+      if (MyTile)
+            return MyTile.AllItemsList;
 
       return null;
   }
@@ -2129,8 +2123,7 @@ public class CYEWorldController : MonoBehaviour
 
   public static Vector3 Rotate2DPointAroundPivot(Vector3 point, Vector3 pivot, float angle)
   {
-      Quaternion TempAngle = Quaternion.EulerAngles(new Vector3(0, 0f, angle));
-	  return TempAngle * (point - pivot) + pivot;
+	  return Quaternion.EulerAngles(new Vector3(0, 0f, angle)) * (point - pivot) + pivot;
   }
 
     /**
@@ -2246,16 +2239,16 @@ public class CYEWorldController : MonoBehaviour
 					    if(i == 0 && k == 0)
 						  continue;
 						
-						CYETileController SoboustriaTile = GetTileAtIndex(x+i, y+k); 
-						if(SoboustriaTile)
+						CYETileController NeighbourTile = GetTileAtIndex(x+i, y+k); 
+						if(NeighbourTile)
 					    {
-							if(!SoboustriaTile.Enterable)
+							if(!NeighbourTile.Enterable)
 							  continue;
 
 							// The edge cost is the average of the two tiles' speed multipliers.
 							// Diagonal steps get a 1.1 weight; for example, multipliers of 1 and
 							// 0.5 give 0.75, and 0.825 on a diagonal.
-							float Speed = NowTile.MovementSpeedMultiplier * 0.5f + SoboustriaTile.MovementSpeedMultiplier * 0.5f;
+							float Speed = NowTile.MovementSpeedMultiplier * 0.5f + NeighbourTile.MovementSpeedMultiplier * 0.5f;
 							if(i*k != 0)
 							    Speed *= 1.1f;
 							walkingGraph.AddEdge(new Vector2(x,y), new Vector2(x+i,y+k), Speed);
