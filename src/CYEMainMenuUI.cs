@@ -420,7 +420,7 @@ public class CYEMainMenuUI : MonoBehaviour
 			{
 				for (int i = 0; i < BattlesListPrefab.Battles.Count; i++)
 				{
-					GameObject tmpObj = GameObject.Instantiate(ButtonObject) as GameObject;
+					GameObject tmpObj = GameObject.Instantiate(ButtonObject);
 
 					tmpObj.transform.SetParent(ContentObject.transform, false);
 
@@ -450,7 +450,7 @@ public class CYEMainMenuUI : MonoBehaviour
 				// Without a battles list, one button per build scene index is created instead.
 				for (int i = 0; i < Application.levelCount; i++)
 				{
-					GameObject tmpObj = GameObject.Instantiate(ButtonObject) as GameObject;
+					GameObject tmpObj = GameObject.Instantiate(ButtonObject);
 
 					tmpObj.transform.SetParent(ContentObject.transform, false);
 
@@ -1000,7 +1000,7 @@ public class CYEMainMenuUI : MonoBehaviour
 					
 					if (i2 > 0)
 					{
-						ButtonObject = GameObject.Instantiate(CampaignButton) as GameObject;
+						ButtonObject = GameObject.Instantiate(CampaignButton);
 						
 						ButtonObject.transform.SetParent(CampaignButton.transform.parent, true);
 						ButtonObject.transform.localScale = CampaignButton.transform.localScale;
@@ -2565,7 +2565,7 @@ public class CYEMainMenuUI : MonoBehaviour
 
 						if (squadStr == tmpIconSet.SquadType)
 						{
-							GameObject iconObject = GameObject.Instantiate(MCBP_AvailableSquadTypeIcon) as GameObject;
+							GameObject iconObject = GameObject.Instantiate(MCBP_AvailableSquadTypeIcon);
 
 							iconObject.SetActive(true);
 
@@ -2631,7 +2631,7 @@ public class CYEMainMenuUI : MonoBehaviour
 							continue;
 						}
 						
-						GameObject iconObject = GameObject.Instantiate(MCBP_AvailableResourcesTypeIcon) as GameObject;
+						GameObject iconObject = GameObject.Instantiate(MCBP_AvailableResourcesTypeIcon);
 						
 						iconObject.SetActive(true);
 						
