@@ -994,7 +994,7 @@ public class CYEMainMenuUI : MonoBehaviour
 			foreach (CYECampaignDescription tmpCampaign in CampaignsListPrefab.Campaigns)
 			{
 				// This entry name is never listed as a button.
-				if (tmpCampaign && tmpCampaign.name != "none_campaign_map")
+				if (tmpCampaign && tmpCampaign.name != CYEGameStateController.NoneCampaignNameID)
 				{
 					GameObject ButtonObject = CampaignButton;
 					
