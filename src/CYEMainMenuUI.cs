@@ -455,8 +455,8 @@ public class CYEMainMenuUI : MonoBehaviour
 					tmpObj.transform.SetParent(ContentObject.transform, false);
 
 					Button button = tmpObj.GetComponent<Button>();
-					int local_value = i;
-					button.onClick.AddListener(() => { this.OnButtonClick(local_value); });
+					int sceneNumber = i;
+					button.onClick.AddListener(() => { this.OnButtonClick(sceneNumber); });
 
 					Text[] texts = tmpObj.GetComponentsInChildren<Text>(true);
 
@@ -503,8 +503,8 @@ public class CYEMainMenuUI : MonoBehaviour
 					text.text = tmpBattle.GetBattleName();
 				}
 
-				int local = i;
-				tmpObj.GetComponent<Button>().onClick.AddListener(() => { this.OnLocalMultiBattleClick(local); });
+				int battleIndex = i;
+				tmpObj.GetComponent<Button>().onClick.AddListener(() => { this.OnLocalMultiBattleClick(battleIndex); });
 
 				i++;
 			}
@@ -528,8 +528,8 @@ public class CYEMainMenuUI : MonoBehaviour
 					text.text = tmpBattle.GetBattleName();
 				}
 
-				int local = i;
-				tmpObj.GetComponent<Button>().onClick.AddListener(() => { this.OnOnlineMultiBattleClick(local); });
+				int battleIndex = i;
+				tmpObj.GetComponent<Button>().onClick.AddListener(() => { this.OnOnlineMultiBattleClick(battleIndex); });
 				
 				i++;
 			}
@@ -560,9 +560,9 @@ public class CYEMainMenuUI : MonoBehaviour
 		if (CurrentPanel == MultiChooseBattlePanel && CYEGameStateController.LocalMultiplayerState == CYEGameStateController.LocalMultiplayerStates.VersusHuman)
 		{
 			bool isEqual = true;
-			string[] GetJoystickNamesList = Input.GetJoystickNames();
+			string[] joystickNames = Input.GetJoystickNames();
 
-			if (GetJoystickNamesList.Length != PrevJoystickNamesList.Count)
+			if (joystickNames.Length != PrevJoystickNamesList.Count)
 			{
 				isEqual = false;
 			}
@@ -571,7 +571,7 @@ public class CYEMainMenuUI : MonoBehaviour
 				int i = 0;
 				foreach (string CurrentJoystickNameString in PrevJoystickNamesList)
 				{
-					if (CurrentJoystickNameString != GetJoystickNamesList[i])
+					if (CurrentJoystickNameString != joystickNames[i])
 					{
 						isEqual = false;
 						break;
@@ -584,7 +584,7 @@ public class CYEMainMenuUI : MonoBehaviour
 			if (isEqual == false)
 			{
 				PrevJoystickNamesList.Clear();
-				PrevJoystickNamesList.AddRange(GetJoystickNamesList);
+				PrevJoystickNamesList.AddRange(joystickNames);
 
 				int i = 0;
 				Debug.LogError("Update GamePads List");
@@ -985,10 +985,10 @@ public class CYEMainMenuUI : MonoBehaviour
 				}
 			}
 			
-			int i2 = 0;
+			int buttonIndex = 0;
 			
 			// Vertical step between clones: 1.5 button heights scaled by the camera multiplier. A
-			// 80-high button with multiplier 1 gives 120, so the third campaign (i2 = 2) sits 240
+			// 80-high button with multiplier 1 gives 120, so the third campaign (buttonIndex = 2) sits 240
 			// below the first.
 			float ofset = (CampaignButton.transform as RectTransform).sizeDelta.y * 1.5f * Camera.main.GetComponent<CYECameraController>().Multiplier;
 			foreach (CYECampaignDescription tmpCampaign in CampaignsListPrefab.Campaigns)
@@ -998,7 +998,7 @@ public class CYEMainMenuUI : MonoBehaviour
 				{
 					GameObject ButtonObject = CampaignButton;
 					
-					if (i2 > 0)
+					if (buttonIndex > 0)
 					{
 						ButtonObject = GameObject.Instantiate(CampaignButton);
 						
@@ -1006,7 +1006,7 @@ public class CYEMainMenuUI : MonoBehaviour
 						ButtonObject.transform.localScale = CampaignButton.transform.localScale;
 						
 						ButtonObject.transform.position = CampaignButton.transform.position;
-						(ButtonObject.transform as RectTransform).position = new Vector3((ButtonObject.transform as RectTransform).position.x, (ButtonObject.transform as RectTransform).position.y - ofset * i2, (ButtonObject.transform as RectTransform).position.z);
+						(ButtonObject.transform as RectTransform).position = new Vector3((ButtonObject.transform as RectTransform).position.x, (ButtonObject.transform as RectTransform).position.y - ofset * buttonIndex, (ButtonObject.transform as RectTransform).position.z);
 					}
 					
 					CYECampaignButton[] CampaignButtons = ButtonObject.GetComponentsInChildren<CYECampaignButton>(true);
@@ -1028,13 +1028,13 @@ public class CYEMainMenuUI : MonoBehaviour
 					
 					Text[] texts = ButtonObject.GetComponentsInChildren<Text>(true);
 
-					int i3 = 0;
+					int textIndex = 0;
 					foreach (Text tmpText in texts)
 					{
 						// The first Text under the button gets the campaign name. Every further
 						// Text gets "respect / total", with "0" when the campaign was never
 						// visited and negative stored respect shown as 0.
-						if (i3 == 0)
+						if (textIndex == 0)
 						{
 							tmpText.text = tmpCampaign.GetCampaignName();
 						}
@@ -1055,7 +1055,7 @@ public class CYEMainMenuUI : MonoBehaviour
 							tmpText.text = tmpText.text + " / " + tmpCampaign.TotalRespectCount;
 						}
 						
-						i3++;
+						textIndex++;
 					}
 
 					// FindChild only looks at direct children, so a nested "Respect" or "Locker"
@@ -1064,9 +1064,9 @@ public class CYEMainMenuUI : MonoBehaviour
 					Transform lockerTransform = ButtonObject.transform.FindChild("Locker");
 					if (!respectTransform || !lockerTransform)
 					{
-						Transform[] GetComponenets = ButtonObject.GetComponentsInChildren<Transform>(true);
+						Transform[] childTransforms = ButtonObject.GetComponentsInChildren<Transform>(true);
 
-						foreach (Transform component in GetComponenets)
+						foreach (Transform component in childTransforms)
 						{
 							if (component.name == "Respect")
 							{
@@ -1118,7 +1118,7 @@ public class CYEMainMenuUI : MonoBehaviour
 					}
 					
 					
-					i2++;
+					buttonIndex++;
 				}
 			}
 
