@@ -1505,7 +1505,7 @@ public class CYEMainMenuUI : MonoBehaviour
 		UpdateLocalMultiplayerControlDropdownsForSide(CYE_PLAYER.PLAYER2, fromSave, wasSomeNewGamepad);
 		UpdateLocalMultiplayerControlDropdownsForSide(CYE_PLAYER.PLAYER1, fromSave, wasSomeNewGamepad);
 		
-		bool IsDifferentControls = false;
+		bool IsUnsharableDeviceShared = false;
 		
 		// The Generia dropdown is locked when both sides sit on one device that cannot be shared.
 		// Update uses that same interactable flag to decide whether the battle button can start a
@@ -1514,27 +1514,27 @@ public class CYEMainMenuUI : MonoBehaviour
 		{
 			if (CYEGameStateController.Get().BarbariansControlSetup._ControlType == CYEGameStateController.ControlSetup.ControlType.Mouse)
 			{
-				IsDifferentControls = true;
+				IsUnsharableDeviceShared = true;
 			}
 			else
 			{
 				if (CYEGameStateController.Get().BarbariansControlSetup._ControlType == CYEGameStateController.ControlSetup.ControlType.Touch
 				    && Input.multiTouchEnabled == false)
 				{
-					IsDifferentControls = true;
+					IsUnsharableDeviceShared = true;
 				}
 				else
 				{
 					if (CYEGameStateController.Get().BarbariansControlSetup._ControlType == CYEGameStateController.ControlSetup.ControlType.Gamepad
 					    && PrevJoystickNamesList.Count <= 1)
 					{
-						IsDifferentControls = true;
+						IsUnsharableDeviceShared = true;
 					}
 				}
 			}
 		}
 
-		MCBP_ControlsGeneriaDropDown.interactable = !IsDifferentControls;
+		MCBP_ControlsGeneriaDropDown.interactable = !IsUnsharableDeviceShared;
 	}
 
 	/// <summary>
