@@ -1130,8 +1130,7 @@ public class CYEMainMenuUI : MonoBehaviour
 
 	public void OnLocalMultiBattleClick(int index)
 	{
-		string path = string.Empty;
-		path = CampaignsListPrefab.LocalMultiBattles[index].name;
+		string path = CampaignsListPrefab.LocalMultiBattles[index].name;
 
 		if (CYELoadingScreenUI.Get())
 		{
@@ -2891,10 +2890,8 @@ public class CYEMainMenuUI : MonoBehaviour
 			newVal = 0;
 		}
 		
-		float val = newVal;
-		
-		CYESoundManager.Get().SetSFXVolume(val);
-		CYESoundManager.Get().SetVoiceVolume(val);
+		CYESoundManager.Get().SetSFXVolume(newVal);
+		CYESoundManager.Get().SetVoiceVolume(newVal);
 		
 		UpdateSoundEffectsButtonText();
 	}
@@ -2948,9 +2945,7 @@ public class CYEMainMenuUI : MonoBehaviour
 			newVal = 0;
 		}
 		
-		float val = newVal;
-		
-		CYESoundManager.Get().SetMusicVolume(val);
+		CYESoundManager.Get().SetMusicVolume(newVal);
 		
 		UpdateMusicButtonText();
 	}
