@@ -82,7 +82,7 @@ public class CYEGenericMessageBox : MonoBehaviour {
 			DestroyLastBox();
 		}
 
-		GameObject newBox = Object.Instantiate( prefab ) as GameObject;
+		GameObject newBox = Object.Instantiate( prefab );
 		if ( !newBox ) {
 			return null;
 		}
