@@ -431,7 +431,7 @@ public class CYEIngameUI : MonoBehaviour {
 		// With no campaign, the campaign map button is relabelled to go to the main menu. The
 		// cached reference is dropped when the condition ends, so the search runs again on the
 		// next pause.
-		if(IsPausePanelActive() && (CYEGameStateController.Get().CurrentCampaign == null || CYEGameStateController.Get().CurrentCampaign.NameID == "none_campaign_map")) {
+		if(IsPausePanelActive() && (CYEGameStateController.Get().CurrentCampaign == null || CYEGameStateController.Get().CurrentCampaign.NameID == CYEGameStateController.NoneCampaignNameID)) {
 			if(CampaignMapButton == null) {
 				Transform[] objects = PausePanel.transform.GetComponentsInChildren<Transform>();
 				foreach(Transform t in objects) {
@@ -1174,7 +1174,7 @@ public class CYEIngameUI : MonoBehaviour {
 		
 		// The scene argument is overwritten here. The destination is the current campaign map, or
 		// the main menu when there is none.
-		if(CYEGameStateController.Get().CurrentCampaign != null && CYEGameStateController.Get().CurrentCampaign.NameID != "none_campaign_map")
+		if(CYEGameStateController.Get().CurrentCampaign != null && CYEGameStateController.Get().CurrentCampaign.NameID != CYEGameStateController.NoneCampaignNameID)
 			sceneAfterContinue = CYEGameStateController.Get().CurrentCampaign.NameID;
 		else
 			sceneAfterContinue = CYEMainConfig.Get().MainMenuSceneName;
@@ -1574,7 +1574,7 @@ public class CYEIngameUI : MonoBehaviour {
 				CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.LoseSplashSound, 1f, false, 0f, 0f, string.Empty, false);
 				
 				CYESoundManager.Get().FadeOutMusic();
-				CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.LoseMusic, 1f, true, 0.2f, 1, "Music");
+				CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.LoseMusic, 1f, true, 0.2f, 1, CYESoundManager.MusicGroup);
 			}
 		}
 		
@@ -1728,10 +1728,10 @@ public class CYEIngameUI : MonoBehaviour {
 						if(mustBeFinishedGame) {
 							CYESoundManager.Get().FadeOutMusic();
 							if(CYEWorldController.Get().GameResult == CYE_GAMERESULTTYPE.DRAW) {
-								CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.LoseMusic, 1f, true, 0.2f, 1, "Music");
+								CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.LoseMusic, 1f, true, 0.2f, 1, CYESoundManager.MusicGroup);
 							}
 							else {
-								CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.WinMusic, 1f, true, 0.2f, 1, "Music");
+								CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.WinMusic, 1f, true, 0.2f, 1, CYESoundManager.MusicGroup);
 							}
 						}
 					}
