@@ -602,7 +602,7 @@ public class CYEIngameUI : MonoBehaviour {
 		
 		// The opponent description box is tried from the second LateUpdate on, once the network
 		// data is likely filled in. It shows once.
-		if(WasShowShowMultiplayerDescriptionBox == false && WasFirstLateUpdate && CYENetArmyController.Get()) {
+		if(WasShowMultiplayerDescriptionBox == false && WasFirstLateUpdate && CYENetArmyController.Get()) {
 			ShowMultiplayerDescriptionBox();
 		}
 		
@@ -1382,10 +1382,10 @@ public class CYEIngameUI : MonoBehaviour {
 				}
 			}
 		}
-		else if(WasManNoWarAchievementIncrement == false) {
+		else if(WasManowarAchievementIncrement == false) {
 			if(CYEWorldController.Get().FinishedGame && AchieveThat.Get() && CYENetArmyController.Get()) {
 				AchieveThat.Get().Achievements.Increment("MANOWAR");
-				WasManNoWarAchievementIncrement = true;
+				WasManowarAchievementIncrement = true;
 			}
 		}
 		
@@ -1473,7 +1473,7 @@ public class CYEIngameUI : MonoBehaviour {
 	
 	private bool wasShowFinalSplash = false;
 	
-	private void ReposeElementsContainerForMulti() {
+	private void RepositionElementsContainerForMulti() {
 		if(SS_ElementsContainer)
 			((RectTransform)SS_ElementsContainer.transform).anchoredPosition = new Vector2(0, 25);
 		if(FS_ElementsContainer)
@@ -1559,12 +1559,12 @@ public class CYEIngameUI : MonoBehaviour {
 					
 					FS_ButtonsForSingle.SetActive(false);
 					FS_ButtonsForMulti.SetActive(true);
-					ReposeElementsContainerForMulti();
+					RepositionElementsContainerForMulti();
 				}
 				else if(CYEGameStateController.IsLocalMultiplayer()) {
 					FS_ButtonsForSingle.SetActive(false);
 					FS_ButtonsForMulti.SetActive(true);
-					ReposeElementsContainerForMulti();
+					RepositionElementsContainerForMulti();
 				}
 				else {
 					FS_ButtonsForSingle.SetActive(true);
@@ -1617,7 +1617,7 @@ public class CYEIngameUI : MonoBehaviour {
 							SS_ButtonsForSingleFinal.SetActive(false);
 							SS_ButtonsForSingleOneGoal.SetActive(false);
 							SS_ButtonsForMulti.SetActive(true);
-							ReposeElementsContainerForMulti();
+							RepositionElementsContainerForMulti();
 						}
 						else {
 							SS_ButtonsForSingleFinal.SetActive(true);
@@ -1797,7 +1797,7 @@ public class CYEIngameUI : MonoBehaviour {
 								SS_ButtonsForSingleFinal.SetActive(false);
 								SS_ButtonsForSingleOneGoal.SetActive(false);
 								SS_ButtonsForMulti.SetActive(true);
-								ReposeElementsContainerForMulti();
+								RepositionElementsContainerForMulti();
 							}
 							else {
 								SS_ButtonsForSingleFinal.SetActive(false);
@@ -2086,13 +2086,13 @@ public class CYEIngameUI : MonoBehaviour {
 	private string DefaultPlayerDescNameString = string.Empty;
 	private string DefaultPlayerDescStatisticsString = string.Empty;
 	private string DefaultPlayerDescScoreString = string.Empty;
-	private bool WasShowShowMultiplayerDescriptionBox = false;
+	private bool WasShowMultiplayerDescriptionBox = false;
 	public void ShowMultiplayerDescriptionBox() {
-		if(WasShowShowMultiplayerDescriptionBox == false && MultiPlayerDescriptionBox != null && CYENetArmyController.Get() != null && CYENetController.Get() != null && CYENetController.Get().OpponentDesc != null && CYENetController.Get().OpponentDesc.PlayerName != string.Empty) {
+		if(WasShowMultiplayerDescriptionBox == false && MultiPlayerDescriptionBox != null && CYENetArmyController.Get() != null && CYENetController.Get() != null && CYENetController.Get().OpponentDesc != null && CYENetController.Get().OpponentDesc.PlayerName != string.Empty) {
 			if(CYEMainConfig.Get().DebugSettings.EnableMultiplayerDebugMode)
 				Debug.Log("ShowMultiplayerDescriptionBox()");
 			
-			WasShowShowMultiplayerDescriptionBox = true;
+			WasShowMultiplayerDescriptionBox = true;
 			
 			CYEActivationAnimation.SetObjectActive(MultiPlayerDescriptionBox.gameObject, true);
 			
@@ -2841,7 +2841,7 @@ public class CYEIngameUI : MonoBehaviour {
 	private CYE_PLAYER HumanPlayer = CYE_PLAYER.MAX;
 	
 	private bool WasSwitchItemsSlots = false;
-	private bool WasManNoWarAchievementIncrement = false;
+	private bool WasManowarAchievementIncrement = false;
 	
 	private bool WasFirstUpdate = false;
 	private bool WasFirstLateUpdate = false;
