@@ -168,9 +168,9 @@ public class CYEIngameUI : MonoBehaviour {
 		if(CYEWorldController.Get()) {
 			// Online and not host, or two local humans, swaps the item bars so each side sees its
 			// own controls where it expects them.
-			bool isOnline = CYENetArmyController.Get() != null && !PhotonNetwork.isMasterClient || CYEWorldController.Get().IsHumanArmyControllerForPlayer1 && CYEWorldController.Get().IsHumanArmyControllerForPlayer2;
+			bool needSwitchItemsSlots = CYENetArmyController.Get() != null && !PhotonNetwork.isMasterClient || CYEWorldController.Get().IsHumanArmyControllerForPlayer1 && CYEWorldController.Get().IsHumanArmyControllerForPlayer2;
 			
-			if(isOnline) {
+			if(needSwitchItemsSlots) {
 				// The swap runs once per instance. Calling it a second time would swap the bars
 				// back.
 				if(WasSwitchItemsSlots == false && ItemsControllerForPlayer1 && ItemsControllerForPlayer2) {
@@ -885,14 +885,14 @@ public class CYEIngameUI : MonoBehaviour {
 		if(nS != null) {
 			// The display time grows with text length. For example, 40 characters give 3 + 40 ×
 			// 0.075 = 6 s. The first half fades in, and the second half drifts up and fades out.
-			float createNotifyTime = NotificationShowTime + nS.ContentText.text.Length * 0.075f; // 0.075 sec per letter
+			float notifyDisplayTime = NotificationShowTime + nS.ContentText.text.Length * 0.075f; // 0.075 sec per letter
 			
-			nS.time = Mathf.Clamp(nS.time + Time.unscaledDeltaTime, 0, createNotifyTime);
+			nS.time = Mathf.Clamp(nS.time + Time.unscaledDeltaTime, 0, notifyDisplayTime);
 			
 			nS.BarObject.SetActive(true);
 			
 			Color newColor = Color.white;
-			if(nS.time < createNotifyTime * 0.5f) {
+			if(nS.time < notifyDisplayTime * 0.5f) {
 				newColor = nS.BarObject.GetComponent<UnityEngine.UI.Image>().color;
 				newColor.a = Mathf.Lerp(newColor.a, nS.DefaultBarColor.a, Time.unscaledDeltaTime * 4f);
 				nS.BarObject.GetComponent<UnityEngine.UI.Image>().color = newColor;
@@ -902,7 +902,7 @@ public class CYEIngameUI : MonoBehaviour {
 				nS.ContentText.color = newColor;
 			}
 			
-			if(nS.time >= createNotifyTime * 0.5f) {
+			if(nS.time >= notifyDisplayTime * 0.5f) {
 				((RectTransform)nS.BarObject.transform).anchoredPosition += new Vector2(0, Time.unscaledDeltaTime * 15);
 				
 				newColor = nS.BarObject.GetComponent<UnityEngine.UI.Image>().color;
@@ -916,7 +916,7 @@ public class CYEIngameUI : MonoBehaviour {
 			
 			// A bar is removed at full time or as soon as it has faded below 0.02 alpha in the
 			// second half. Its object is destroyed along with it.
-			if(nS.time >= createNotifyTime || (nS.time > createNotifyTime * 0.5f && newColor.a <= 0.02f)) {
+			if(nS.time >= notifyDisplayTime || (nS.time > notifyDisplayTime * 0.5f && newColor.a <= 0.02f)) {
 				AllNotifies.Dequeue();
 				Destroy(nS.BarObject);
 			}
