@@ -264,12 +264,10 @@ public class CYEIngameUI : MonoBehaviour {
 		// Three anim sets match the three goal rows in the pause menu, which
 		// UpdateMissionSummaryInPauseMenu indexes as goalIndex - 1.
 		for(int i = 0; i < 3; ++i) {
-			ChallengeAnimSet animSet = new ChallengeAnimSet();
-			CheckboxChallengeAnimSets.Add(animSet);
+			CheckboxChallengeAnimSets.Add(new ChallengeAnimSet());
 		}
 		for(int i = 0; i < 3; ++i) {
-			ChallengeAnimSet animSet = new ChallengeAnimSet();
-			CheckboxSuccessAnimSets.Add(animSet);
+			CheckboxSuccessAnimSets.Add(new ChallengeAnimSet());
 		}		
 		
 		foreach(Animator headAnimator in HeadAnimators) {
@@ -2551,10 +2549,6 @@ public class CYEIngameUI : MonoBehaviour {
 			foreach(GameObject RO in RespectObjects) {
 				RO.SetActive(false);
 			}
-			
-			// This value is never read again. The value actually restored is the one captured just
-			// before UpdateGoals.
-			bool newIsSomeUnachievedMainGoalDefault = CYEMissionController.Get().IsSomeUnachievedMainGoal;
 			
 			List<CYEMissionGoal> goalList = new List<CYEMissionGoal>();
 			goalList.Clear();
