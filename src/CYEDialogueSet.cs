@@ -69,11 +69,11 @@ public class CYEDialogueSet : CYEStuffToShow
 			Debug.Log ( "ReloadContent for dialogue set: " + DialogueSetID );
 		}
 
-		bool foundTheClip = false;
+		bool foundStatement = false;
 
 		if ( gameObject.name != null )
 		{
-			string fullName = I2.Loc.ScriptLocalization.Get ( GetCategory() + name, false );
+			string statement = I2.Loc.ScriptLocalization.Get ( GetCategory() + name, false );
 
 			int stmtNo = 0;
 			int finalStmtNo = 0;
@@ -81,15 +81,15 @@ public class CYEDialogueSet : CYEStuffToShow
 			bool firstStatementIsEmpty = false;
 			// Without a term named after the object itself, lines are read from numbered terms
 			// starting at 0, e.g. name0, name1, until one comes back empty.
-			if ( fullName == null || fullName == string.Empty )
+			if ( statement == null || statement == string.Empty )
 			{
 				firstStatementIsEmpty = true;
-				fullName = I2.Loc.ScriptLocalization.Get ( GetCategory() + name + stmtNo.ToString(), false );
+				statement = I2.Loc.ScriptLocalization.Get ( GetCategory() + name + stmtNo.ToString(), false );
 			}
 
-			while ( fullName != null && fullName != string.Empty )
+			while ( statement != null && statement != string.Empty )
 			{
-				foundTheClip = true;
+				foundStatement = true;
 
 				// Chunks marked FORCE_DEFAULT or later keep their slot; a FORCE_STOP or empty one
 				// is blanked and skipped without consuming the fetched text, which then goes into
@@ -111,13 +111,13 @@ public class CYEDialogueSet : CYEStuffToShow
 					Content.Add ( chunk );
 				}
 
-				Content[finalStmtNo].Statement = fullName;
+				Content[finalStmtNo].Statement = statement;
 				stmtNo++;
 				finalStmtNo++;
 
 				if ( firstStatementIsEmpty )
 				{
-					fullName = I2.Loc.ScriptLocalization.Get ( GetCategory() + name + stmtNo.ToString(), false );
+					statement = I2.Loc.ScriptLocalization.Get ( GetCategory() + name + stmtNo.ToString(), false );
 				}
 				else
 				{
@@ -127,7 +127,7 @@ public class CYEDialogueSet : CYEStuffToShow
 			}
 
 			// cut the tail
-			if ( foundTheClip )
+			if ( foundStatement )
 			{
 				// Drops chunks beyond the last filled slot, so leftover lines from a longer
 				// earlier load do not remain; skipped when nothing was found, leaving Content
@@ -136,12 +136,12 @@ public class CYEDialogueSet : CYEStuffToShow
 			}
 		}
 
-		if ( foundTheClip && CYEGameStateController.ShowOtherLogs )
+		if ( foundStatement && CYEGameStateController.ShowOtherLogs )
 		{
 			Debug.Log ( "Dialogue Content Reloaded: " + name );
 		}
 
-		return foundTheClip;
+		return foundStatement;
 	}
 
 	// Use this for initialization
