@@ -168,9 +168,9 @@ public class CYEIngameUI : MonoBehaviour {
 		if(CYEWorldController.Get()) {
 			// Online and not host, or two local humans, swaps the item bars so each side sees its
 			// own controls where it expects them.
-			bool isOnline = CYENetArmyController.Get() != null && !PhotonNetwork.isMasterClient || CYEWorldController.Get().IsHumanArmyControllerForPlayer1 && CYEWorldController.Get().IsHumanArmyControllerForPlayer2;
+			bool needSwitchItemsSlots = CYENetArmyController.Get() != null && !PhotonNetwork.isMasterClient || CYEWorldController.Get().IsHumanArmyControllerForPlayer1 && CYEWorldController.Get().IsHumanArmyControllerForPlayer2;
 			
-			if(isOnline) {
+			if(needSwitchItemsSlots) {
 				// The swap runs once per instance. Calling it a second time would swap the bars
 				// back.
 				if(WasSwitchItemsSlots == false && ItemsControllerForPlayer1 && ItemsControllerForPlayer2) {
@@ -264,12 +264,10 @@ public class CYEIngameUI : MonoBehaviour {
 		// Three anim sets match the three goal rows in the pause menu, which
 		// UpdateMissionSummaryInPauseMenu indexes as goalIndex - 1.
 		for(int i = 0; i < 3; ++i) {
-			ChallengeAnimSet animSet = new ChallengeAnimSet();
-			CheckboxChallengeAnimSets.Add(animSet);
+			CheckboxChallengeAnimSets.Add(new ChallengeAnimSet());
 		}
 		for(int i = 0; i < 3; ++i) {
-			ChallengeAnimSet animSet = new ChallengeAnimSet();
-			CheckboxSuccessAnimSets.Add(animSet);
+			CheckboxSuccessAnimSets.Add(new ChallengeAnimSet());
 		}		
 		
 		foreach(Animator headAnimator in HeadAnimators) {
@@ -431,7 +429,7 @@ public class CYEIngameUI : MonoBehaviour {
 		// With no campaign, the campaign map button is relabelled to go to the main menu. The
 		// cached reference is dropped when the condition ends, so the search runs again on the
 		// next pause.
-		if(IsPausePanelActive() && (CYEGameStateController.Get().CurrentCampaign == null || CYEGameStateController.Get().CurrentCampaign.NameID == "none_campaign_map")) {
+		if(IsPausePanelActive() && (CYEGameStateController.Get().CurrentCampaign == null || CYEGameStateController.Get().CurrentCampaign.NameID == CYEGameStateController.NoneCampaignNameID)) {
 			if(CampaignMapButton == null) {
 				Transform[] objects = PausePanel.transform.GetComponentsInChildren<Transform>();
 				foreach(Transform t in objects) {
@@ -602,7 +600,7 @@ public class CYEIngameUI : MonoBehaviour {
 		
 		// The opponent description box is tried from the second LateUpdate on, once the network
 		// data is likely filled in. It shows once.
-		if(WasShowShowMultiplayerDescriptionBox == false && WasFirstLateUpdate && CYENetArmyController.Get()) {
+		if(WasShowMultiplayerDescriptionBox == false && WasFirstLateUpdate && CYENetArmyController.Get()) {
 			ShowMultiplayerDescriptionBox();
 		}
 		
@@ -885,14 +883,14 @@ public class CYEIngameUI : MonoBehaviour {
 		if(nS != null) {
 			// The display time grows with text length. For example, 40 characters give 3 + 40 ×
 			// 0.075 = 6 s. The first half fades in, and the second half drifts up and fades out.
-			float createNotifyTime = NotificationShowTime + nS.ContentText.text.Length * 0.075f; // 0.075 sec per letter
+			float notifyDisplayTime = NotificationShowTime + nS.ContentText.text.Length * 0.075f; // 0.075 sec per letter
 			
-			nS.time = Mathf.Clamp(nS.time + Time.unscaledDeltaTime, 0, createNotifyTime);
+			nS.time = Mathf.Clamp(nS.time + Time.unscaledDeltaTime, 0, notifyDisplayTime);
 			
 			nS.BarObject.SetActive(true);
 			
 			Color newColor = Color.white;
-			if(nS.time < createNotifyTime * 0.5f) {
+			if(nS.time < notifyDisplayTime * 0.5f) {
 				newColor = nS.BarObject.GetComponent<UnityEngine.UI.Image>().color;
 				newColor.a = Mathf.Lerp(newColor.a, nS.DefaultBarColor.a, Time.unscaledDeltaTime * 4f);
 				nS.BarObject.GetComponent<UnityEngine.UI.Image>().color = newColor;
@@ -902,7 +900,7 @@ public class CYEIngameUI : MonoBehaviour {
 				nS.ContentText.color = newColor;
 			}
 			
-			if(nS.time >= createNotifyTime * 0.5f) {
+			if(nS.time >= notifyDisplayTime * 0.5f) {
 				((RectTransform)nS.BarObject.transform).anchoredPosition += new Vector2(0, Time.unscaledDeltaTime * 15);
 				
 				newColor = nS.BarObject.GetComponent<UnityEngine.UI.Image>().color;
@@ -916,7 +914,7 @@ public class CYEIngameUI : MonoBehaviour {
 			
 			// A bar is removed at full time or as soon as it has faded below 0.02 alpha in the
 			// second half. Its object is destroyed along with it.
-			if(nS.time >= createNotifyTime || (nS.time > createNotifyTime * 0.5f && newColor.a <= 0.02f)) {
+			if(nS.time >= notifyDisplayTime || (nS.time > notifyDisplayTime * 0.5f && newColor.a <= 0.02f)) {
 				AllNotifies.Dequeue();
 				Destroy(nS.BarObject);
 			}
@@ -1174,7 +1172,7 @@ public class CYEIngameUI : MonoBehaviour {
 		
 		// The scene argument is overwritten here. The destination is the current campaign map, or
 		// the main menu when there is none.
-		if(CYEGameStateController.Get().CurrentCampaign != null && CYEGameStateController.Get().CurrentCampaign.NameID != "none_campaign_map")
+		if(CYEGameStateController.Get().CurrentCampaign != null && CYEGameStateController.Get().CurrentCampaign.NameID != CYEGameStateController.NoneCampaignNameID)
 			sceneAfterContinue = CYEGameStateController.Get().CurrentCampaign.NameID;
 		else
 			sceneAfterContinue = CYEMainConfig.Get().MainMenuSceneName;
@@ -1382,10 +1380,10 @@ public class CYEIngameUI : MonoBehaviour {
 				}
 			}
 		}
-		else if(WasManNoWarAchievementIncrement == false) {
+		else if(WasManowarAchievementIncrement == false) {
 			if(CYEWorldController.Get().FinishedGame && AchieveThat.Get() && CYENetArmyController.Get()) {
 				AchieveThat.Get().Achievements.Increment("MANOWAR");
-				WasManNoWarAchievementIncrement = true;
+				WasManowarAchievementIncrement = true;
 			}
 		}
 		
@@ -1473,7 +1471,7 @@ public class CYEIngameUI : MonoBehaviour {
 	
 	private bool wasShowFinalSplash = false;
 	
-	private void ReposeElementsContainerForMulti() {
+	private void RepositionElementsContainerForMulti() {
 		if(SS_ElementsContainer)
 			((RectTransform)SS_ElementsContainer.transform).anchoredPosition = new Vector2(0, 25);
 		if(FS_ElementsContainer)
@@ -1559,12 +1557,12 @@ public class CYEIngameUI : MonoBehaviour {
 					
 					FS_ButtonsForSingle.SetActive(false);
 					FS_ButtonsForMulti.SetActive(true);
-					ReposeElementsContainerForMulti();
+					RepositionElementsContainerForMulti();
 				}
 				else if(CYEGameStateController.IsLocalMultiplayer()) {
 					FS_ButtonsForSingle.SetActive(false);
 					FS_ButtonsForMulti.SetActive(true);
-					ReposeElementsContainerForMulti();
+					RepositionElementsContainerForMulti();
 				}
 				else {
 					FS_ButtonsForSingle.SetActive(true);
@@ -1574,7 +1572,7 @@ public class CYEIngameUI : MonoBehaviour {
 				CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.LoseSplashSound, 1f, false, 0f, 0f, string.Empty, false);
 				
 				CYESoundManager.Get().FadeOutMusic();
-				CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.LoseMusic, 1f, true, 0.2f, 1, "Music");
+				CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.LoseMusic, 1f, true, 0.2f, 1, CYESoundManager.MusicGroup);
 			}
 		}
 		
@@ -1617,7 +1615,7 @@ public class CYEIngameUI : MonoBehaviour {
 							SS_ButtonsForSingleFinal.SetActive(false);
 							SS_ButtonsForSingleOneGoal.SetActive(false);
 							SS_ButtonsForMulti.SetActive(true);
-							ReposeElementsContainerForMulti();
+							RepositionElementsContainerForMulti();
 						}
 						else {
 							SS_ButtonsForSingleFinal.SetActive(true);
@@ -1728,10 +1726,10 @@ public class CYEIngameUI : MonoBehaviour {
 						if(mustBeFinishedGame) {
 							CYESoundManager.Get().FadeOutMusic();
 							if(CYEWorldController.Get().GameResult == CYE_GAMERESULTTYPE.DRAW) {
-								CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.LoseMusic, 1f, true, 0.2f, 1, "Music");
+								CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.LoseMusic, 1f, true, 0.2f, 1, CYESoundManager.MusicGroup);
 							}
 							else {
-								CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.WinMusic, 1f, true, 0.2f, 1, "Music");
+								CYESoundManager.Get().SpawnSound(CYEMainConfig.Get().AudioSettings.WinMusic, 1f, true, 0.2f, 1, CYESoundManager.MusicGroup);
 							}
 						}
 					}
@@ -1797,7 +1795,7 @@ public class CYEIngameUI : MonoBehaviour {
 								SS_ButtonsForSingleFinal.SetActive(false);
 								SS_ButtonsForSingleOneGoal.SetActive(false);
 								SS_ButtonsForMulti.SetActive(true);
-								ReposeElementsContainerForMulti();
+								RepositionElementsContainerForMulti();
 							}
 							else {
 								SS_ButtonsForSingleFinal.SetActive(false);
@@ -2086,13 +2084,13 @@ public class CYEIngameUI : MonoBehaviour {
 	private string DefaultPlayerDescNameString = string.Empty;
 	private string DefaultPlayerDescStatisticsString = string.Empty;
 	private string DefaultPlayerDescScoreString = string.Empty;
-	private bool WasShowShowMultiplayerDescriptionBox = false;
+	private bool WasShowMultiplayerDescriptionBox = false;
 	public void ShowMultiplayerDescriptionBox() {
-		if(WasShowShowMultiplayerDescriptionBox == false && MultiPlayerDescriptionBox != null && CYENetArmyController.Get() != null && CYENetController.Get() != null && CYENetController.Get().OpponentDesc != null && CYENetController.Get().OpponentDesc.PlayerName != string.Empty) {
+		if(WasShowMultiplayerDescriptionBox == false && MultiPlayerDescriptionBox != null && CYENetArmyController.Get() != null && CYENetController.Get() != null && CYENetController.Get().OpponentDesc != null && CYENetController.Get().OpponentDesc.PlayerName != string.Empty) {
 			if(CYEMainConfig.Get().DebugSettings.EnableMultiplayerDebugMode)
 				Debug.Log("ShowMultiplayerDescriptionBox()");
 			
-			WasShowShowMultiplayerDescriptionBox = true;
+			WasShowMultiplayerDescriptionBox = true;
 			
 			CYEActivationAnimation.SetObjectActive(MultiPlayerDescriptionBox.gameObject, true);
 			
@@ -2552,10 +2550,6 @@ public class CYEIngameUI : MonoBehaviour {
 				RO.SetActive(false);
 			}
 			
-			// This value is never read again. The value actually restored is the one captured just
-			// before UpdateGoals.
-			bool newIsSomeUnachievedMainGoalDefault = CYEMissionController.Get().IsSomeUnachievedMainGoal;
-			
 			List<CYEMissionGoal> goalList = new List<CYEMissionGoal>();
 			goalList.Clear();
 			
@@ -2841,7 +2835,7 @@ public class CYEIngameUI : MonoBehaviour {
 	private CYE_PLAYER HumanPlayer = CYE_PLAYER.MAX;
 	
 	private bool WasSwitchItemsSlots = false;
-	private bool WasManNoWarAchievementIncrement = false;
+	private bool WasManowarAchievementIncrement = false;
 	
 	private bool WasFirstUpdate = false;
 	private bool WasFirstLateUpdate = false;
