@@ -12,10 +12,6 @@ public class ATMacAppStoreMethods : ATMethods
 {
 	public ATFakeSarver FakeServer;
 	
-	private static Action<bool> mm;
-	private static Action<bool> mn;
-	private static Action<bool> mo;
-	
 	public override void Ini()
 	{
 		base.Ini();
