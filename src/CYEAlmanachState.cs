@@ -45,10 +45,10 @@ public class CYEAlmanachState
                 if (!has)
                 {
                     // Added as a new copy, so the incoming list's objects are not shared.
-                    CYEAlmanachHintState todd = new CYEAlmanachHintState();
-                    todd.IsFresh = hint.IsFresh;
-                    todd.NameID = hint.NameID; 
-                    this.DiscoveredHints.Add(todd);
+                    CYEAlmanachHintState newHint = new CYEAlmanachHintState();
+                    newHint.IsFresh = hint.IsFresh;
+                    newHint.NameID = hint.NameID; 
+                    this.DiscoveredHints.Add(newHint);
                 }
             }
         }
