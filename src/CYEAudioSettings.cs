@@ -33,7 +33,7 @@ public class CYEAudioSettings {
     public AudioClip[] BeerTributePickSounds;
 
     /// <summary>
-    /// When true, all sounds presumably share one volume and the DefaultMinDistance of 10.
+    /// When true, every spawned sound takes DefaultMinDistance (10) as its minimum distance.
     /// </summary>
     public bool SameVolumeAndMinDistanceForAllSounds;
     public float DefaultMinDistance = 10;

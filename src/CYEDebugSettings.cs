@@ -19,7 +19,7 @@ public class CYEDebugSettings {
     public bool ShowAnalyticsLogs;
 
     /// <summary>
-    /// When true, displayed squad counts are presumably rounded up.
+    /// When true, displayed squad counts are rounded up.
     /// </summary>
     public bool CeilingDisplayedSquadCount = true;
 }
