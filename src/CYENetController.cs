@@ -140,7 +140,7 @@ public class CYENetController : MonoBehaviour
 					NetControllerPhotonView = this.NetController.GetComponent<PhotonView>();
 					// ReadyToBattle is set only after the RPC is sent, so a missing PhotonView
 					// just defers the handshake to a later frame.
-					if ((bool)NetControllerPhotonView)
+					if (NetControllerPhotonView)
 					{
 						OnReadyToBattle();
 						this.ReadyToBattle = true;
@@ -151,7 +151,7 @@ public class CYENetController : MonoBehaviour
 			// returning so the load is requested once.
 			if (this.CanLoadScene && this.TwoPlayersTimer <= 0f)
 			{
-				if ((bool)CYELoadingScreenUI.Get())
+				if (CYELoadingScreenUI.Get())
 				{
 					CYELoadingScreenUI.Get().FateToScene(this.BattleName);
 				}
@@ -182,7 +182,7 @@ public class CYENetController : MonoBehaviour
 					{
 						WaitForOpponent = false;
 						TimeSinceLastJoinRandomOrCustomRoom = -1f;
-						if ((bool)CYELoadingScreenUI.Get())
+						if (CYELoadingScreenUI.Get())
 						{
 							CYELoadingScreenUI.Get().FateToScene(this.BattleName);
 						}
@@ -197,7 +197,7 @@ public class CYENetController : MonoBehaviour
 					{
 						WaitForOpponent = false;
 						TimeSinceLastJoinRandomOrCustomRoom = -1f;
-						if ((bool)CYELoadingScreenUI.Get())
+						if (CYELoadingScreenUI.Get())
 						{
 							CYELoadingScreenUI.Get().FateToScene(this.BattleName);
 						}
@@ -212,7 +212,7 @@ public class CYENetController : MonoBehaviour
 					{
 						WaitForOpponent = false;
 						TimeSinceLastJoinRandomOrCustomRoom = -1f;
-						if ((bool)CYELoadingScreenUI.Get())
+						if (CYELoadingScreenUI.Get())
 						{
 							CYELoadingScreenUI.Get().FateToScene(this.BattleName);
 						}
@@ -227,7 +227,7 @@ public class CYENetController : MonoBehaviour
 					{
 						WaitForOpponent = false;
 						TimeSinceLastJoinRandomOrCustomRoom = -1f;
-						if ((bool)CYELoadingScreenUI.Get())
+						if (CYELoadingScreenUI.Get())
 						{
 							CYELoadingScreenUI.Get().FateToScene(this.BattleName);
 						}
@@ -672,7 +672,7 @@ public class CYENetController : MonoBehaviour
 	{
 		// The room is gone, so Update no longer waits in it for the opponent.
 		WaitForOpponent = false;
-		if ((bool)CYEMainMenuUI.Get())
+		if (CYEMainMenuUI.Get())
 		{
 			CYEGenericMessageBox.Show(string.Empty, ScriptLocalization.Get("GUI/multi_connectionfailed"), CYEGenericMessageBox.ButtonsConfigEnum.CUSTOM, ScriptLocalization.Get("GUI/cancel"), OnMultiMessageCancel);
 		}
@@ -680,7 +680,7 @@ public class CYENetController : MonoBehaviour
 
 	private void OnFailedToConnectToPhoton()
 	{
-		if ((bool)CYEMainMenuUI.Get())
+		if (CYEMainMenuUI.Get())
 		{
 			CYEGenericMessageBox.Show(string.Empty, ScriptLocalization.Get("GUI/multi_connectionfailed"), CYEGenericMessageBox.ButtonsConfigEnum.CUSTOM, ScriptLocalization.Get("GUI/cancel"), OnMultiMessageCancel);
 		}
@@ -790,7 +790,7 @@ public class CYENetController : MonoBehaviour
 				gameObject.name = "CYEMAINNET";
 				UnityEngine.Object.DontDestroyOnLoad(gameObject);
 			}
-			if ((bool)gameObject)
+			if (gameObject)
 			{
 				Instance = gameObject.GetComponent<CYENetController>();
 			}
