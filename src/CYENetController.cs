@@ -103,12 +103,12 @@ public class CYENetController : MonoBehaviour
 	{
 		// While the main menu exists no battle is running, so the abandon flag is cleared every
 		// frame.
-		bool flag = CYEMainMenuUI.Get() != null;
-		if (flag)
+		bool isInMainMenu = CYEMainMenuUI.Get() != null;
+		if (isInMainMenu)
 		{
 			OpponentAbandoned = false;
 		}
-		if (flag && PhotonNetwork.room != null && PhotonNetwork.room.playerCount == 2)
+		if (isInMainMenu && PhotonNetwork.room != null && PhotonNetwork.room.playerCount == 2)
 		{
 			// The countdown runs only once both sides are ready, and unscaled time keeps it
 			// running while timeScale is zero. With TwoPlayersTime at 2, the scene loads about two
@@ -121,10 +121,10 @@ public class CYENetController : MonoBehaviour
 			{
 				if (!this.NetController)
 				{
-					CYENetViewController cYENetViewController = (CYENetViewController)UnityEngine.Object.FindObjectOfType(typeof(CYENetViewController));
-					if (cYENetViewController)
+					CYENetViewController netViewController = (CYENetViewController)UnityEngine.Object.FindObjectOfType(typeof(CYENetViewController));
+					if (netViewController)
 					{
-						NetController = cYENetViewController.gameObject;
+						NetController = netViewController.gameObject;
 					}
 					// Only the master client instantiates the networked NetController, so a single
 					// shared instance exists. The other client finds it by type once it has
@@ -616,11 +616,10 @@ public class CYENetController : MonoBehaviour
 		case NETMODE.JOINORCREATECUSTOMPUBLICROOM:
 		{
 			RoomInfo[] roomList = PhotonNetwork.GetRoomList();
-			bool flag = false;
+			bool joined = false;
 			if (roomList != null && roomList.Length > 0)
 			{
-				RoomInfo[] array = roomList;
-				foreach (RoomInfo roomInfo in array)
+				foreach (RoomInfo roomInfo in roomList)
 				{
 					Debug.Log(string.Empty);
 					Debug.Log("Available room: " + roomInfo.name);
@@ -633,13 +632,13 @@ public class CYENetController : MonoBehaviour
 						Debug.Log("Try JoinRoom " + roomInfo.name);
 						if (PhotonNetwork.JoinRoom(roomInfo.name))
 						{
-							flag = true;
+							joined = true;
 							break;
 						}
 					}
 				}
 			}
-			if (!flag)
+			if (!joined)
 			{
 				RoomOptions roomOptions3 = new RoomOptions();
 				roomOptions3.isVisible = true;
@@ -733,12 +732,12 @@ public class CYENetController : MonoBehaviour
 			{
 				PhotonNetwork.room.open = false;
 				PhotonNetwork.room.visible = false;
-				string text = (string)PhotonNetwork.room.customProperties["BattleName"];
+				string roomBattleName = (string)PhotonNetwork.room.customProperties["BattleName"];
 				// Joining a "RANDOM" room keeps this player's own BattleName. In the random mode
 				// that is empty until OnReadyToBattle fills it.
-				if (text != "RANDOM")
+				if (roomBattleName != "RANDOM")
 				{
-					BattleName = text;
+					BattleName = roomBattleName;
 				}
 				CanLoadScene = true;
 			}
