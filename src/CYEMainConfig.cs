@@ -33,7 +33,7 @@ public class CYEMainConfig : MonoBehaviour {
 			if (!g) {
 				Prefab = Resources.Load("CYEMAINCONFIG") as GameObject;
 				if (Prefab) {
-					g = Instantiate(Prefab) as GameObject;
+					g = Instantiate(Prefab);
 					g.name = "CYEMAINCONFIG";
 				}
 			}
@@ -381,7 +381,7 @@ public class CYEMainConfig : MonoBehaviour {
 		} else
 		if (CYEPlatformController.Get() && CYEPlatformController.Get().UILockerPrefab && CYEPlatformController.Get().UILockerPrefab.GetComponent<CYEGenericUILocker>()) {
 			if (UILockerDuringDefocus == null) {
-				GameObject newLocker = (GameObject)Instantiate(CYEPlatformController.Get().UILockerPrefab);
+				GameObject newLocker = Instantiate(CYEPlatformController.Get().UILockerPrefab);
 
 				// Set the parent of this button
 				if (CYEIngameUI.Get()) {
