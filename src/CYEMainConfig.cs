@@ -744,12 +744,12 @@ public class CYEMainConfig : MonoBehaviour {
 			return;
 		}
 
-		bool WasActive = false;
+		bool WasJustShown = false;
 
-		// WasActive actually means the rectangle was just shown, so it snaps to the target instead
-		// of lerping from a stale place.
+		// A rectangle that was just shown snaps to the target instead of lerping from a stale
+		// place.
 		if (!selectionRectangle.GetActive()) {
-			WasActive = true;
+			WasJustShown = true;
 			selectionRectangle.SetActive(true);
 		}
 
@@ -761,7 +761,7 @@ public class CYEMainConfig : MonoBehaviour {
 		// the world position.
 		Vector3 finalSelectionPosition = currentSelection.transform.position + new Vector3(CurrentRectCenter.x * UIScaleFactor, CurrentRectCenter.y * UIScaleFactor, 0);
 
-		if (WasActive) {
+		if (WasJustShown) {
 			selectionRectangle.transform.position = finalSelectionPosition;
 			selectionRectangle.transform.GetComponent<RectTransform>().sizeDelta = CurrentSelectionSize;
 		} else {
