@@ -1536,8 +1536,8 @@ public class CYEMissionController : MonoBehaviour
 
 							if ((goal.TakeYourTime > 0f && goal.TakeYourTimeCounter > 0f) || goal.InTime > 0f)
 							{
-								int sec_int = 0;
-								int sec_float = 0;
+								int minutes = 0;
+								int seconds = 0;
 
                                 {
                                     float value1 = sec;
@@ -1552,15 +1552,15 @@ public class CYEMissionController : MonoBehaviour
 
                                     // Splits the seconds into minutes and seconds for the "mm:ss"
                                     // text. For example, 125 gives 2 and 5, shown as "02:05".
-                                    sec_int = Mathf.FloorToInt(value1 / 60);
-							        sec_float = Mathf.RoundToInt(value1 - sec_int * 60);
+                                    minutes = Mathf.FloorToInt(value1 / 60);
+							        seconds = Mathf.RoundToInt(value1 - minutes * 60);
 
-                                    goal.ChallengeText = string.Format("{0:00}:{1:00}", sec_int.ToString(), sec_float);
+                                    goal.ChallengeText = string.Format("{0:00}:{1:00}", minutes.ToString(), seconds);
 
-                                    sec_int = Mathf.FloorToInt(sec_full / 60);
-							        sec_float = Mathf.RoundToInt(sec_full - sec_int * 60);
+                                    minutes = Mathf.FloorToInt(sec_full / 60);
+							        seconds = Mathf.RoundToInt(sec_full - minutes * 60);
 
-                                    goal.ChallengeTotalText = string.Format("{0:00}:{1:00}", sec_int.ToString(), sec_float);
+                                    goal.ChallengeTotalText = string.Format("{0:00}:{1:00}", minutes.ToString(), seconds);
                                 }
 
                                 // A timed main goal that is not the shortest running InTime shows
@@ -1574,18 +1574,18 @@ public class CYEMissionController : MonoBehaviour
                                     // set before this line.
                                     sec_full -= text_threat_time_stamp;
 
-                                    sec_int = Mathf.FloorToInt(sec_full / 60);
-								    sec_float = Mathf.RoundToInt(sec_full - sec_int * 60);
+                                    minutes = Mathf.FloorToInt(sec_full / 60);
+								    seconds = Mathf.RoundToInt(sec_full - minutes * 60);
 
                                     new_text = string.Format("+ {0:00}", (int)sec_full);
 									is_time = true;
                                 }
                                 else
                                 {
-                                    sec_int = Mathf.FloorToInt(sec / 60);
-								    sec_float = Mathf.RoundToInt(sec - sec_int * 60);
+                                    minutes = Mathf.FloorToInt(sec / 60);
+								    seconds = Mathf.RoundToInt(sec - minutes * 60);
 
-                                    new_text = string.Format("{0:00}:{1:00}", sec_int.ToString(), sec_float);
+                                    new_text = string.Format("{0:00}:{1:00}", minutes.ToString(), seconds);
 									
 									if (is_additional)
 									{
@@ -1792,10 +1792,10 @@ public class CYEMissionController : MonoBehaviour
                 // a counter of 95 shows "01:35".
                 if (TimerPanelObject && text_stamp_time > 0 && TimeText)
                 {
-                    int sec_int = Mathf.FloorToInt(text_stamp_time_count / 60);
-                    int sec_float = Mathf.RoundToInt(text_stamp_time_count - sec_int * 60);
+                    int minutes = Mathf.FloorToInt(text_stamp_time_count / 60);
+                    int seconds = Mathf.RoundToInt(text_stamp_time_count - minutes * 60);
 
-                    TimeText.text = string.Format("{0:00}:{1:00}", sec_int, sec_float);
+                    TimeText.text = string.Format("{0:00}:{1:00}", minutes, seconds);
                 }
 
 				// In multiplayer the battle ends once every open goal has become unachievable. If
