@@ -184,7 +184,7 @@ public class CYEMissionController : MonoBehaviour
                 {
                     for (int i = 0; i < 3; i++)
                     {
-                        GameObject sum = Instantiate(CYEIngameUI.Get().RespectObjectPrefab, Vector2.zero, Quaternion.identity) as GameObject;
+                        GameObject sum = Instantiate(CYEIngameUI.Get().RespectObjectPrefab, Vector2.zero, Quaternion.identity);
                         if (sum)
                         {
                             float height = sum.transform.GetComponent<RectTransform>().sizeDelta.y;
