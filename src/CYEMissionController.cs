@@ -184,21 +184,21 @@ public class CYEMissionController : MonoBehaviour
                 {
                     for (int i = 0; i < 3; i++)
                     {
-                        GameObject sum = Instantiate(CYEIngameUI.Get().RespectObjectPrefab, Vector2.zero, Quaternion.identity);
-                        if (sum)
+                        GameObject respectObject = Instantiate(CYEIngameUI.Get().RespectObjectPrefab, Vector2.zero, Quaternion.identity);
+                        if (respectObject)
                         {
-                            float height = sum.transform.GetComponent<RectTransform>().sizeDelta.y;
+                            float height = respectObject.transform.GetComponent<RectTransform>().sizeDelta.y;
                             float y = -25;
-                            sum.transform.SetParent(SummaryPanel.transform);
+                            respectObject.transform.SetParent(SummaryPanel.transform);
 
                             // Stacks the icons down the left edge of the summary panel as squares
                             // with the prefab's height as their side. For example, with height 40,
                             // icon 1 spans y from -105 to -65 and x from 10 to 50.
-                            sum.transform.GetComponent<RectTransform>().offsetMin = new Vector2(10, (y - i * height) - height);
-                            sum.transform.GetComponent<RectTransform>().offsetMax = new Vector2(10 + height, y - i * height);
-                            sum.transform.localScale = new Vector3(1f, 1f, 1f);
+                            respectObject.transform.GetComponent<RectTransform>().offsetMin = new Vector2(10, (y - i * height) - height);
+                            respectObject.transform.GetComponent<RectTransform>().offsetMax = new Vector2(10 + height, y - i * height);
+                            respectObject.transform.localScale = new Vector3(1f, 1f, 1f);
 
-                            RespectObjects.Add(sum);
+                            RespectObjects.Add(respectObject);
                         }
                     }
                 }
