@@ -239,8 +239,8 @@ public class CYEMissionController : MonoBehaviour
             {
 
                 {
-                    int i = goals.Length;
-                    for (int j = 0; j < i; j++)
+                    int goalCount = goals.Length;
+                    for (int j = 0; j < goalCount; j++)
                     {
                         var goal = goals[j];
                         if (!goal.isActiveAndEnabled)
@@ -271,8 +271,8 @@ public class CYEMissionController : MonoBehaviour
 
                 if (result && CYEMainConfig.Get().GameplaySettings.HideAdditionalGoalsBeforeMain)
                 {
-                    int i = goals.Length;
-                    for (int j = 0; j < i; j++)
+                    int goalCount = goals.Length;
+                    for (int j = 0; j < goalCount; j++)
                     {
                         var goal = goals[j];
                         if (!goal.IsMainGoal)
