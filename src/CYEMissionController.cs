@@ -1168,11 +1168,10 @@ public class CYEMissionController : MonoBehaviour
         }
 
         bool was = IsSomeUnachievedMainGoal;
-        bool result1 = CheckIsSomeUnachievedMainGoal(AllGoals, CurrentBattleState, false, true);
+        bool isSomeUnachieved = CheckIsSomeUnachievedMainGoal(AllGoals, CurrentBattleState, false, true);
         IsSomeUnachievedMainGoal = was;
-        bool result = !result1;
 
-        return result;
+        return !isSomeUnachieved;
     }
 	
 	/// <summary>
