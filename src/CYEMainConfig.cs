@@ -33,7 +33,7 @@ public class CYEMainConfig : MonoBehaviour {
 			if (!g) {
 				Prefab = Resources.Load("CYEMAINCONFIG") as GameObject;
 				if (Prefab) {
-					g = Instantiate(Prefab) as GameObject;
+					g = Instantiate(Prefab);
 					g.name = "CYEMAINCONFIG";
 				}
 			}
@@ -381,7 +381,7 @@ public class CYEMainConfig : MonoBehaviour {
 		} else
 		if (CYEPlatformController.Get() && CYEPlatformController.Get().UILockerPrefab && CYEPlatformController.Get().UILockerPrefab.GetComponent<CYEGenericUILocker>()) {
 			if (UILockerDuringDefocus == null) {
-				GameObject newLocker = (GameObject)Instantiate(CYEPlatformController.Get().UILockerPrefab);
+				GameObject newLocker = Instantiate(CYEPlatformController.Get().UILockerPrefab);
 
 				// Set the parent of this button
 				if (CYEIngameUI.Get()) {
@@ -744,12 +744,12 @@ public class CYEMainConfig : MonoBehaviour {
 			return;
 		}
 
-		bool WasActive = false;
+		bool WasJustShown = false;
 
-		// WasActive actually means the rectangle was just shown, so it snaps to the target instead
-		// of lerping from a stale place.
+		// A rectangle that was just shown snaps to the target instead of lerping from a stale
+		// place.
 		if (!selectionRectangle.GetActive()) {
-			WasActive = true;
+			WasJustShown = true;
 			selectionRectangle.SetActive(true);
 		}
 
@@ -761,7 +761,7 @@ public class CYEMainConfig : MonoBehaviour {
 		// the world position.
 		Vector3 finalSelectionPosition = currentSelection.transform.position + new Vector3(CurrentRectCenter.x * UIScaleFactor, CurrentRectCenter.y * UIScaleFactor, 0);
 
-		if (WasActive) {
+		if (WasJustShown) {
 			selectionRectangle.transform.position = finalSelectionPosition;
 			selectionRectangle.transform.GetComponent<RectTransform>().sizeDelta = CurrentSelectionSize;
 		} else {

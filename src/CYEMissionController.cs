@@ -184,21 +184,21 @@ public class CYEMissionController : MonoBehaviour
                 {
                     for (int i = 0; i < 3; i++)
                     {
-                        GameObject sum = Instantiate(CYEIngameUI.Get().RespectObjectPrefab, Vector2.zero, Quaternion.identity) as GameObject;
-                        if (sum)
+                        GameObject respectObject = Instantiate(CYEIngameUI.Get().RespectObjectPrefab, Vector2.zero, Quaternion.identity);
+                        if (respectObject)
                         {
-                            float height = sum.transform.GetComponent<RectTransform>().sizeDelta.y;
+                            float height = respectObject.transform.GetComponent<RectTransform>().sizeDelta.y;
                             float y = -25;
-                            sum.transform.SetParent(SummaryPanel.transform);
+                            respectObject.transform.SetParent(SummaryPanel.transform);
 
                             // Stacks the icons down the left edge of the summary panel as squares
                             // with the prefab's height as their side. For example, with height 40,
                             // icon 1 spans y from -105 to -65 and x from 10 to 50.
-                            sum.transform.GetComponent<RectTransform>().offsetMin = new Vector2(10, (y - i * height) - height);
-                            sum.transform.GetComponent<RectTransform>().offsetMax = new Vector2(10 + height, y - i * height);
-                            sum.transform.localScale = new Vector3(1f, 1f, 1f);
+                            respectObject.transform.GetComponent<RectTransform>().offsetMin = new Vector2(10, (y - i * height) - height);
+                            respectObject.transform.GetComponent<RectTransform>().offsetMax = new Vector2(10 + height, y - i * height);
+                            respectObject.transform.localScale = new Vector3(1f, 1f, 1f);
 
-                            RespectObjects.Add(sum);
+                            RespectObjects.Add(respectObject);
                         }
                     }
                 }
@@ -239,8 +239,8 @@ public class CYEMissionController : MonoBehaviour
             {
 
                 {
-                    int i = goals.Length;
-                    for (int j = 0; j < i; j++)
+                    int goalCount = goals.Length;
+                    for (int j = 0; j < goalCount; j++)
                     {
                         var goal = goals[j];
                         if (!goal.isActiveAndEnabled)
@@ -271,8 +271,8 @@ public class CYEMissionController : MonoBehaviour
 
                 if (result && CYEMainConfig.Get().GameplaySettings.HideAdditionalGoalsBeforeMain)
                 {
-                    int i = goals.Length;
-                    for (int j = 0; j < i; j++)
+                    int goalCount = goals.Length;
+                    for (int j = 0; j < goalCount; j++)
                     {
                         var goal = goals[j];
                         if (!goal.IsMainGoal)
@@ -1168,11 +1168,10 @@ public class CYEMissionController : MonoBehaviour
         }
 
         bool was = IsSomeUnachievedMainGoal;
-        bool result1 = CheckIsSomeUnachievedMainGoal(AllGoals, CurrentBattleState, false, true);
+        bool isSomeUnachieved = CheckIsSomeUnachievedMainGoal(AllGoals, CurrentBattleState, false, true);
         IsSomeUnachievedMainGoal = was;
-        bool result = !result1;
 
-        return result;
+        return !isSomeUnachieved;
     }
 	
 	/// <summary>
@@ -1536,8 +1535,8 @@ public class CYEMissionController : MonoBehaviour
 
 							if ((goal.TakeYourTime > 0f && goal.TakeYourTimeCounter > 0f) || goal.InTime > 0f)
 							{
-								int sec_int = 0;
-								int sec_float = 0;
+								int minutes = 0;
+								int seconds = 0;
 
                                 {
                                     float value1 = sec;
@@ -1552,15 +1551,15 @@ public class CYEMissionController : MonoBehaviour
 
                                     // Splits the seconds into minutes and seconds for the "mm:ss"
                                     // text. For example, 125 gives 2 and 5, shown as "02:05".
-                                    sec_int = Mathf.FloorToInt(value1 / 60);
-							        sec_float = Mathf.RoundToInt(value1 - sec_int * 60);
+                                    minutes = Mathf.FloorToInt(value1 / 60);
+							        seconds = Mathf.RoundToInt(value1 - minutes * 60);
 
-                                    goal.ChallengeText = string.Format("{0:00}:{1:00}", sec_int.ToString(), sec_float);
+                                    goal.ChallengeText = string.Format("{0:00}:{1:00}", minutes.ToString(), seconds);
 
-                                    sec_int = Mathf.FloorToInt(sec_full / 60);
-							        sec_float = Mathf.RoundToInt(sec_full - sec_int * 60);
+                                    minutes = Mathf.FloorToInt(sec_full / 60);
+							        seconds = Mathf.RoundToInt(sec_full - minutes * 60);
 
-                                    goal.ChallengeTotalText = string.Format("{0:00}:{1:00}", sec_int.ToString(), sec_float);
+                                    goal.ChallengeTotalText = string.Format("{0:00}:{1:00}", minutes.ToString(), seconds);
                                 }
 
                                 // A timed main goal that is not the shortest running InTime shows
@@ -1574,18 +1573,18 @@ public class CYEMissionController : MonoBehaviour
                                     // set before this line.
                                     sec_full -= text_threat_time_stamp;
 
-                                    sec_int = Mathf.FloorToInt(sec_full / 60);
-								    sec_float = Mathf.RoundToInt(sec_full - sec_int * 60);
+                                    minutes = Mathf.FloorToInt(sec_full / 60);
+								    seconds = Mathf.RoundToInt(sec_full - minutes * 60);
 
                                     new_text = string.Format("+ {0:00}", (int)sec_full);
 									is_time = true;
                                 }
                                 else
                                 {
-                                    sec_int = Mathf.FloorToInt(sec / 60);
-								    sec_float = Mathf.RoundToInt(sec - sec_int * 60);
+                                    minutes = Mathf.FloorToInt(sec / 60);
+								    seconds = Mathf.RoundToInt(sec - minutes * 60);
 
-                                    new_text = string.Format("{0:00}:{1:00}", sec_int.ToString(), sec_float);
+                                    new_text = string.Format("{0:00}:{1:00}", minutes.ToString(), seconds);
 									
 									if (is_additional)
 									{
@@ -1792,10 +1791,10 @@ public class CYEMissionController : MonoBehaviour
                 // a counter of 95 shows "01:35".
                 if (TimerPanelObject && text_stamp_time > 0 && TimeText)
                 {
-                    int sec_int = Mathf.FloorToInt(text_stamp_time_count / 60);
-                    int sec_float = Mathf.RoundToInt(text_stamp_time_count - sec_int * 60);
+                    int minutes = Mathf.FloorToInt(text_stamp_time_count / 60);
+                    int seconds = Mathf.RoundToInt(text_stamp_time_count - minutes * 60);
 
-                    TimeText.text = string.Format("{0:00}:{1:00}", sec_int, sec_float);
+                    TimeText.text = string.Format("{0:00}:{1:00}", minutes, seconds);
                 }
 
 				// In multiplayer the battle ends once every open goal has become unachievable. If
